@@ -1,0 +1,42 @@
+using System;
+
+namespace EVROLIN.Utils {
+	public static class Extensions {
+
+		/// <summary>
+		/// get next enum value
+		/// </summary>
+		/// <typeparam name="T"></typeparam>
+		/// <param name="src"></param>
+		/// <returns></returns>
+		public static T NextValue<T>(this T src) where T : struct {
+            // The struct constraint cannot require an enum, so this check happens at runtime.
+            if (!typeof(T).IsEnum) {
+                throw new ArgumentException(String.Format("Argumnent {0} is not an Enum", typeof(T).FullName));
+			}
+			T[] Arr = (T[])Enum.GetValues(src.GetType());
+			// Wraps past the last value to the first. Enum members with duplicate underlying
+			// values make IndexOf land on the first match.
+			int j = Array.IndexOf<T>(Arr, src) + 1;
+            return Arr.Length == j ? Arr[0] : Arr[j];
+		}
+
+		/// <summary>
+		/// get prevous enum value
+		/// </summary>
+		/// <typeparam name="T"></typeparam>
+		/// <param name="src"></param>
+		/// <returns></returns>
+		public static T PrevValue<T>(this T src) where T : struct {
+            if (!typeof(T).IsEnum) {
+                throw new ArgumentException(String.Format("Argumnent {0} is not an Enum", typeof(T).FullName));
+			}
+			T[] Arr = (T[])Enum.GetValues(src.GetType());
+			// Wraps below the first value to the last.
+			int j = Array.IndexOf<T>(Arr, src) - 1;
+            return j >= 0 ? Arr[j] : Arr[Arr.Length - 1];
+		}
+
+
+	}
+}

@@ -1,0 +1,45 @@
+using Android.App;
+using Android.Content;
+using CoreLibrary;
+using MActivity = Android.App.Activity;
+
+namespace GaugeMonitor {
+	public abstract class Activity : CoreLibrary.Activity {
+		protected override string DefaultFont {
+			get { return "Lato_Bold.ttf"; }
+		}
+
+		protected override void OnCreate(Android.OS.Bundle bundle) {
+			base.OnCreate(bundle);
+			AppSettings.Init(this, Resource.Array.A_AppSettings);
+		}
+
+		protected override void OnResume() {
+			base.OnResume();
+			// Foreground dispatch is enabled on resume and disabled on pause, because it may only
+			// be active while this activity is in the foreground.
+			if (HasNFC()) {
+				Intent intent = new Intent(this, typeof(MainActivity));
+				// Matching tags go to MainActivity, and an existing instance is reused rather than
+				// stacked.
+				intent.AddFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop);
+				IntentFilter ndefFilter = new IntentFilter();
+				ndefFilter.AddAction("android.nfc.action.NDEF_DISCOVERED");
+				ndefFilter.AddCategory("android.intent.category.DEFAULT");
+				// Only NDEF tags carrying this MIME type are intercepted.
+				ndefFilter.AddDataType("a1207/device");
+				IntentFilter[] filter = new IntentFilter[] {
+					ndefFilter
+				};
+				NfcAdapter.EnableForegroundDispatch(this, PendingIntent.GetActivity(this, 1, intent, 0), filter, null);
+			}
+		}
+
+		protected override void OnPause() {
+			if (HasNFC()) {
+				NfcAdapter.DisableForegroundDispatch(this);
+			}
+			base.OnPause();
+		}
+	}
+}

@@ -1,0 +1,316 @@
+using Android.Content;
+using Android.OS;
+using Android.Support.V7.Preferences;
+using Android.Widget;
+using CoreLibrary;
+using CoreLibrary.Utils;
+using GaugeMonitor.Controls;
+using GaugeMonitor.Utils;
+using A1207Shared;
+using EVROLIN.Utils;
+using EVROLIN;
+using System;
+using System.Text;
+using Environment = Android.OS.Environment;
+using PackageInfoFlags = Android.Content.PM.PackageInfoFlags;
+using AppSettings = SL.AppSettings;
+using EditTextPreference = GaugeMonitor.Controls.EditTextPreference;
+
+namespace GaugeMonitor.Fragments
+{
+    /// <summary>
+    /// Settings screen for the gauge. Summaries are refreshed from the stored settings, and the
+    /// developer category is added to or removed from the screen as a whole rather than hidden.
+    /// </summary>
+    public class SettingsFragment : PreferenceFragment, ISharedPreferencesOnSharedPreferenceChangeListener
+    {
+        protected const int MAX_CLICKS = 7;
+
+        private int _clicks;
+
+        private PreferenceCategory _developerCategory;
+
+        private Preference _materialPreference;
+
+        private Preference _probePreference;
+
+        private Preference _versionPreference;
+
+        private Preference _debugDataPreference;
+
+        public override void OnActivityCreated(Bundle savedInstanceState)
+        {
+            // Preference texts are pushed from the stored settings on every activity creation.
+            // This makes edits made elsewhere, such as gain or unit changes, show here.
+            UpdateSharedPreferences();
+
+            // Init only runs when this page is the one visible in the pager, so a page created off
+            // screen does not cancel discovery or change swipe.
+            if (UserVisibleHint)
+            {
+                Init();
+            }
+
+            base.OnActivityCreated(savedInstanceState);
+        }
+
+        public override void OnCreatePreferences(Bundle savedInstanceState, string rootKey)
+        {
+            // The flag is raised only while the preference XML is loaded, so code that reads it
+            // can tell inflation apart from a real user change. It must be cleared again right
+            // after loading.
+            Settings.SetBoolean("set_preferences_init", true);
+            AddPreferencesFromResource(Resource.Xml.fragment_settings);
+            Settings.SetBoolean("set_preferences_init", false);
+
+            _developerCategory = (PreferenceCategory)FindPreference("pref_section_developer");
+            _materialPreference = FindPreference("pref_material");
+            _probePreference = FindPreference("pref_probe");
+            _versionPreference = FindPreference("pref_version");
+            _debugDataPreference = FindPreference("pref_debug_data");
+
+            Material material = AppSettings.Material;
+            _materialPreference.PreferenceClick += OnMaterialPreferenceClick;
+            SetMaterialSummary(material);
+
+            Probe probe = A1207Shared.AppSettings.Probe;
+            _probePreference.PreferenceClick += OnProbePreferenceClick;
+            SetProbeSummary(probe);
+
+            _versionPreference.PreferenceClick += OnVersionPreferenceClick;
+            SetVersionSummary();
+
+            _debugDataPreference.PreferenceClick += OnDebugDataPreferenceClick;
+            SetDebugDataSummary();
+
+            SetNumberSummary("pref_ascan_min");
+            SetNumberSummary("pref_ascan_max");
+            SetNumberSummary("pref_bscan_min_y");
+            SetNumberSummary("pref_bscan_min_x");
+            SetNumberSummary("pref_bscan_max_y");
+            SetNumberSummary("pref_bscan_max_x");
+
+            // hide or show developer 
+            if (!AppSettings.IsDeveloperPreferencesVisible)
+            {
+                // The category reference was kept above, so the version-tap toggle can add it back
+                // later without loading the XML again.
+                PreferenceScreen.RemovePreference(_developerCategory);
+            }
+        }
+
+        public override void OnResume()
+        {
+            base.OnResume();
+            // The listener is registered only while the screen is resumed and is removed in
+            // OnPause. This keeps the count of register and unregister calls equal.
+            PreferenceScreen.SharedPreferences.RegisterOnSharedPreferenceChangeListener(this);
+        }
+
+        public override void OnPause()
+        {
+            // Unregister runs before base.OnPause so that no change callback arrives on a paused
+            // fragment.
+            PreferenceScreen.SharedPreferences.UnregisterOnSharedPreferenceChangeListener(this);
+            base.OnPause();
+        }
+
+        public void Init()
+        {
+            Helper.CancelBluetoothDiscovering();
+
+            // reset swipe layout
+            if (View != null)
+            {
+                var pager = View.RootView.FindViewById<CustomViewPager>(Resource.Id.pager);
+                if (pager != null)
+                {
+                    // Another page may have turned swipe off, and this page needs it back on.
+                    pager.DisableSwipe = false;
+                }
+            }
+        }
+
+        protected void UpdateSharedPreferences()
+        {
+            // The unit is read once, so every scan limit below is formatted in the same unit.
+            var unit = AppSettings.Unit;
+
+            var gainKey = "pref_gain";
+            ((EditTextPreference)FindPreference(gainKey)).Text = "" + A1207Shared.AppSettings.Gain;
+
+            var measureUnitKey = "pref_measure_unit";
+            ((ListPreference)FindPreference(measureUnitKey)).Value = "" + (int)AppSettings.Unit;
+
+            var modeKey = "pref_tact_mode";
+            ((ListPreference)FindPreference(modeKey)).Value = "" + (int)A1207Shared.AppSettings.Mode;
+
+            var ascanMinKey = "pref_ascan_min";
+            ((EditTextPreference)FindPreference(ascanMinKey)).Text = MathHelper.FormatMeasureValueAuto(A1207Shared.AppSettings.VisualAscanMin, unit);
+            // Setting Text alone does not change the summary, so each limit refreshes its summary
+            // right after.
+            SetNumberSummary(ascanMinKey);
+
+            var ascanMaxKey = "pref_ascan_max";
+            ((EditTextPreference)FindPreference(ascanMaxKey)).Text = MathHelper.FormatMeasureValueAuto(A1207Shared.AppSettings.VisualAscanMax, unit);
+            SetNumberSummary(ascanMaxKey);
+
+            var bscanMinXKey = "pref_bscan_min_x";
+            ((EditTextPreference)FindPreference(bscanMinXKey)).Text = MathHelper.FormatMeasureValueAuto(A1207Shared.AppSettings.VisualBscanMinX, unit);
+            SetNumberSummary(bscanMinXKey);
+
+            var bscanMaxXKey = "pref_bscan_max_x";
+            ((EditTextPreference)FindPreference(bscanMaxXKey)).Text = MathHelper.FormatMeasureValueAuto(A1207Shared.AppSettings.VisualBscanMaxX, unit);
+            SetNumberSummary(bscanMaxXKey);
+
+            var bscanMinYKey = "pref_bscan_min_y";
+            ((EditTextPreference)FindPreference(bscanMinYKey)).Text = MathHelper.FormatMeasureValueAuto(A1207Shared.AppSettings.VisualBscanMinY, unit);
+            SetNumberSummary(bscanMinYKey);
+
+            var bscanMaxYKey = "pref_bscan_max_y";
+            ((EditTextPreference)FindPreference(bscanMaxYKey)).Text = MathHelper.FormatMeasureValueAuto(A1207Shared.AppSettings.VisualBscanMaxY, unit);
+            SetNumberSummary(bscanMaxYKey);
+        }
+
+        protected void SetMaterialSummary(Material item)
+        {
+            if (_materialPreference == null)
+            {
+                return;
+            }
+
+            string text = GetText(Resource.String.ms_velocity);
+            double value = item.Value;
+            // Metric velocity is shown as a whole number. The American unit needs four decimals
+            // because it is converted to a much smaller figure.
+            int precision = 0;
+            if (AppSettings.Unit == MeasureUnit.American)
+            {
+                text = GetText(Resource.String.i_velocity);
+                value = MathHelper.VelocityMetricToAmerican(item.Value);
+                precision = 4;
+            }
+
+            _materialPreference.Summary = Translator.TranslateMaterial(Activity, item.Title) + " - " + MathHelper.FormatNumber(value, precision) + " " + text;
+        }
+
+        protected void SetProbeSummary(Probe item)
+        {
+            if (_probePreference == null)
+            {
+                return;
+            }
+
+            _probePreference.Summary = item.Title + " (" + MathHelper.FormatNumber(item.Frequency, 1) + " " + Activity.GetText(Resource.String.mhz) + ")";
+        }
+
+        protected void SetDebugDataSummary()
+        {
+            if (_debugDataPreference == null)
+            {
+                return;
+            }
+
+            // remove external storage dir name
+            var path = Settings.GetString("pref_debug_data", "")
+                .Replace(Environment.ExternalStorageDirectory.AbsolutePath, "");
+
+            _debugDataPreference.Summary = path;
+        }
+
+        protected void SetNumberSummary(string key)
+        {
+            var pref = FindPreference(key);
+            // A missing or unset value is shown as 0 in the current unit.
+            var value = Settings.GetStringAsNumber(key, 0);
+            if (pref != null)
+            {
+                pref.SummaryFormatted = new Java.Lang.String(MathHelper.FormatMeasureValueAuto(value, EVROLIN.AppSettings.Unit));
+            }
+        }
+
+        protected void SetVersionSummary()
+        {
+            if (_versionPreference == null)
+            {
+                return;
+            }
+
+            // get app version
+            string version = "0.0.0";
+            try
+            {
+                version = Context.PackageManager.GetPackageInfo(Context.PackageName, (PackageInfoFlags)0).VersionName;
+            }
+            catch (Android.Content.PM.PackageManager.NameNotFoundException e)
+            {
+                Log.Error(e.Message);
+            };
+
+            _versionPreference.Summary = version;
+        }
+
+
+        void OnMaterialPreferenceClick(object sender, Preference.PreferenceClickEventArgs e)
+        {
+            var intent = new Intent(Activity, typeof(MaterialListActivity));
+            // Request code 5 identifies the material result when it comes back to this fragment.
+            StartActivityForResult(intent, 5);
+        }
+
+        void OnProbePreferenceClick(object sender, Preference.PreferenceClickEventArgs e)
+        {
+            if (Activity is MainActivity activity)
+            {
+                // must be connected
+                if (!MainApplication.IsServiceConnected)
+                {
+                    activity.SelectTab(Page.Connectivity);
+                    Toast.MakeText(Activity, Resource.String.connect_error_value_measurement, ToastLength.Short).Show();
+                    return;
+                }
+
+                var intent = new Intent(Activity, typeof(ProbeListActivity));
+                // Request code 6 identifies the probe result.
+                StartActivityForResult(intent, 6);
+            }
+        }
+
+        private void OnVersionPreferenceClick(object sender, Preference.PreferenceClickEventArgs preferenceClickEventArgs)
+        {
+            // The count is kept only in the field, so it starts again at zero when the fragment is
+            // recreated.
+            _clicks++;
+
+            // Each seventh tap flips visibility. The counter is reset afterwards, so the next
+            // toggle again needs seven taps.
+            if (_clicks >= MAX_CLICKS)
+            {
+                if (AppSettings.IsDeveloperPreferencesVisible)
+                {
+                    AppSettings.IsDeveloperPreferencesVisible = false;
+                    // The stored flag and the screen are changed together, so the category shown
+                    // on the next load matches.
+                    PreferenceScreen.RemovePreference(_developerCategory);
+                }
+                else
+                {
+                    AppSettings.IsDeveloperPreferencesVisible = true;
+                    PreferenceScreen.AddPreference(_developerCategory);
+                }
+
+                _clicks = 0;
+            }
+        }
+
+        private void OnDebugDataPreferenceClick(object sender, Preference.PreferenceClickEventArgs e)
+        {
+            var intent = new Intent(Intent.ActionOpenDocument);
+            intent.AddCategory(Intent.CategoryOpenable);
+            // The octet-stream type lets the picker offer raw binary files. Request code 9
+            // identifies the chosen document.
+            intent.SetType("application/octet-stream");
+            StartActivityForResult(intent, 9);
+        }
+    }
+}
