@@ -29,7 +29,7 @@ namespace EVROLIN {
 				CoreLibrary.Settings.SetString(PREF_MATERIAL, value);
 			}
 			get {
-				return CoreLibrary.Settings.GetStringAs(PREF_MATERIAL, Const.DefaultMaterial);
+				return CoreLibrary.Settings.GetStringAs<Material>(PREF_MATERIAL, Const.DefaultMaterial);
 			}
 		}
 

@@ -1,0 +1,202 @@
+// Stand-in for Android.Content's intents, intent filters, broadcast receivers and pending intents.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.OS;
+
+namespace Android.Content
+{
+	[Flags]
+	public enum ActivityFlags
+	{
+		NoHistory = 0x40000000,
+		SingleTop = 0x20000000,
+		NewTask = 0x10000000,
+		ClearTop = 0x04000000,
+		GrantReadUriPermission = 1
+	}
+
+	public class Intent : Java.Lang.Object
+	{
+		public const string ActionMain = "android.intent.action.MAIN";
+		public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
+		public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
+		public const string ActionGetContent = "android.intent.action.GET_CONTENT";
+		public const string CategoryOpenable = "android.intent.category.OPENABLE";
+		public const string CategoryDefault = "android.intent.category.DEFAULT";
+
+		public Intent()
+		{
+		}
+
+		public Intent(string action)
+		{
+			Action = action;
+		}
+
+		public Intent(Context packageContext, Type type)
+		{
+			Component = type;
+		}
+
+		public string Action { get; set; }
+
+		internal Type Component { get; set; }
+
+		public ActivityFlags Flags { get; set; }
+
+		public string Type { get; private set; }
+
+		public Net.Uri Data { get; set; }
+
+		public ICollection<string> Categories { get; } = new List<string>();
+
+		internal Bundle ExtrasBundle { get; } = new Bundle();
+
+		public Bundle Extras => ExtrasBundle.Values.Count > 0 ? new Bundle(ExtrasBundle) : null;
+
+		public Intent AddFlags(ActivityFlags flags)
+		{
+			Flags |= flags;
+			return this;
+		}
+
+		public Intent SetFlags(ActivityFlags flags)
+		{
+			Flags = flags;
+			return this;
+		}
+
+		public Intent AddCategory(string category)
+		{
+			Categories.Add(category);
+			return this;
+		}
+
+		public Intent SetType(string type)
+		{
+			Type = type;
+			return this;
+		}
+
+		public Intent SetAction(string action)
+		{
+			Action = action;
+			return this;
+		}
+
+		public Intent SetData(Net.Uri data)
+		{
+			Data = data;
+			return this;
+		}
+
+		Intent Put(string name, object value)
+		{
+			ExtrasBundle.Values[name] = value;
+			return this;
+		}
+
+		public Intent PutExtra(string name, string value) => Put(name, value);
+		public Intent PutExtra(string name, int value) => Put(name, value);
+		public Intent PutExtra(string name, long value) => Put(name, value);
+		public Intent PutExtra(string name, bool value) => Put(name, value);
+		public Intent PutExtra(string name, double value) => Put(name, value);
+		public Intent PutExtra(string name, IParcelable value) => Put(name, value);
+		public Intent PutExtra(string name, IParcelable[] value) => Put(name, value);
+
+		public bool HasExtra(string name) => ExtrasBundle.ContainsKey(name);
+		public string GetStringExtra(string name) => ExtrasBundle.Get<string>(name, null);
+		public int GetIntExtra(string name, int defaultValue) => ExtrasBundle.Get(name, defaultValue);
+		public long GetLongExtra(string name, long defaultValue) => ExtrasBundle.Get(name, defaultValue);
+		public bool GetBooleanExtra(string name, bool defaultValue) => ExtrasBundle.Get(name, defaultValue);
+		public double GetDoubleExtra(string name, double defaultValue) => ExtrasBundle.Get(name, defaultValue);
+		public Java.Lang.Object GetParcelableExtra(string name) => ExtrasBundle.Get<object>(name, null) as Java.Lang.Object;
+		public IParcelable[] GetParcelableArrayExtra(string name) => ExtrasBundle.Get<IParcelable[]>(name, null);
+	}
+
+	public class IntentFilter : Java.Lang.Object
+	{
+		public IntentFilter()
+		{
+		}
+
+		public IntentFilter(string action)
+		{
+			AddAction(action);
+		}
+
+		internal List<string> Actions { get; } = new List<string>();
+		internal List<string> Categories { get; } = new List<string>();
+		internal List<string> DataTypes { get; } = new List<string>();
+
+		public void AddAction(string action) => Actions.Add(action);
+
+		public void AddCategory(string category) => Categories.Add(category);
+
+		public void AddDataType(string type) => DataTypes.Add(type);
+	}
+
+	public abstract class BroadcastReceiver : Java.Lang.Object
+	{
+		public abstract void OnReceive(Context context, Intent intent);
+	}
+
+	public interface IDialogInterface
+	{
+		void Dismiss();
+		void Cancel();
+	}
+
+	public class ContentResolver : Java.Lang.Object
+	{
+		/// <summary>Opens a content or file uri the document picker handed out.</summary>
+		public System.IO.Stream OpenInputStream(Net.Uri uri) => System.IO.File.OpenRead(uri.Path);
+	}
+}
+
+namespace Android.App
+{
+	using Android.Content;
+
+	/// <summary>An intent to start an activity later on the app's behalf (NFC foreground dispatch).</summary>
+	public sealed class PendingIntent : Java.Lang.Object
+	{
+		internal Intent Intent { get; private set; }
+
+		public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) =>
+			new PendingIntent { Intent = intent };
+	}
+
+	[Flags]
+	public enum PendingIntentFlags
+	{
+		None = 0,
+		UpdateCurrent = 0x08000000
+	}
+}
+
+namespace Android.Net
+{
+	public sealed class Uri : Java.Lang.Object
+	{
+		readonly string _text;
+
+		Uri(string text)
+		{
+			_text = text;
+		}
+
+		public static Uri Parse(string text) => new Uri(text);
+
+		public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
+
+		public string Scheme => _text.Contains("://") ? _text.Substring(0, _text.IndexOf("://", StringComparison.Ordinal)) : null;
+
+		/// <summary>The path of a file or content uri; the document picker's content uris carry the file's path.</summary>
+		public string Path => _text.Contains("://") ? System.Uri.UnescapeDataString(_text.Substring(_text.IndexOf("://", StringComparison.Ordinal) + 3)).TrimStart('/').Insert(0, "/") : _text;
+
+		public override string ToString() => _text;
+	}
+}

@@ -1,0 +1,511 @@
+// Stand-in for Android.Widget's simple views and layouts: text (with its text events), images,
+// buttons, compound buttons, the layout containers, and toasts (recorded for the screen print).
+using System;
+using System.Collections.Generic;
+using Android.App;
+using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Runtime;
+using Android.Text;
+using Android.Util;
+using Android.Views;
+using Android.Views.InputMethods;
+
+namespace Android.Widget
+{
+	public enum Orientation
+	{
+		Horizontal = 0,
+		Vertical = 1
+	}
+
+	[Flags]
+	public enum GravityFlags
+	{
+		NoGravity = 0,
+		CenterHorizontal = 1,
+		Left = 3,
+		Right = 5,
+		CenterVertical = 16,
+		Top = 48,
+		Bottom = 80,
+		Center = 17
+	}
+
+	public interface ICheckable
+	{
+		bool Checked { get; set; }
+		void Toggle();
+	}
+
+	public class FrameLayout : ViewGroup
+	{
+		public FrameLayout(Context context) : base(context)
+		{
+		}
+
+		public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+
+		public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+		{
+		}
+
+		protected FrameLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+	}
+
+	public class LinearLayout : ViewGroup
+	{
+		public LinearLayout(Context context) : base(context)
+		{
+		}
+
+		public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+
+		public LinearLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+		{
+		}
+
+		protected LinearLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
+		public Orientation Orientation { get; set; }
+
+		public void SetGravity(GravityFlags gravity)
+		{
+		}
+
+		public new class LayoutParams : MarginLayoutParams
+		{
+			public LayoutParams(int width, int height) : base(width, height)
+			{
+			}
+
+			public LayoutParams(int width, int height, float weight) : base(width, height)
+			{
+				Weight = weight;
+			}
+
+			public float Weight { get; set; }
+		}
+	}
+
+	public class RelativeLayout : ViewGroup
+	{
+		public RelativeLayout(Context context) : base(context)
+		{
+		}
+
+		public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+
+		public RelativeLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+		{
+		}
+
+		protected RelativeLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+	}
+
+	public class ScrollView : FrameLayout
+	{
+		public ScrollView(Context context) : base(context)
+		{
+		}
+
+		public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+	}
+
+	public class TextView : View
+	{
+		string _text = "";
+
+		public TextView(Context context) : base(context)
+		{
+		}
+
+		public TextView(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+
+		public TextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+		{
+		}
+
+		protected TextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
+		/// <summary>Setting the text raises the text events, as typing does.</summary>
+		public virtual string Text
+		{
+			get => _text;
+			set
+			{
+				var old = _text;
+				_text = value ?? "";
+				if (old != _text)
+				{
+					TextChanged?.Invoke(this, new TextChangedEventArgs(_text));
+					AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs());
+				}
+			}
+		}
+
+		public string Hint { get; set; }
+
+		/// <summary>The error shown on the field; cleared when the text changes on a real phone, here kept until set.</summary>
+		public string Error { get; set; }
+
+		public InputTypes InputType { get; set; } = InputTypes.ClassText;
+
+		public ImeAction ImeOptions { get; set; }
+
+		public void SetText(int resid) => Text = Context.GetString(resid);
+
+		public void SetText(string text, BufferType type) => Text = text;
+
+		public void SetTextColor(Color color)
+		{
+		}
+
+		public void SetTextSize(ComplexUnitType unit, float size)
+		{
+		}
+
+		public event EventHandler<TextChangedEventArgs> TextChanged;
+
+		public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
+
+		public event EventHandler<EditorActionEventArgs> EditorAction;
+
+		/// <summary>The keyboard's action key (Done, Next) on this field.</summary>
+		internal bool PerformEditorAction(ImeAction action)
+		{
+			if (EditorAction == null)
+				return false;
+			var args = new EditorActionEventArgs(true, action);
+			EditorAction(this, args);
+			return args.Handled;
+		}
+
+		public class EditorActionEventArgs : EventArgs
+		{
+			public EditorActionEventArgs(bool handled, ImeAction actionId)
+			{
+				Handled = handled;
+				ActionId = actionId;
+			}
+
+			public bool Handled { get; set; }
+
+			public ImeAction ActionId { get; }
+		}
+
+		public enum BufferType
+		{
+			Normal,
+			Spannable,
+			Editable
+		}
+
+		internal override string Describe() => "\"" + Text + "\"" + (Error != null ? " error=\"" + Error + "\"" : "");
+	}
+
+	public enum ComplexUnitType
+	{
+		Px = 0,
+		Dip = 1,
+		Sp = 2
+	}
+
+	public class TextChangedEventArgs : EventArgs
+	{
+		public TextChangedEventArgs(string text)
+		{
+			Text = text;
+		}
+
+		public IEnumerable<char> Text { get; }
+	}
+
+	public class AfterTextChangedEventArgs : EventArgs
+	{
+	}
+
+	public class EditText : TextView
+	{
+		public EditText(Context context) : base(context)
+		{
+		}
+
+		public EditText(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+
+		public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+		{
+		}
+
+		protected EditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
+		public void SelectAll()
+		{
+		}
+
+		public void SetSelection(int index)
+		{
+		}
+	}
+
+	public class Button : TextView
+	{
+		public Button(Context context) : base(context)
+		{
+		}
+
+		public Button(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+
+		public Button(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+		{
+		}
+
+		protected Button(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+	}
+
+	public class CompoundButton : Button, ICheckable
+	{
+		bool _checked;
+
+		public CompoundButton(Context context) : base(context)
+		{
+		}
+
+		public CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+
+		public virtual bool Checked
+		{
+			get => _checked;
+			set
+			{
+				if (_checked == value)
+					return;
+				_checked = value;
+				RefreshDrawableState();
+				CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+			}
+		}
+
+		public virtual void Toggle() => Checked = !Checked;
+
+		public override bool PerformClick()
+		{
+			Toggle();
+			base.PerformClick();
+			return true;
+		}
+
+		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
+
+		public class CheckedChangeEventArgs : EventArgs
+		{
+			public CheckedChangeEventArgs(bool isChecked)
+			{
+				IsChecked = isChecked;
+			}
+
+			public bool IsChecked { get; }
+		}
+
+		internal override string Describe() => base.Describe() + (Checked ? " checked" : " unchecked");
+	}
+
+	public class Switch : CompoundButton
+	{
+		public Switch(Context context) : base(context)
+		{
+		}
+
+		public Switch(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+	}
+
+	public class CheckBox : CompoundButton
+	{
+		public CheckBox(Context context) : base(context)
+		{
+		}
+
+		public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+	}
+
+	public class ImageView : View
+	{
+		public ImageView(Context context) : base(context)
+		{
+		}
+
+		public ImageView(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+
+		public ImageView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+		{
+		}
+
+		protected ImageView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
+		public Drawable Drawable { get; private set; }
+
+		/// <summary>The image file shown, for an image set by uri.</summary>
+		internal string ImageUri { get; private set; }
+
+		public virtual void SetImageResource(int resId)
+		{
+			Drawable = resId == 0 ? null : Context.Resources.GetDrawable(resId);
+			ImageUri = null;
+		}
+
+		public virtual void SetImageDrawable(Drawable drawable)
+		{
+			Drawable = drawable;
+			ImageUri = null;
+		}
+
+		public void SetImageURI(Android.Net.Uri uri)
+		{
+			Drawable = null;
+			ImageUri = uri?.Path;
+		}
+
+		public void SetImageBitmap(Bitmap bitmap) => Drawable = null;
+
+		public void SetColorFilter(Color color)
+		{
+		}
+
+		public void SetScaleType(ScaleType scaleType)
+		{
+		}
+
+		internal override int[] CreateDrawableState() => OnCreateDrawableState(0);
+
+		/// <summary>ImageView makes this public; the view's own states come from View's.</summary>
+		public new virtual int[] OnCreateDrawableState(int extraSpace) => base.OnCreateDrawableState(extraSpace);
+
+		public enum ScaleType
+		{
+			FitCenter,
+			CenterInside,
+			CenterCrop,
+			FitXy
+		}
+
+		internal override string Describe() => Drawable != null ? "[" + Drawable.Describe() + "]" : ImageUri != null ? "[" + System.IO.Path.GetFileName(ImageUri) + "]" : "[]";
+	}
+
+	/// <summary>An image button; like Android's it has a background drawable of its own.</summary>
+	public class ImageButton : ImageView
+	{
+		public ImageButton(Context context) : base(context)
+		{
+			Background = new ColorDrawable(Color.Transparent);
+		}
+
+		public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+			Background = new ColorDrawable(Color.Transparent);
+		}
+
+		public ImageButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+		{
+			Background = new ColorDrawable(Color.Transparent);
+		}
+
+		protected ImageButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+	}
+
+	public enum ToastLength
+	{
+		Short = 0,
+		Long = 1
+	}
+
+	/// <summary>A toast; the phone shows the toasts made since its last screen print.</summary>
+	public class Toast : Java.Lang.Object
+	{
+		readonly string _text;
+
+		Toast(string text)
+		{
+			_text = text;
+		}
+
+		public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
+
+		public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context.GetString(resId));
+
+		public static Toast MakeText(Context context, Java.Lang.ICharSequence text, ToastLength duration) => new Toast(text?.ToString());
+
+		public void Show() => ActivityThread.RunOnMainThread(() => ActivityThread.Toasts.Add(_text));
+	}
+}
+
+namespace Android.Views.InputMethods
+{
+	public enum ImeAction
+	{
+		Unspecified = 0,
+		None = 1,
+		Go = 2,
+		Search = 3,
+		Send = 4,
+		Next = 5,
+		Done = 6
+	}
+
+	[Flags]
+	public enum HideSoftInputFlags
+	{
+		None = 0,
+		ImplicitOnly = 1
+	}
+
+	public class InputMethodManager : Java.Lang.Object
+	{
+		public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) => true;
+	}
+}
+
+namespace Android.OS
+{
+	public interface IBinder
+	{
+	}
+}
