@@ -77,19 +77,19 @@ namespace A1207Shared
         {
             // Enums are stored as their integer text, so reordering or renumbering LayoutPosition
             // changes the meaning of saved values.
-            get { return (LayoutPosition)Settings.GetStringAsInteger(PREF_APPLET_LAYOUT, (int)LayoutPosition.Top); }
+            get { return (LayoutPosition)Settings.GetStringAsInteger(PREF_APPLET_LAYOUT, (int)LayoutPosition.LeftHand); }
             set { Settings.SetString(PREF_APPLET_LAYOUT, ((int)value).ToString()); }
         }
 
         public static PlotType AscanType
         {
-            get { return (PlotType)Settings.GetStringAsInteger(PREF_ASCAN_TYPE, (int)PlotType.Points); }
+            get { return (PlotType)Settings.GetStringAsInteger(PREF_ASCAN_TYPE, (int)PlotType.Empty); }
             set { Settings.SetString(PREF_ASCAN_TYPE, ((int)value).ToString()); }
         }
 
         public static PlotType BscanType
         {
-            get { return (PlotType)Settings.GetStringAsInteger(PREF_BSCAN_TYPE, (int)PlotType.Points); }
+            get { return (PlotType)Settings.GetStringAsInteger(PREF_BSCAN_TYPE, (int)PlotType.Empty); }
             set { Settings.SetString(PREF_BSCAN_TYPE, ((int)value).ToString()); }
         }
 
@@ -105,13 +105,13 @@ namespace A1207Shared
         {
             // Stored as a native integer, unlike the string-backed PREF_ keys, so reading this key
             // with GetStringAsInteger would not match the writer.
-            get { return (AlgorithmType)Settings.GetInteger(SET_ALGORITHM_TYPE, (int)AlgorithmType.Base); }
+            get { return (AlgorithmType)Settings.GetInteger(SET_ALGORITHM_TYPE, (int)AlgorithmType.ACF); }
             set { Settings.SetInteger(SET_ALGORITHM_TYPE, (int)value); }
         }
 
         public static StrobeMode StrobeMode
         {
-            get { return (StrobeMode)Settings.GetInteger(SET_STROBE_MODE, (int)StrobeMode.Max); }
+            get { return (StrobeMode)Settings.GetInteger(SET_STROBE_MODE, (int)StrobeMode.Single); }
             set { Settings.SetInteger(SET_STROBE_MODE, (int)value); }
         }
 

@@ -5,13 +5,6 @@ using A1207Shared.Utils;
 
 namespace A1207Shared
 {
-    public enum MeasureServiceState
-    {
-        None,
-        Connecting,
-        Connected,
-    }
-
     /// <summary>
     /// Base class for a device connection. Incoming bytes are buffered in a ring queue and cut into
     /// packets by the length field in each header.

@@ -86,11 +86,11 @@ namespace A1207Shared
                 if (Mode == TactMode.Auto)
                 {
                     // Metric 0 means inches; any other value means centimetres.
-                    return Automatic.Metric == 0 ? MeasureUnit.Inch : MeasureUnit.Centimeter;
+                    return Automatic.Metric == 0 ? MeasureUnit.Inch : MeasureUnit.Mm;
                 }
                 else
                 {
-                    return Manual.Metric == 0 ? MeasureUnit.Inch : MeasureUnit.Centimeter;
+                    return Manual.Metric == 0 ? MeasureUnit.Inch : MeasureUnit.Mm;
                 }
             }
         }
@@ -222,7 +222,7 @@ namespace A1207Shared
                 if (sample >= len)
                     break;
 
-                var x = Unit == MeasureUnit.Centimeter
+                var x = Unit == MeasureUnit.Mm
                     ? MathHelper.SampleToMm(sample, velocity)
                     : MathHelper.SampleToInch(sample, velocity);
                 var y = MathHelper.SampleValueToPercent(Math.Abs(vector[i]));

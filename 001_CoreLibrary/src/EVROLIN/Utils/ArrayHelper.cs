@@ -46,7 +46,7 @@ namespace EVROLIN.Utils {
 		/// <param name="array"></param>
 		/// <param name="minIndex"></param>
 		/// <param name="minValue"></param>
-		public static void Min(double[] array, out int minIndex, out double minValue) {
+		public static void Min(this double[] array, ref int minIndex, ref double minValue) {
 			// On an empty array the method returns index 0 with double.MaxValue. A NaN element
 			// never compares lower, so it is never chosen.
 			minIndex = 0;
@@ -86,7 +86,7 @@ namespace EVROLIN.Utils {
 		/// <param name="array"></param>
 		/// <param name="index"></param>
 		/// <param name="value"></param>
-		public static void Max(short[] array, out int index, out int value) {
+		public static void Max(this short[] array, ref int index, ref int value) {
 			// On an empty array the method returns index 0 with short.MinValue. Ties keep the
 			// first index.
 			index = 0;
@@ -106,7 +106,7 @@ namespace EVROLIN.Utils {
 		/// <param name="data"></param>
 		/// <param name="index"></param>
 		/// <param name="value"></param>
-		public static void MaxAbs(short[] data, out int index, out int value) {
+		public static void MaxAbs(this short[] data, out int index, out int value) {
 			// An empty array throws here. The result is an int because Math.Abs of short.MinValue
 			// is 32768, which does not fit in a short.
 			index = 0;

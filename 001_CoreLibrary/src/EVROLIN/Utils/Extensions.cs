@@ -37,6 +37,17 @@ namespace EVROLIN.Utils {
             return j >= 0 ? Arr[j] : Arr[Arr.Length - 1];
 		}
 
+		/// <summary>
+		/// MathHelper's unit conversions, in the extension form the plot views call them in
+		/// </summary>
+		public static double ToMeasureValue(this double value, MeasureUnit mu = MeasureUnit.Mm) {
+			return MathHelper.ToMeasureValue(value, mu);
+		}
+
+		public static double ToMeasureValueRevert(this double value, MeasureUnit mu = MeasureUnit.Mm) {
+			return MathHelper.ToMeasureValueRevert(value, mu);
+		}
+
 
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using A1207Shared.Utils;
 using EVROLIN.Utils;
+using MathHelper = A1207Shared.Utils.MathHelper;
 
 namespace A1207Shared.Algorithms
 {

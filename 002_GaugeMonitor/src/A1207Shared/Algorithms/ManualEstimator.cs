@@ -1,6 +1,7 @@
 using System;
 using A1207Shared.Utils;
 using EVROLIN.Utils;
+using MathHelper = A1207Shared.Utils.MathHelper;
 
 namespace A1207Shared.Algorithms
 {
@@ -68,7 +69,7 @@ namespace A1207Shared.Algorithms
             CalculateMethod method = CalculateMethod.No;
 
             var level = EstimateByLevel(packet, data);
-            if (Params.StrobeMode == StrobeMode.Level1)
+            if (Params.StrobeMode == StrobeMode.Single)
             {
                 if (level.IsOk1)
                 {

@@ -457,7 +457,7 @@ namespace A1207Shared.Controls
 
             // The area or line type is fixed when the view is created; changing AscanType later
             // has no effect until the view is rebuilt.
-            DataSeries = AppSettings.AscanType == PlotType.Area ? 
+            DataSeries = AppSettings.AscanType == EVROLIN.PlotType.Filled ? 
                 new AreaSeries() : 
                 new LineSeries();
             DataSeries.MarkerType = MarkerType.None;
@@ -990,7 +990,7 @@ namespace A1207Shared.Controls
 
             // This runs last and overrides the choice above: the legacy algorithm always has at
             // most gate 1, so it also reselects gate 1.
-            if (AppSettings.Algorithm == GateAlgorithm.Legacy && Strobe2Visible)
+            if (AppSettings.Algorithm == AlgorithmType.ACF && Strobe2Visible)
             {
                 // Going through the setter also stores StrobeMode.Single.
                 Strobe2Visible = false;

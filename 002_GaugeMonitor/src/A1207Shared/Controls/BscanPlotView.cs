@@ -536,7 +536,7 @@ namespace A1207Shared.Controls
 
             // The series type is chosen once, from the setting at creation time. An area series is
             // used through its LineSeries base.
-            DataSeries = AppSettings.BscanType == PlotType.Area ? (LineSeries) new AreaSeries() : new LineSeries();
+            DataSeries = AppSettings.BscanType == EVROLIN.PlotType.Filled ? (LineSeries) new AreaSeries() : new LineSeries();
             
             DataSeries.MarkerType = MarkerType.None;
             DataSeries.Color = seriesColor;

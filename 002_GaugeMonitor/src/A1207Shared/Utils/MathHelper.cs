@@ -6,7 +6,7 @@ namespace A1207Shared.Utils
 {
     public class MathHelper : EVROLIN.Utils.MathHelper
     {
-        public static string FormatThicknessAuto(double value, MeasureUnit unit = MeasureUnit.Centimeter)
+        public static string FormatThicknessAuto(double value, MeasureUnit unit = MeasureUnit.Mm)
         {
             var result = RoundThickness(value);
             if (unit == MeasureUnit.Inch)
