@@ -11,7 +11,7 @@ namespace GaugeMonitor {
 
 		protected override void OnCreate(Android.OS.Bundle bundle) {
 			base.OnCreate(bundle);
-			AppSettings.Init(this, Resource.Array.A_AppSettings);
+			AppSettings.Init(this, Resource.Xml.fragment_settings);
 		}
 
 		protected override void OnResume() {

@@ -21,6 +21,7 @@ using A1207Shared.Utils;
 using CoreLibrary;
 using CoreLibrary.Utils;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
+using FileHelper = GaugeMonitor.Utils.FileHelper;
 
 namespace GaugeMonitor
 {
@@ -64,7 +65,7 @@ namespace GaugeMonitor
 			_toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
 			SetSupportActionBar(_toolbar);
 
-			_viewPager = FindViewById<CustomViewPager>(Resource.Id.viewpager);
+			_viewPager = FindViewById<CustomViewPager>(Resource.Id.pager);
 			SetupViewPager(_viewPager);
 
 			_btReceiver = new BTStateReceiver(this);
@@ -184,7 +185,7 @@ namespace GaugeMonitor
 
 		protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
 		{
-			if (requestCode == (int) BTRequest.Enable)
+			if (requestCode == (int) BluetoothAction.Enable)
 			{
 				if (resultCode == Result.Ok)
 				{

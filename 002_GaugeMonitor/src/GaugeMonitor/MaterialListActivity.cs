@@ -126,7 +126,7 @@ namespace GaugeMonitor
 				textTitle.Text = GetMaterialTitle(material.Title);
 				// Values are stored in metric. In AM units the value is shown converted with 4
 				// decimals, otherwise with 0 decimals.
-				textValue.Text = MathHelper.FormatNumber(unit == MeasureUnit.AM ? MathHelper.VelocityMetricToAmerican(material.Value) : material.Value, unit == MeasureUnit.AM ? 4 : 0);
+				textValue.Text = MathHelper.FormatNumber(unit == MeasureUnit.Inch ? MathHelper.VelocityMetricToAmerican(material.Value) : material.Value, unit == MeasureUnit.Inch ? 4 : 0);
 			}
 
 			var builder = new AlertDialog.Builder(this);
@@ -242,7 +242,7 @@ namespace GaugeMonitor
 		{
 			// AM input is converted to metric first. Math.Round uses banker's rounding, so 5900.5
 			// becomes 5900 and 5901.5 becomes 5902.
-			return (float) Math.Round(AppSettings.Unit == MeasureUnit.AM ? MathHelper.VelocityAmericanToMetric(value) : value);
+			return (float) Math.Round(AppSettings.Unit == MeasureUnit.Inch ? MathHelper.VelocityAmericanToMetric(value) : value);
 		}
 
 		private string GetMaterialTitle(string title)

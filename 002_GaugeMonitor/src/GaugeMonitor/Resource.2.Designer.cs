@@ -14,8 +14,8 @@ namespace GaugeMonitor {
 		public class Xml
 		{
 			
-			// aapt resource value: 0x7f060000
-			public const int preferences = 2131165184;
+			// aapt resource value: 0x7f070000
+			public const int fragment_settings = 2131165184;
 			
 			static Xml()
 			{

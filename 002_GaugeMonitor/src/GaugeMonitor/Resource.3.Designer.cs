@@ -342,6 +342,18 @@ namespace GaugeMonitor {
 					2130772384,
 					2130772385};
 			
+			// aapt resource value: 2
+			public const int EditNumber_decimals = 2;
+			
+			// aapt resource value: 1
+			public const int EditNumber_maxVal = 1;
+			
+			// aapt resource value: 0
+			public const int EditNumber_minVal = 0;
+			
+			// aapt resource value: 3
+			public const int EditNumber_value = 3;
+			
 			public static int[] FloatingActionButton = new int[] {
 					2130772064,
 					2130772280,
@@ -452,6 +464,9 @@ namespace GaugeMonitor {
 			
 			public static int[] MultiStateButton = new int[] {
 					2130772380};
+			
+			// aapt resource value: 0
+			public const int MultiStateButton_maxStates = 0;
 			
 			public static int[] NavigationView = new int[] {
 					16842964,
@@ -622,6 +637,12 @@ namespace GaugeMonitor {
 					2130772379,
 					2130772381};
 			
+			// aapt resource value: 1
+			public const int StateButton_checked = 1;
+			
+			// aapt resource value: 0
+			public const int StateButton_state = 0;
+			
 			public static int[] SwitchCompat = new int[] {
 					16843044,
 					16843045,
@@ -763,6 +784,9 @@ namespace GaugeMonitor {
 			
 			public static int[] ViewPager = new int[] {
 					2130772386};
+			
+			// aapt resource value: 0
+			public const int ViewPager_disable_swipe = 0;
 			
 			public static int[] ViewStubCompat = new int[] {
 					16842960,

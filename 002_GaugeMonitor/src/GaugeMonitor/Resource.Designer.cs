@@ -4,13 +4,332 @@ namespace GaugeMonitor {
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "1.0.0.0")]
 	public partial class Resource {
 		
+		public partial class Array {
+			
+			// aapt resource value: 0x7f0c0000
+			public const int app_language_keys = 2131492864;
+			
+			// aapt resource value: 0x7f0c0001
+			public const int app_language_names = 2131492865;
+			
+			// aapt resource value: 0x7f0c0002
+			public const int pref_app_orientaion_entries = 2131492866;
+			
+			// aapt resource value: 0x7f0c0003
+			public const int pref_app_orientaion_values = 2131492867;
+			
+			// aapt resource value: 0x7f0c0008
+			public const int pref_applet_layout_entries = 2131492872;
+			
+			// aapt resource value: 0x7f0c0009
+			public const int pref_applet_layout_values = 2131492873;
+			
+			// aapt resource value: 0x7f0c000c
+			public const int pref_bscan_speed_entries = 2131492876;
+			
+			// aapt resource value: 0x7f0c000d
+			public const int pref_bscan_speed_values = 2131492877;
+			
+			// aapt resource value: 0x7f0c0004
+			public const int pref_measure_unit_entries = 2131492868;
+			
+			// aapt resource value: 0x7f0c0005
+			public const int pref_measure_unit_values = 2131492869;
+			
+			// aapt resource value: 0x7f0c000a
+			public const int pref_plot_type_entries = 2131492874;
+			
+			// aapt resource value: 0x7f0c000b
+			public const int pref_plot_type_values = 2131492875;
+			
+			// aapt resource value: 0x7f0c0006
+			public const int pref_tact_mode_entries = 2131492870;
+			
+			// aapt resource value: 0x7f0c0007
+			public const int pref_tact_mode_values = 2131492871;
+			
+			static Array() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Array() {
+			}
+		}
+		
+		public partial class Attribute {
+			
+			// aapt resource value: 0x7f01019d
+			public const int @checked = 2130772381;
+			
+			// aapt resource value: 0x7f0101a0
+			public const int decimals = 2130772384;
+			
+			// aapt resource value: 0x7f0101a2
+			public const int disable_swipe = 2130772386;
+			
+			// aapt resource value: 0x7f0101a3
+			public const int fontPath = 2130772387;
+			
+			// aapt resource value: 0x7f01019c
+			public const int maxStates = 2130772380;
+			
+			// aapt resource value: 0x7f01019f
+			public const int maxVal = 2130772383;
+			
+			// aapt resource value: 0x7f01019e
+			public const int minVal = 2130772382;
+			
+			// aapt resource value: 0x7f01019b
+			public const int state = 2130772379;
+			
+			// aapt resource value: 0x7f0101a8
+			public const int state_five = 2130772392;
+			
+			// aapt resource value: 0x7f0101a7
+			public const int state_four = 2130772391;
+			
+			// aapt resource value: 0x7f0101a4
+			public const int state_one = 2130772388;
+			
+			// aapt resource value: 0x7f0101a6
+			public const int state_three = 2130772390;
+			
+			// aapt resource value: 0x7f0101a5
+			public const int state_two = 2130772389;
+			
+			// aapt resource value: 0x7f0101a1
+			public const int value = 2130772385;
+			
+			static Attribute() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Attribute() {
+			}
+		}
+		
+		public partial class Color {
+			
+			// aapt resource value: 0x7f0f0000
+			public const int bscan_cursor = 2131689472;
+			
+			// aapt resource value: 0x7f0f0001
+			public const int item_edit_selection = 2131689473;
+			
+			// aapt resource value: 0x7f0f0002
+			public const int item_selection = 2131689474;
+			
+			// aapt resource value: 0x7f0f0003
+			public const int label = 2131689475;
+			
+			// aapt resource value: 0x7f0f0004
+			public const int light_background = 2131689476;
+			
+			// aapt resource value: 0x7f0f0005
+			public const int midline_green = 2131689477;
+			
+			// aapt resource value: 0x7f0f0006
+			public const int midline_red = 2131689478;
+			
+			// aapt resource value: 0x7f0f0007
+			public const int strobe_line = 2131689479;
+			
+			// aapt resource value: 0x7f0f0008
+			public const int strobe_selected_line = 2131689480;
+			
+			// aapt resource value: 0x7f0f0009
+			public const int wheelColorFilter = 2131689481;
+			
+			static Color() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Color() {
+			}
+		}
+		
+		public partial class Drawable {
+			
+			// aapt resource value: 0x7f020000
+			public const int action_select_all_checked_normal = 2130837504;
+			
+			// aapt resource value: 0x7f020001
+			public const int action_select_all_unchecked_normal = 2130837505;
+			
+			// aapt resource value: 0x7f020002
+			public const int battery_h2 = 2130837506;
+			
+			// aapt resource value: 0x7f020003
+			public const int battery_h3 = 2130837507;
+			
+			// aapt resource value: 0x7f020004
+			public const int battery_h4 = 2130837508;
+			
+			// aapt resource value: 0x7f020005
+			public const int battery_v1 = 2130837509;
+			
+			// aapt resource value: 0x7f020006
+			public const int battery_v2 = 2130837510;
+			
+			// aapt resource value: 0x7f020007
+			public const int battery_v3 = 2130837511;
+			
+			// aapt resource value: 0x7f020008
+			public const int battery_v4 = 2130837512;
+			
+			// aapt resource value: 0x7f020009
+			public const int battery_v5 = 2130837513;
+			
+			// aapt resource value: 0x7f02000a
+			public const int battery_v6 = 2130837514;
+			
+			// aapt resource value: 0x7f02000b
+			public const int bscan_action_move = 2130837515;
+			
+			// aapt resource value: 0x7f02000c
+			public const int bscan_action_resize = 2130837516;
+			
+			// aapt resource value: 0x7f02000d
+			public const int connection_icon = 2130837517;
+			
+			// aapt resource value: 0x7f02000e
+			public const int connection_icon_selected = 2130837518;
+			
+			// aapt resource value: 0x7f02000f
+			public const int contact1 = 2130837519;
+			
+			// aapt resource value: 0x7f020010
+			public const int contact2 = 2130837520;
+			
+			// aapt resource value: 0x7f020011
+			public const int contact3 = 2130837521;
+			
+			// aapt resource value: 0x7f020012
+			public const int contact4 = 2130837522;
+			
+			// aapt resource value: 0x7f020013
+			public const int ic_checked = 2130837523;
+			
+			// aapt resource value: 0x7f020014
+			public const int ic_denim_01 = 2130837524;
+			
+			// aapt resource value: 0x7f020015
+			public const int ic_denim_04 = 2130837525;
+			
+			// aapt resource value: 0x7f020016
+			public const int ic_denim_05 = 2130837526;
+			
+			// aapt resource value: 0x7f020017
+			public const int ic_gold_01 = 2130837527;
+			
+			// aapt resource value: 0x7f020018
+			public const int ic_search = 2130837528;
+			
+			// aapt resource value: 0x7f020019
+			public const int ic_stop_search = 2130837529;
+			
+			// aapt resource value: 0x7f02001a
+			public const int ic_tact_strobe_1 = 2130837530;
+			
+			// aapt resource value: 0x7f02001b
+			public const int ic_tact_strobe_1_min = 2130837531;
+			
+			// aapt resource value: 0x7f02001c
+			public const int ic_tact_strobe_2_min = 2130837532;
+			
+			// aapt resource value: 0x7f02001d
+			public const int ic_unchecked = 2130837533;
+			
+			// aapt resource value: 0x7f02001e
+			public const int inch = 2130837534;
+			
+			// aapt resource value: 0x7f02001f
+			public const int knopka_avto = 2130837535;
+			
+			// aapt resource value: 0x7f020020
+			public const int knopka_mnual = 2130837536;
+			
+			// aapt resource value: 0x7f020021
+			public const int methodacf = 2130837537;
+			
+			// aapt resource value: 0x7f020022
+			public const int methodlevel1 = 2130837538;
+			
+			// aapt resource value: 0x7f020023
+			public const int methodlevel2 = 2130837539;
+			
+			// aapt resource value: 0x7f020024
+			public const int methodno = 2130837540;
+			
+			// aapt resource value: 0x7f020025
+			public const int mm = 2130837541;
+			
+			// aapt resource value: 0x7f020026
+			public const int mode_plot_act_move = 2130837542;
+			
+			// aapt resource value: 0x7f020027
+			public const int mode_plot_act_resize = 2130837543;
+			
+			// aapt resource value: 0x7f020028
+			public const int settings = 2130837544;
+			
+			// aapt resource value: 0x7f020029
+			public const int settings_selected = 2130837545;
+			
+			// aapt resource value: 0x7f02002a
+			public const int theta = 2130837546;
+			
+			// aapt resource value: 0x7f02002b
+			public const int waveA = 2130837547;
+			
+			// aapt resource value: 0x7f02002c
+			public const int waveA_selected = 2130837548;
+			
+			// aapt resource value: 0x7f02002d
+			public const int waveDigit = 2130837549;
+			
+			// aapt resource value: 0x7f02002e
+			public const int waveDigit_selected = 2130837550;
+			
+			// aapt resource value: 0x7f02002f
+			public const int waveSS = 2130837551;
+			
+			// aapt resource value: 0x7f020030
+			public const int waveSS_selected = 2130837552;
+			
+			static Drawable() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Drawable() {
+			}
+		}
+		
 		public partial class Id {
 			
+			public const int ACT_CBS_DELETE = 2131296522;
+			
+			public const int ACT_CBS_EDIT = 2131296514;
+			
+			public const int ACT_CBS_TOGGLE_ALL = 2131296510;
+			
+			public const int ACT_MAIN_ADD_MATERIAL = 2131296512;
+			
+			public const int ACT_MAIN_RESET_MATERIAL = 2131296513;
+			
 			public const int ALT = 2131296306;
+			
+			public const int ActionAddItem = 2131296523;
+			
+			public const int ActionDeleteItem = 2131296524;
+			
+			public const int Applets = 2131296475;
 			
 			public const int CTRL = 2131296307;
 			
 			public const int FUNCTION = 2131296308;
+			
+			public const int ListView = 2131296525;
 			
 			public const int META = 2131296309;
 			
@@ -18,9 +337,17 @@ namespace GaugeMonitor {
 			
 			public const int SYM = 2131296311;
 			
-			public const int action0 = 2131296485;
+			public const int SelectAllMenuItem = 2131296526;
 			
-			public const int actionBtn = 2131296404;
+			public const int TextTitle = 2131296457;
+			
+			public const int TextValue = 2131296458;
+			
+			public const int ToolbarView = 2131296527;
+			
+			public const int acf_strobe_default = 2131296463;
+			
+			public const int action0 = 2131296485;
 			
 			public const int action_bar = 2131296385;
 			
@@ -35,6 +362,8 @@ namespace GaugeMonitor {
 			public const int action_bar_subtitle = 2131296352;
 			
 			public const int action_bar_title = 2131296351;
+			
+			public const int action_btn = 2131296404;
 			
 			public const int action_container = 2131296482;
 			
@@ -64,47 +393,19 @@ namespace GaugeMonitor {
 			
 			public const int alertTitle = 2131296373;
 			
-			public const int algorithmStatusImg = 2131296429;
+			public const int algorithms_button = 2131296410;
 			
 			public const int all = 2131296338;
 			
 			public const int always = 2131296312;
 			
-			public const int applet = 2131296475;
-			
-			public const int appletBtnClean = 2131296435;
-			
-			public const int appletBtnDown = 2131296416;
-			
-			public const int appletBtnEnter = 2131296414;
-			
-			public const int appletBtnLeft = 2131296415;
-			
-			public const int appletBtnLoad = 2131296436;
-			
-			public const int appletBtnMinus = 2131296411;
-			
-			public const int appletBtnPlus = 2131296412;
-			
-			public const int appletBtnRight = 2131296417;
-			
-			public const int appletBtnSave = 2131296434;
-			
-			public const int appletBtnUp = 2131296413;
-			
-			public const int appletModes = 2131296406;
-			
 			public const int asFirstBlock = 2131296422;
-			
-			public const int asSecondBlock = 2131296424;
 			
 			public const int asThirdBlock = 2131296427;
 			
-			public const int ascanPlot = 2131296418;
+			public const int ascan_plot = 2131296418;
 			
 			public const int async = 2131296342;
-			
-			public const int attachmentIcon = 2131296480;
 			
 			public const int auto = 2131296324;
 			
@@ -112,33 +413,45 @@ namespace GaugeMonitor {
 			
 			public const int block = 2131296432;
 			
-			public const int blockCell = 2131296465;
+			public const int block_cell = 2131296465;
 			
-			public const int blockCellLeft = 2131296468;
+			public const int block_gain = 2131296424;
 			
-			public const int blockCellRight = 2131296469;
-			
-			public const int blockGroup = 2131296464;
-			
-			public const int blockGroupLeft = 2131296466;
-			
-			public const int blockGroupRight = 2131296467;
+			public const int block_group = 2131296464;
 			
 			public const int blocking = 2131296343;
 			
 			public const int bottom = 2131296317;
 			
-			public const int bscanPlot = 2131296437;
-			
 			public const int btn = 2131296479;
 			
-			public const int btnFirstStrobe = 2131296459;
+			public const int btn_cell_left = 2131296468;
 			
-			public const int btnSecondStrobe = 2131296461;
+			public const int btn_cell_right = 2131296469;
+			
+			public const int btn_down = 2131296416;
+			
+			public const int btn_enter = 2131296414;
+			
+			public const int btn_group_left = 2131296466;
+			
+			public const int btn_group_right = 2131296467;
+			
+			public const int btn_left = 2131296415;
+			
+			public const int btn_minus = 2131296411;
+			
+			public const int btn_plus = 2131296412;
+			
+			public const int btn_right = 2131296417;
+			
+			public const int btn_start_calibration = 2131296528;
+			
+			public const int btn_unit = 2131296529;
+			
+			public const int btn_up = 2131296413;
 			
 			public const int buttonPanel = 2131296360;
-			
-			public const int calibrationMsg = 2131296476;
 			
 			public const int calligraphy_tag_id = 2131296284;
 			
@@ -154,17 +467,15 @@ namespace GaugeMonitor {
 			
 			public const int chronometer = 2131296494;
 			
+			public const int clean_btn = 2131296435;
+			
 			public const int clip_horizontal = 2131296334;
 			
 			public const int clip_vertical = 2131296335;
 			
-			public const int codeField = 2131296403;
-			
 			public const int collapseActionView = 2131296313;
 			
-			public const int contactStatusImg = 2131296428;
-			
-			public const int container = 2131296431;
+			public const int contact_icon = 2131296428;
 			
 			public const int content = 2131296400;
 			
@@ -172,11 +483,13 @@ namespace GaugeMonitor {
 			
 			public const int coordinator = 2131296446;
 			
-			public const int counterText = 2131296421;
+			public const int counter = 2131296421;
 			
-			public const int cursorText = 2131296443;
+			public const int counter_field = 2131296530;
 			
 			public const int cursorTextLabel = 2131296442;
+			
+			public const int cursor_field = 2131296443;
 			
 			public const int custom = 2131296370;
 			
@@ -196,7 +509,7 @@ namespace GaugeMonitor {
 			
 			public const int design_navigation_view = 2131296452;
 			
-			public const int deviceResultText = 2131296420;
+			public const int device_result = 2131296420;
 			
 			public const int dgFirstLine = 2131296470;
 			
@@ -206,15 +519,17 @@ namespace GaugeMonitor {
 			
 			public const int disableHome = 2131296288;
 			
-			public const int editTitle = 2131296457;
+			public const int displayed_mode = 2131296430;
 			
-			public const int editValue = 2131296458;
+			public const int displayed_units = 2131296423;
+			
+			public const int down_btn = 2131296531;
 			
 			public const int edit_query = 2131296387;
 			
-			public const int enableFirstStrobe = 2131296460;
+			public const int edit_txt = 2131296403;
 			
-			public const int enableSecondStrobe = 2131296462;
+			public const int enableFirstStrobe = 2131296460;
 			
 			public const int end = 2131296304;
 			
@@ -224,11 +539,25 @@ namespace GaugeMonitor {
 			
 			public const int enterAlwaysCollapsed = 2131296320;
 			
+			public const int enter_btn = 2131296532;
+			
 			public const int exitUntilCollapsed = 2131296321;
 			
 			public const int expand_activities_button = 2131296355;
 			
 			public const int expanded_menu = 2131296375;
+			
+			public const int fab_add_device = 2131296478;
+			
+			public const int field_ascan_value = 2131296533;
+			
+			public const int field_method_icon = 2131296534;
+			
+			public const int field_quality = 2131296535;
+			
+			public const int field_velocity_unit = 2131296473;
+			
+			public const int field_velocity_value = 2131296474;
 			
 			public const int fill = 2131296336;
 			
@@ -240,15 +569,17 @@ namespace GaugeMonitor {
 			
 			public const int @fixed = 2131296340;
 			
+			public const int flay_main = 2131296536;
+			
 			public const int forever = 2131296344;
 			
 			public const int four = 2131296347;
 			
-			public const int freezeStatusImg = 2131296419;
+			public const int freeze_label = 2131296419;
 			
 			public const int gainText = 2131296426;
 			
-			public const int gainValue = 2131296425;
+			public const int gain_field = 2131296537;
 			
 			public const int ghost_view = 2131296266;
 			
@@ -268,15 +599,35 @@ namespace GaugeMonitor {
 			
 			public const int image = 2131296356;
 			
+			public const int image_att = 2131296480;
+			
 			public const int info = 2131296495;
+			
+			public const int inftype_icon = 2131296538;
 			
 			public const int italic = 2131296345;
 			
+			public const int item_ascan = 2131296518;
+			
+			public const int item_battery = 2131296515;
+			
+			public const int item_bscan = 2131296519;
+			
+			public const int item_connectivity = 2131296521;
+			
+			public const int item_digit = 2131296517;
+			
+			public const int item_settings = 2131296520;
+			
 			public const int item_touch_helper_previous_elevation = 2131296256;
+			
+			public const int iv_measure_attachment = 2131296539;
 			
 			public const int largeLabel = 2131296445;
 			
 			public const int left = 2131296329;
+			
+			public const int left_btn = 2131296540;
 			
 			public const int line1 = 2131296279;
 			
@@ -288,49 +639,49 @@ namespace GaugeMonitor {
 			
 			public const int list_item = 2131296358;
 			
-			public const int masked = 2131296509;
+			public const int ll_custom_list_item_container = 2131296431;
 			
-			public const int maxText = 2131296441;
+			public const int load_btn = 2131296436;
+			
+			public const int marker = 2131296541;
+			
+			public const int masked = 2131296509;
 			
 			public const int maxTextLabel = 2131296440;
 			
+			public const int max_field = 2131296441;
+			
 			public const int media_actions = 2131296488;
-			
-			public const int menu_add = 2131296512;
-			
-			public const int menu_ascan = 2131296518;
-			
-			public const int menu_battery = 2131296515;
-			
-			public const int menu_bscan = 2131296519;
-			
-			public const int menu_check = 2131296510;
-			
-			public const int menu_connectivity = 2131296521;
 			
 			public const int menu_delete = 2131296511;
 			
-			public const int menu_digit = 2131296517;
-			
-			public const int menu_edit = 2131296514;
-			
-			public const int menu_reset = 2131296513;
-			
-			public const int menu_settings = 2131296520;
-			
 			public const int message = 2131296507;
+			
+			public const int method_icon = 2131296429;
 			
 			public const int middle = 2131296305;
 			
-			public const int minText = 2131296439;
-			
 			public const int minTextLabel = 2131296438;
+			
+			public const int min_field = 2131296439;
 			
 			public const int mini = 2131296339;
 			
-			public const int modeImg = 2131296430;
+			public const int minus_btn = 2131296542;
 			
-			public const int muImageView = 2131296423;
+			public const int mlvl_strobe_1 = 2131296459;
+			
+			public const int mlvl_strobe_2 = 2131296461;
+			
+			public const int mlvl_strobe_2_enable = 2131296462;
+			
+			public const int mode_cursor_btn = 2131296433;
+			
+			public const int mode_free_btn = 2131296543;
+			
+			public const int mode_group = 2131296406;
+			
+			public const int mode_plot_btn = 2131296544;
 			
 			public const int multiply = 2131296295;
 			
@@ -350,6 +701,8 @@ namespace GaugeMonitor {
 			
 			public const int one = 2131296348;
 			
+			public const int pager = 2131296405;
+			
 			public const int parallax = 2131296332;
 			
 			public const int parentPanel = 2131296362;
@@ -358,19 +711,31 @@ namespace GaugeMonitor {
 			
 			public const int pin = 2131296333;
 			
+			public const int plot = 2131296437;
+			
+			public const int plus_btn = 2131296545;
+			
 			public const int progress_circular = 2131296262;
 			
 			public const int progress_horizontal = 2131296263;
 			
 			public const int radio = 2131296378;
 			
-			public const int resetBtn = 2131296463;
+			public const int radio_hide = 2131296407;
+			
+			public const int radio_plot = 2131296409;
+			
+			public const int radio_strobes = 2131296408;
 			
 			public const int right = 2131296330;
+			
+			public const int right_btn = 2131296546;
 			
 			public const int right_icon = 2131296496;
 			
 			public const int right_side = 2131296492;
+			
+			public const int save_btn = 2131296434;
 			
 			public const int save_image_matrix = 2131296268;
 			
@@ -389,8 +754,6 @@ namespace GaugeMonitor {
 			public const int scrollView = 2131296365;
 			
 			public const int scrollable = 2131296341;
-			
-			public const int searchBtn = 2131296478;
 			
 			public const int search_badge = 2131296389;
 			
@@ -436,8 +799,6 @@ namespace GaugeMonitor {
 			
 			public const int snap = 2131296323;
 			
-			public const int soundVelocityText = 2131296474;
-			
 			public const int spacer = 2131296361;
 			
 			public const int spinner = 2131296502;
@@ -452,25 +813,13 @@ namespace GaugeMonitor {
 			
 			public const int start = 2131296331;
 			
-			public const int stateBtnAlg = 2131296410;
-			
-			public const int stateBtnCursor = 2131296433;
-			
-			public const int stateBtnNone = 2131296407;
-			
-			public const int stateBtnStrobe = 2131296408;
-			
-			public const int stateBtnZoom = 2131296409;
-			
-			public const int status = 2131296481;
-			
 			public const int status_bar_latest_event_content = 2131296487;
 			
 			public const int submenuarrow = 2131296379;
 			
 			public const int submit_area = 2131296396;
 			
-			public const int swipeRefreshLayout = 2131296477;
+			public const int swiperefresh = 2131296477;
 			
 			public const int switchWidget = 2131296505;
 			
@@ -494,8 +843,6 @@ namespace GaugeMonitor {
 			
 			public const int time = 2131296493;
 			
-			public const int title = 2131296283;
-			
 			public const int titleDividerNoCustom = 2131296374;
 			
 			public const int title_template = 2131296372;
@@ -518,19 +865,31 @@ namespace GaugeMonitor {
 			
 			public const int transition_transform = 2131296275;
 			
+			public const int tv_custom_list_item = 2131296547;
+			
+			public const int tv_msg_hard_mode = 2131296476;
+			
+			public const int tw_status = 2131296481;
+			
+			public const int tw_sub_title = 2131296548;
+			
+			public const int tw_title = 2131296283;
+			
 			public const int two = 2131296350;
+			
+			public const int txt_measure_unit = 2131296549;
 			
 			public const int uniform = 2131296301;
 			
+			public const int units_gain = 2131296425;
+			
 			public const int up = 2131296265;
+			
+			public const int up_btn = 2131296550;
 			
 			public const int useLogo = 2131296294;
 			
-			public const int velocityLabel = 2131296473;
-			
 			public const int view_offset_helper = 2131296278;
-			
-			public const int viewpager = 2131296405;
 			
 			public const int visible = 2131296508;
 			
@@ -587,6 +946,24 @@ namespace GaugeMonitor {
 		}
 		
 		public partial class Layout {
+			
+			// aapt resource value: 0x7f04001c
+			public const int ActivityCalibration = 2130968604;
+			
+			// aapt resource value: 0x7f04001e
+			public const int ActivityCodeScreen = 2130968606;
+			
+			// aapt resource value: 0x7f04001b
+			public const int BscanList = 2130968603;
+			
+			// aapt resource value: 0x7f040043
+			public const int MaterialDialog = 2130968643;
+			
+			// aapt resource value: 0x7f040021
+			public const int MaterialList = 2130968609;
+			
+			// aapt resource value: 0x7f040022
+			public const int ProbeList = 2130968610;
 			
 			// aapt resource value: 0x7f040000
 			public const int abc_action_bar_title_item = 2130968576;
@@ -669,17 +1046,8 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f04001a
 			public const int abc_select_dialog_material = 2130968602;
 			
-			// aapt resource value: 0x7f04001b
-			public const int activity_bscan_list = 2130968603;
-			
-			// aapt resource value: 0x7f04001c
-			public const int activity_calibration = 2130968604;
-			
 			// aapt resource value: 0x7f04001d
 			public const int activity_cell_list = 2130968605;
-			
-			// aapt resource value: 0x7f04001e
-			public const int activity_code = 2130968606;
 			
 			// aapt resource value: 0x7f04001f
 			public const int activity_group_list = 2130968607;
@@ -687,11 +1055,29 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f040020
 			public const int activity_main = 2130968608;
 			
-			// aapt resource value: 0x7f040021
-			public const int activity_material_list = 2130968609;
+			// aapt resource value: 0x7f040054
+			public const int ade_act_item = 2130968660;
 			
-			// aapt resource value: 0x7f040022
-			public const int activity_probe_list = 2130968610;
+			// aapt resource value: 0x7f04004d
+			public const int ade_algo_item = 2130968653;
+			
+			// aapt resource value: 0x7f04004e
+			public const int ade_bsc_item = 2130968654;
+			
+			// aapt resource value: 0x7f040050
+			public const int ade_dev_item = 2130968656;
+			
+			// aapt resource value: 0x7f040052
+			public const int ade_mat_item = 2130968658;
+			
+			// aapt resource value: 0x7f040051
+			public const int ade_msg_item = 2130968657;
+			
+			// aapt resource value: 0x7f04004f
+			public const int ade_msr_item = 2130968655;
+			
+			// aapt resource value: 0x7f040053
+			public const int ade_prb_item = 2130968659;
 			
 			// aapt resource value: 0x7f040023
 			public const int ascan_applet = 2130968611;
@@ -702,17 +1088,8 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f040025
 			public const int ascan_text = 2130968613;
 			
-			// aapt resource value: 0x7f040026
-			public const int block_cell = 2130968614;
-			
-			// aapt resource value: 0x7f040027
-			public const int block_cell_item = 2130968615;
-			
-			// aapt resource value: 0x7f040028
-			public const int block_group = 2130968616;
-			
-			// aapt resource value: 0x7f040029
-			public const int block_group_item = 2130968617;
+			// aapt resource value: 0x7f040048
+			public const int ascan_view = 2130968648;
 			
 			// aapt resource value: 0x7f04002a
 			public const int bscan_applet = 2130968618;
@@ -771,6 +1148,9 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f04003c
 			public const int design_text_input_password_icon = 2130968636;
 			
+			// aapt resource value: 0x7f040045
+			public const int dialog_acf_strobe = 2130968645;
+			
 			// aapt resource value: 0x7f04003d
 			public const int dialog_ascan_number = 2130968637;
 			
@@ -789,23 +1169,14 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f040042
 			public const int dialog_integer = 2130968642;
 			
-			// aapt resource value: 0x7f040043
-			public const int dialog_material = 2130968643;
-			
 			// aapt resource value: 0x7f040044
-			public const int dialog_strobe = 2130968644;
-			
-			// aapt resource value: 0x7f040045
-			public const int dialog_strobe_acf = 2130968645;
+			public const int dialog_mlvl_strobe = 2130968644;
 			
 			// aapt resource value: 0x7f040046
 			public const int digit_applet = 2130968646;
 			
 			// aapt resource value: 0x7f040047
 			public const int digit_text = 2130968647;
-			
-			// aapt resource value: 0x7f040048
-			public const int fragment_ascan = 2130968648;
 			
 			// aapt resource value: 0x7f040049
 			public const int fragment_bscan = 2130968649;
@@ -818,30 +1189,6 @@ namespace GaugeMonitor {
 			
 			// aapt resource value: 0x7f04004c
 			public const int fragment_digit = 2130968652;
-			
-			// aapt resource value: 0x7f04004d
-			public const int listitem_algorithm = 2130968653;
-			
-			// aapt resource value: 0x7f04004e
-			public const int listitem_bscan = 2130968654;
-			
-			// aapt resource value: 0x7f04004f
-			public const int listitem_cell = 2130968655;
-			
-			// aapt resource value: 0x7f040050
-			public const int listitem_device = 2130968656;
-			
-			// aapt resource value: 0x7f040051
-			public const int listitem_group = 2130968657;
-			
-			// aapt resource value: 0x7f040052
-			public const int listitem_material = 2130968658;
-			
-			// aapt resource value: 0x7f040053
-			public const int listitem_probe = 2130968659;
-			
-			// aapt resource value: 0x7f040054
-			public const int listitem_single_image = 2130968660;
 			
 			// aapt resource value: 0x7f040055
 			public const int notification_action = 2130968661;
@@ -957,6 +1304,18 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f04007a
 			public const int tooltip = 2130968698;
 			
+			// aapt resource value: 0x7f040026
+			public const int view_custom_cell_block = 2130968614;
+			
+			// aapt resource value: 0x7f040027
+			public const int view_custom_cell_list_item = 2130968615;
+			
+			// aapt resource value: 0x7f040028
+			public const int view_custom_group_block = 2130968616;
+			
+			// aapt resource value: 0x7f040029
+			public const int view_custom_list_item = 2130968617;
+			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -967,29 +1326,29 @@ namespace GaugeMonitor {
 		
 		public partial class Menu {
 			
-			// aapt resource value: 0x7f100000
-			public const int toolbar_bscan_menu_cab = 2131755008;
-			
-			// aapt resource value: 0x7f100001
-			public const int toolbar_cell_menu_cab = 2131755009;
-			
-			// aapt resource value: 0x7f100002
-			public const int toolbar_device_menu_cab = 2131755010;
-			
-			// aapt resource value: 0x7f100003
-			public const int toolbar_group_menu = 2131755011;
-			
-			// aapt resource value: 0x7f100004
-			public const int toolbar_group_menu_cab = 2131755012;
-			
 			// aapt resource value: 0x7f100005
-			public const int toolbar_material_menu = 2131755013;
+			public const int MainMaterial = 2131755013;
+			
+			// aapt resource value: 0x7f100000
+			public const int MultiSelectDelete = 2131755008;
 			
 			// aapt resource value: 0x7f100006
-			public const int toolbar_material_menu_cab = 2131755014;
+			public const int MultiSelectEditDelete = 2131755014;
+			
+			// aapt resource value: 0x7f100001
+			public const int cell_list_remove_actions = 2131755009;
+			
+			// aapt resource value: 0x7f100002
+			public const int context_connectivity = 2131755010;
+			
+			// aapt resource value: 0x7f100003
+			public const int group_list_actions = 2131755011;
+			
+			// aapt resource value: 0x7f100004
+			public const int group_list_remove_actions = 2131755012;
 			
 			// aapt resource value: 0x7f100007
-			public const int toolbar_menu = 2131755015;
+			public const int main = 2131755015;
 			
 			static Menu() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -1015,13 +1374,13 @@ namespace GaugeMonitor {
 		public partial class String {
 			
 			// aapt resource value: 0x7f0b0069
-			public const int ActionMode_ConfirmDelete = 2131427433;
-			
-			// aapt resource value: 0x7f0b006a
-			public const int ActionMode_ConfirmReset = 2131427434;
+			public const int ActionMode_DeleteMessage = 2131427433;
 			
 			// aapt resource value: 0x7f0b0068
-			public const int ActionMode_SelectedText = 2131427432;
+			public const int ActionMode_Title = 2131427432;
+			
+			// aapt resource value: 0x7f0b0057
+			public const int AmericanThickness = 2131427415;
 			
 			// aapt resource value: 0x7f0b0042
 			public const int App_BscanName = 2131427394;
@@ -1050,21 +1409,6 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f0b003b
 			public const int App_Subtitle = 2131427387;
 			
-			// aapt resource value: 0x7f0b005c
-			public const int Block_Cell_Label = 2131427420;
-			
-			// aapt resource value: 0x7f0b005d
-			public const int Block_Cell_LabelEmpty = 2131427421;
-			
-			// aapt resource value: 0x7f0b005a
-			public const int Block_Group_Label = 2131427418;
-			
-			// aapt resource value: 0x7f0b005b
-			public const int Block_Group_LabelEmpty = 2131427419;
-			
-			// aapt resource value: 0x7f0b0095
-			public const int Bluetooth_DeviceConnected = 2131427477;
-			
 			// aapt resource value: 0x7f0b0060
 			public const int Bscan_Cursor_Label = 2131427424;
 			
@@ -1076,12 +1420,6 @@ namespace GaugeMonitor {
 			
 			// aapt resource value: 0x7f0b004d
 			public const int Button_Enter = 2131427405;
-			
-			// aapt resource value: 0x7f0b004e
-			public const int Button_Start = 2131427406;
-			
-			// aapt resource value: 0x7f0b004f
-			public const int Button_Stop = 2131427407;
 			
 			// aapt resource value: 0x7f0b0050
 			public const int Button_StrobeReset = 2131427408;
@@ -1104,53 +1442,32 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f0b0074
 			public const int Common_Value = 2131427444;
 			
-			// aapt resource value: 0x7f0b0071
-			public const int Dialog_Action_Title = 2131427441;
+			// aapt resource value: 0x7f0b0095
+			public const int ConnectedTo = 2131427477;
 			
-			// aapt resource value: 0x7f0b006f
-			public const int Dialog_Algorithm_Title = 2131427439;
+			// aapt resource value: 0x7f0b009a
+			public const int ConnectionLost = 2131427482;
 			
-			// aapt resource value: 0x7f0b0072
-			public const int Dialog_Bscan_Attention = 2131427442;
+			// aapt resource value: 0x7f0b0065
+			public const int DialogCancel = 2131427429;
 			
-			// aapt resource value: 0x7f0b006b
-			public const int Dialog_Cell_ConfirmAdd = 2131427435;
+			// aapt resource value: 0x7f0b0067
+			public const int DialogNo = 2131427431;
 			
-			// aapt resource value: 0x7f0b006d
-			public const int Dialog_Cell_ConfirmEdit = 2131427437;
+			// aapt resource value: 0x7f0b0064
+			public const int DialogOK = 2131427428;
 			
-			// aapt resource value: 0x7f0b006c
-			public const int Dialog_Cell_MessageAdd = 2131427436;
+			// aapt resource value: 0x7f0b00a7
+			public const int DialogTitleMaterial = 2131427495;
 			
-			// aapt resource value: 0x7f0b006e
-			public const int Dialog_Cell_MessageEdit = 2131427438;
-			
-			// aapt resource value: 0x7f0b0070
-			public const int Dialog_Strobe_Title = 2131427440;
+			// aapt resource value: 0x7f0b0066
+			public const int DialogYes = 2131427430;
 			
 			// aapt resource value: 0x7f0b009b
 			public const int Error_Blocks_NoGroupFound = 2131427483;
 			
-			// aapt resource value: 0x7f0b0099
-			public const int Error_Bluetooth_DevicesConnectionFailed = 2131427481;
-			
-			// aapt resource value: 0x7f0b009a
-			public const int Error_Bluetooth_DevicesConnectionLost = 2131427482;
-			
 			// aapt resource value: 0x7f0b002b
 			public const int Error_Bluetooth_NotAvailable = 2131427371;
-			
-			// aapt resource value: 0x7f0b0096
-			public const int Error_Bluetooth_NotEnabled = 2131427478;
-			
-			// aapt resource value: 0x7f0b0097
-			public const int Error_Bluetooth_NotPaired = 2131427479;
-			
-			// aapt resource value: 0x7f0b0098
-			public const int Error_Bluetooth_WasDisabledRecconect = 2131427480;
-			
-			// aapt resource value: 0x7f0b00a1
-			public const int Error_Calibration = 2131427489;
 			
 			// aapt resource value: 0x7f0b00a0
 			public const int Error_Calibration_Delay = 2131427488;
@@ -1158,29 +1475,11 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f0b009f
 			public const int Error_Calibration_Noise = 2131427487;
 			
-			// aapt resource value: 0x7f0b009e
-			public const int Error_Connection_NotFound = 2131427486;
-			
-			// aapt resource value: 0x7f0b00a2
-			public const int Error_DebugEnabled = 2131427490;
-			
-			// aapt resource value: 0x7f0b00a5
-			public const int Error_File_Loading = 2131427493;
-			
 			// aapt resource value: 0x7f0b00a3
 			public const int Error_File_NotSupported = 2131427491;
 			
 			// aapt resource value: 0x7f0b00a4
 			public const int Error_File_Parsing = 2131427492;
-			
-			// aapt resource value: 0x7f0b009d
-			public const int Error_Input_NotCorrect = 2131427485;
-			
-			// aapt resource value: 0x7f0b009c
-			public const int Error_Input_Required = 2131427484;
-			
-			// aapt resource value: 0x7f0b00a6
-			public const int Error_Permission = 2131427494;
 			
 			// aapt resource value: 0x7f0b0052
 			public const int Frequency_Label = 2131427410;
@@ -1188,14 +1487,17 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f0b0051
 			public const int Gain_Label = 2131427409;
 			
-			// aapt resource value: 0x7f0b0061
-			public const int Loading_Message = 2131427425;
+			// aapt resource value: 0x7f0b009d
+			public const int IncorrectCode = 2131427485;
 			
 			// aapt resource value: 0x7f0b0062
 			public const int Loading_Message2 = 2131427426;
 			
 			// aapt resource value: 0x7f0b0063
 			public const int Loading_Message3 = 2131427427;
+			
+			// aapt resource value: 0x7f0b00a8
+			public const int MHz = 2131427496;
 			
 			// aapt resource value: 0x7f0b0031
 			public const int Material_Aluminum = 2131427377;
@@ -1233,35 +1535,17 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f0b0039
 			public const int Material_Titan = 2131427385;
 			
-			// aapt resource value: 0x7f0b0057
-			public const int Measure_Length_AmericanLabel = 2131427415;
-			
-			// aapt resource value: 0x7f0b0056
-			public const int Measure_Length_MetricLabel = 2131427414;
-			
 			// aapt resource value: 0x7f0b0059
 			public const int Measure_Resolution_AmericanLabel = 2131427417;
 			
 			// aapt resource value: 0x7f0b0058
 			public const int Measure_Resolution_MetricLabel = 2131427416;
 			
-			// aapt resource value: 0x7f0b0055
-			public const int Measure_Velocity_AmericanLabel = 2131427413;
+			// aapt resource value: 0x7f0b0056
+			public const int MetricThickness = 2131427414;
 			
-			// aapt resource value: 0x7f0b0054
-			public const int Measure_Velocity_MetricLabel = 2131427412;
-			
-			// aapt resource value: 0x7f0b0065
-			public const int Option_Cancel = 2131427429;
-			
-			// aapt resource value: 0x7f0b0067
-			public const int Option_No = 2131427431;
-			
-			// aapt resource value: 0x7f0b0064
-			public const int Option_OK = 2131427428;
-			
-			// aapt resource value: 0x7f0b0066
-			public const int Option_Yes = 2131427430;
+			// aapt resource value: 0x7f0b00a9
+			public const int No = 2131427497;
 			
 			// aapt resource value: 0x7f0b002c
 			public const int Permission_Location_RequestReason = 2131427372;
@@ -1353,8 +1637,23 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f0b008d
 			public const int Pref_Version_Title = 2131427469;
 			
-			// aapt resource value: 0x7f0b0053
-			public const int SoundVelocity_Label = 2131427411;
+			// aapt resource value: 0x7f0b00a5
+			public const int RP_BscanLoadError = 2131427493;
+			
+			// aapt resource value: 0x7f0b00aa
+			public const int RP_DeleteItemsAlert = 2131427498;
+			
+			// aapt resource value: 0x7f0b0061
+			public const int RP_ListLoading = 2131427425;
+			
+			// aapt resource value: 0x7f0b00ab
+			public const int RP_MultiSelection = 2131427499;
+			
+			// aapt resource value: 0x7f0b009c
+			public const int RP_RequiredError = 2131427484;
+			
+			// aapt resource value: 0x7f0b006a
+			public const int RP_ResetMaterialsAlert = 2131427434;
 			
 			// aapt resource value: 0x7f0b0043
 			public const int Toolbar_Button_Add = 2131427395;
@@ -1385,6 +1684,9 @@ namespace GaugeMonitor {
 			
 			// aapt resource value: 0x7f0b004b
 			public const int Toolbar_Tab_Settings = 2131427403;
+			
+			// aapt resource value: 0x7f0b00ac
+			public const int Yes = 2131427500;
 			
 			// aapt resource value: 0x7f0b0002
 			public const int abc_action_bar_home_description = 2131427330;
@@ -1485,8 +1787,119 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f0b0024
 			public const int bottom_sheet_behavior = 2131427364;
 			
+			// aapt resource value: 0x7f0b00ad
+			public const int cancel = 2131427501;
+			
 			// aapt resource value: 0x7f0b0025
 			public const int character_counter_pattern = 2131427365;
+			
+			// aapt resource value: 0x7f0b009e
+			public const int connect_error_value_measurement = 2131427486;
+			
+			// aapt resource value: 0x7f0b00ae
+			public const int connecting = 2131427502;
+			
+			// aapt resource value: 0x7f0b006b
+			public const int dialog_save_cell = 2131427435;
+			
+			// aapt resource value: 0x7f0b006d
+			public const int dialog_save_cell_confirm = 2131427437;
+			
+			// aapt resource value: 0x7f0b006e
+			public const int dialog_save_cell_confirm_text = 2131427438;
+			
+			// aapt resource value: 0x7f0b006c
+			public const int dialog_save_cell_text = 2131427436;
+			
+			// aapt resource value: 0x7f0b004e
+			public const int enter_start = 2131427406;
+			
+			// aapt resource value: 0x7f0b004f
+			public const int enter_stop = 2131427407;
+			
+			// aapt resource value: 0x7f0b0096
+			public const int err_bluetooth_enable = 2131427478;
+			
+			// aapt resource value: 0x7f0b00a2
+			public const int err_debug = 2131427490;
+			
+			// aapt resource value: 0x7f0b0097
+			public const int err_pairing = 2131427479;
+			
+			// aapt resource value: 0x7f0b00a6
+			public const int err_permissions = 2131427494;
+			
+			// aapt resource value: 0x7f0b00af
+			public const int format_selected = 2131427503;
+			
+			// aapt resource value: 0x7f0b0053
+			public const int format_velocity = 2131427411;
+			
+			// aapt resource value: 0x7f0b0055
+			public const int i_velocity = 2131427413;
+			
+			// aapt resource value: 0x7f0b00b0
+			public const int info_no_any_cells = 2131427504;
+			
+			// aapt resource value: 0x7f0b00b1
+			public const int label_fts = 2131427505;
+			
+			// aapt resource value: 0x7f0b00b2
+			public const int label_mps = 2131427506;
+			
+			// aapt resource value: 0x7f0b0098
+			public const int lbl_reset_bluetooth_state = 2131427480;
+			
+			// aapt resource value: 0x7f0b005d
+			public const int list_cell_default = 2131427421;
+			
+			// aapt resource value: 0x7f0b005c
+			public const int list_cell_format = 2131427420;
+			
+			// aapt resource value: 0x7f0b005b
+			public const int list_group_default = 2131427419;
+			
+			// aapt resource value: 0x7f0b005a
+			public const int list_group_group_format = 2131427418;
+			
+			// aapt resource value: 0x7f0b0072
+			public const int message_info_first_block = 2131427442;
+			
+			// aapt resource value: 0x7f0b00b3
+			public const int mhz = 2131427507;
+			
+			// aapt resource value: 0x7f0b0054
+			public const int ms_velocity = 2131427412;
+			
+			// aapt resource value: 0x7f0b00b4
+			public const int msg_btn_cancel = 2131427508;
+			
+			// aapt resource value: 0x7f0b00b5
+			public const int msg_btn_ok = 2131427509;
+			
+			// aapt resource value: 0x7f0b00b6
+			public const int msg_calibrating = 2131427510;
+			
+			// aapt resource value: 0x7f0b00b7
+			public const int msg_calibration_confirm_error = 2131427511;
+			
+			// aapt resource value: 0x7f0b00a1
+			public const int msg_calibration_failed = 2131427489;
+			
+			// aapt resource value: 0x7f0b00b8
+			public const int msg_calibration_request_error = 2131427512;
+			
+			// aapt resource value: 0x7f0b00b9
+			public const int msg_confirm_calibration = 2131427513;
+			
+			// aapt resource value: 0x7f0b00ba
+			public const int msg_ready_to_calibrate = 2131427514;
+			
+			// aapt resource value: 0x7f0b00bb
+			public const int msg_saving = 2131427515;
+			
+			// aapt resource value: 0x7f0b00bc
+			public const int no = 2131427516;
 			
 			// aapt resource value: 0x7f0b0026
 			public const int password_toggle_content_description = 2131427366;
@@ -1503,17 +1916,35 @@ namespace GaugeMonitor {
 			// aapt resource value: 0x7f0b002a
 			public const int path_password_strike_through = 2131427370;
 			
+			// aapt resource value: 0x7f0b00bd
+			public const int saving = 2131427517;
+			
 			// aapt resource value: 0x7f0b0015
 			public const int search_menu_title = 2131427349;
 			
 			// aapt resource value: 0x7f0b0016
 			public const int status_bar_notification_info_overflow = 2131427350;
 			
+			// aapt resource value: 0x7f0b0070
+			public const int strobe_select = 2131427440;
+			
+			// aapt resource value: 0x7f0b0099
+			public const int text_connect_failed = 2131427481;
+			
+			// aapt resource value: 0x7f0b006f
+			public const int title_algorithm = 2131427439;
+			
+			// aapt resource value: 0x7f0b0071
+			public const int title_select_action = 2131427441;
+			
 			// aapt resource value: 0x7f0b0000
 			public const int v7_preference_off = 2131427328;
 			
 			// aapt resource value: 0x7f0b0001
 			public const int v7_preference_on = 2131427329;
+			
+			// aapt resource value: 0x7f0b00be
+			public const int yes = 2131427518;
 			
 			static String() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

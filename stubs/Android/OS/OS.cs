@@ -186,6 +186,8 @@ namespace Android.OS
 		readonly List<object> _values = new List<object>();
 		int _position;
 
+		public void WriteByte(sbyte value) => _values.Add(value);
+		public sbyte ReadByte() => (sbyte)_values[_position++];
 		public void WriteInt(int value) => _values.Add(value);
 		public int ReadInt() => (int)_values[_position++];
 		public void WriteDouble(double value) => _values.Add(value);

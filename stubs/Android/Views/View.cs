@@ -165,6 +165,9 @@ namespace Android.Views
 			return true;
 		}
 
+		/// <summary>Calls the click listener directly, as a click without its sound.</summary>
+		public bool CallOnClick() => PerformClick();
+
 		public virtual bool PerformLongClick()
 		{
 			if (LongClick == null)

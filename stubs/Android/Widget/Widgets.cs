@@ -114,6 +114,10 @@ namespace Android.Widget
 		protected RelativeLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
 		}
+
+		public void SetGravity(GravityFlags gravity)
+		{
+		}
 	}
 
 	public class ScrollView : FrameLayout
@@ -151,16 +155,32 @@ namespace Android.Widget
 		public virtual string Text
 		{
 			get => _text;
-			set
-			{
-				var old = _text;
-				_text = value ?? "";
-				if (old != _text)
-				{
-					TextChanged?.Invoke(this, new TextChangedEventArgs(_text));
-					AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs());
-				}
-			}
+			set => SetText(value, false);
+		}
+
+		int _selection;
+
+		/// <summary>The cursor: after typing it stands at the end of the text.</summary>
+		public int SelectionStart => Math.Min(_selection, _text.Length);
+
+		public int SelectionEnd => SelectionStart;
+
+		public void SetSelection(int index) => _selection = index;
+
+		/// <summary>What the user types into the field: the whole text, with the cursor after it.</summary>
+		internal void Type(string text) => SetText(text, true);
+
+		void SetText(string value, bool typed)
+		{
+			var old = _text;
+			value = value ?? "";
+			if (old == value)
+				return;
+			BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(old));
+			_text = value;
+			_selection = typed ? value.Length : Math.Min(_selection, value.Length);
+			TextChanged?.Invoke(this, new TextChangedEventArgs(_text));
+			AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(new Editable(_text)));
 		}
 
 		public string Hint { get; set; }
@@ -183,6 +203,8 @@ namespace Android.Widget
 		public void SetTextSize(ComplexUnitType unit, float size)
 		{
 		}
+
+		public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
 
 		public event EventHandler<TextChangedEventArgs> TextChanged;
 
@@ -230,20 +252,6 @@ namespace Android.Widget
 		Sp = 2
 	}
 
-	public class TextChangedEventArgs : EventArgs
-	{
-		public TextChangedEventArgs(string text)
-		{
-			Text = text;
-		}
-
-		public IEnumerable<char> Text { get; }
-	}
-
-	public class AfterTextChangedEventArgs : EventArgs
-	{
-	}
-
 	public class EditText : TextView
 	{
 		public EditText(Context context) : base(context)
@@ -263,10 +271,6 @@ namespace Android.Widget
 		}
 
 		public void SelectAll()
-		{
-		}
-
-		public void SetSelection(int index)
 		{
 		}
 	}
@@ -474,6 +478,45 @@ namespace Android.Widget
 		public static Toast MakeText(Context context, Java.Lang.ICharSequence text, ToastLength duration) => new Toast(text?.ToString());
 
 		public void Show() => ActivityThread.RunOnMainThread(() => ActivityThread.Toasts.Add(_text));
+	}
+}
+
+namespace Android.Text
+{
+	public class TextChangedEventArgs : EventArgs
+	{
+		public TextChangedEventArgs(string text)
+		{
+			Text = text;
+		}
+
+		public IEnumerable<char> Text { get; }
+	}
+
+	public class AfterTextChangedEventArgs : EventArgs
+	{
+		public AfterTextChangedEventArgs(IEditable editable)
+		{
+			Editable = editable;
+		}
+
+		public IEditable Editable { get; }
+	}
+
+	public interface IEditable
+	{
+	}
+
+	internal sealed class Editable : Java.Lang.Object, IEditable
+	{
+		readonly string _text;
+
+		public Editable(string text)
+		{
+			_text = text;
+		}
+
+		public override string ToString() => _text;
 	}
 }
 

@@ -38,7 +38,7 @@ namespace EVROLIN.Utils {
 		}
 
 		/// <summary>
-		/// MathHelper's unit conversions, in the extension form the plot views call them in
+		/// MathHelper's conversions and formats, in the extension form the views and screens call them in
 		/// </summary>
 		public static double ToMeasureValue(this double value, MeasureUnit mu = MeasureUnit.Mm) {
 			return MathHelper.ToMeasureValue(value, mu);
@@ -46,6 +46,30 @@ namespace EVROLIN.Utils {
 
 		public static double ToMeasureValueRevert(this double value, MeasureUnit mu = MeasureUnit.Mm) {
 			return MathHelper.ToMeasureValueRevert(value, mu);
+		}
+
+		public static double InchToMm(this double value) {
+			return MathHelper.InchToMm(value);
+		}
+
+		public static double MmToM(this double value) {
+			return MathHelper.MmToM(value);
+		}
+
+		public static double VelocityMetricToAmerican(this double value) {
+			return MathHelper.VelocityMetricToAmerican(value);
+		}
+
+		public static string FormatCounter(this double val, MeasureUnit unit = MeasureUnit.Mm) {
+			return MathHelper.FormatCounter(val, unit);
+		}
+
+		public static string FormatNumber(this double val, int decimals = -1) {
+			return MathHelper.FormatNumber(val, decimals);
+		}
+
+		public static double Median(this double[] data) {
+			return MathHelper.Median(data);
 		}
 
 

@@ -10,6 +10,7 @@ using CoreLibrary;
 using GaugeMonitor.Classes;
 using Color = Android.Graphics.Color;
 using DeviceStatus = A1207Shared.DeviceStatus;
+using Device = GaugeMonitor.Classes.Device;
 
 namespace GaugeMonitor.Adapters
 {

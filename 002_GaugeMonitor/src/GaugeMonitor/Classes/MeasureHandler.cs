@@ -10,6 +10,7 @@ using CoreLibrary.Utils;
 using GaugeMonitor.Utils;
 
 using Java.Lang;
+using AppSettings = GaugeMonitor.Utils.AppSettings;
 
 namespace GaugeMonitor.Classes
 {

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using A1207Shared;
 using CoreLibrary;
 using Java.Interop;
+using AppSettings = GaugeMonitor.Utils.AppSettings;
 
 namespace GaugeMonitor.Controls
 {

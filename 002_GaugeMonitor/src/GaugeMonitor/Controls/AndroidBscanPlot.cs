@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using CoreLibrary;
 using Java.Interop;
+using AppSettings = GaugeMonitor.Utils.AppSettings;
 
 namespace GaugeMonitor.Controls
 {

@@ -9,6 +9,7 @@ using Android.Widget;
 using A1207Shared.Utils;
 using CoreLibrary;
 using EVROLIN;
+using AppSettings = GaugeMonitor.Utils.AppSettings;
 
 namespace GaugeMonitor.Controls
 {

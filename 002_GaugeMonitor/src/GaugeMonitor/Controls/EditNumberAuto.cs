@@ -7,6 +7,7 @@ using Android.Util;
 using GaugeMonitor.Utils;
 
 using EVROLIN;
+using AppSettings = GaugeMonitor.Utils.AppSettings;
 
 namespace GaugeMonitor.Controls
 {

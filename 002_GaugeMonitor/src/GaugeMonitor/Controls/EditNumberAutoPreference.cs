@@ -11,6 +11,7 @@ using GaugeMonitor.Utils;
 
 using EVROLIN;
 using EVROLIN.Utils;
+using AppSettings = GaugeMonitor.Utils.AppSettings;
 
 namespace GaugeMonitor.Controls
 {
@@ -37,20 +38,20 @@ namespace GaugeMonitor.Controls
 
         public override string Text
         {
-            get { return MathHelper.FormatMeasureValueAuto(MathHelper.NumberFromString(base.Text, 0), AppSettings.Unit); }
+            get { return MathHelper.FormatMeasureValueAuto(MathHelper.NumberFromString(base.Text, 0.0), AppSettings.Unit); }
             set
             {
                 // Outside initialisation the entered value is converted from the display unit back
                 // to mm before storing.
                 if (!Settings.GetBoolean("set_preferences_init", false))
                 {
-                    var val = MathHelper.ToMeasureValueRevert(MathHelper.NumberFromString(value, 0), AppSettings.Unit);
+                    var val = MathHelper.ToMeasureValueRevert(MathHelper.NumberFromString(value, 0.0), AppSettings.Unit);
                     base.Text = MathHelper.FormatMeasureValue(val, MeasureUnit.Mm);
                 }
                 else
                 {
                     // During initialisation the value is taken as already in mm.
-                    base.Text = MathHelper.FormatMeasureValue(MathHelper.NumberFromString(value, 0), MeasureUnit.Mm);
+                    base.Text = MathHelper.FormatMeasureValue(MathHelper.NumberFromString(value, 0.0), MeasureUnit.Mm);
                 }
             }
         }

@@ -11,6 +11,7 @@ using GaugeMonitor.Utils;
 
 using EVROLIN;
 using EVROLIN.Utils;
+using AppSettings = GaugeMonitor.Utils.AppSettings;
 
 namespace GaugeMonitor.Controls
 {
@@ -40,7 +41,7 @@ namespace GaugeMonitor.Controls
             get
             {
                 // Unparsable stored text reads as 0.
-                var val = MathHelper.NumberFromString(base.Text, 0);
+                var val = MathHelper.NumberFromString(base.Text, 0.0);
                 if (AppSettings.Unit == MeasureUnit.Inch)
                     val = MathHelper.InchToMm(val);
                 return MathHelper.FormatMeasureValue(val, AppSettings.Unit);
@@ -51,7 +52,7 @@ namespace GaugeMonitor.Controls
                 // conversion.
                 if (!Settings.GetBoolean("set_preferences_init", false))
                 {
-                    var val = MathHelper.NumberFromString(value, 0);
+                    var val = MathHelper.NumberFromString(value, 0.0);
                     if (AppSettings.Unit == MeasureUnit.Inch)
                         val = MathHelper.MmToInch(val);
                     // Always stored in mm format regardless of the display unit.
@@ -59,7 +60,7 @@ namespace GaugeMonitor.Controls
                 }
                 else
                 {
-                    base.Text = MathHelper.FormatMeasureValue(MathHelper.NumberFromString(value, 0), MeasureUnit.Mm);
+                    base.Text = MathHelper.FormatMeasureValue(MathHelper.NumberFromString(value, 0.0), MeasureUnit.Mm);
                 }
             }
         }

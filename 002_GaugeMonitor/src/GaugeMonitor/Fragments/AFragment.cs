@@ -139,10 +139,10 @@ namespace GaugeMonitor.Fragments
                         (View as ViewGroup)?.RemoveView(applets);
                         switch (A1207Shared.AppSettings.AppletLayout)
                         {
-                            case LayoutPosition.Top:
+                            case LayoutPosition.LeftHand:
                                 (View as ViewGroup)?.AddView(applets, 0);
                                 break;
-                            case LayoutPosition.Bottom:
+                            case LayoutPosition.RightHand:
                                 (View as ViewGroup)?.AddView(applets, -1);
                                 break;
                         }
@@ -233,7 +233,7 @@ namespace GaugeMonitor.Fragments
             if (MainApplication.IsServiceConnected)
             {
                 // The gauge is sent 0 for English units and 1 otherwise.
-                MainApplication.Service.SetMetric((byte)(mode == MeasureUnit.English ? 0 : 1));
+                MainApplication.Service.SetMetric((byte)(mode == MeasureUnit.Inch ? 0 : 1));
             }
             Init();
         }

@@ -22,11 +22,12 @@ using EVROLIN.Utils;
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Xamarin.Android;
-using GaugeMonitor.Fragments.Base;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 using DialogInterface = Android.Content.IDialogInterface;
 using MathHelper = A1207Shared.Utils.MathHelper;
 using Switch = Android.Widget.Switch;
+using AppSettings = GaugeMonitor.Utils.AppSettings;
+using FileHelper = GaugeMonitor.Utils.FileHelper;
 
 namespace GaugeMonitor.Fragments
 {
@@ -539,7 +540,7 @@ namespace GaugeMonitor.Fragments
         /// </summary>
         private void HandleAppletModeChanged(int changedId)
         {
-            var viewPager = View.RootView.FindViewById<CustomViewPager>(Resource.Id.view_pager);
+            var viewPager = View.RootView.FindViewById<CustomViewPager>(Resource.Id.pager);
             Debug.Assert(viewPager != null);
             switch (changedId)
             {
@@ -763,7 +764,7 @@ namespace GaugeMonitor.Fragments
                 return;
             }
 
-            if (!Permissions.CheckAndRequestStoragePermission(Activity))
+            if (!Permissions.CheckAndRequestStoragePermission((CoreLibrary.Activity)Activity))
             {
                 return;
             }

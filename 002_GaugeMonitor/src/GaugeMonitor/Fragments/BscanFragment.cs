@@ -16,7 +16,6 @@ using CoreLibrary;
 using CoreLibrary.Utils;
 using GaugeMonitor.Adapters;
 using GaugeMonitor.Controls;
-using GaugeMonitor.Core;
 using GaugeMonitor.Utils;
 using OxyPlot;
 using OxyPlot.Axes;
@@ -24,6 +23,9 @@ using OxyPlot.Xamarin.Android;
 using EVROLIN;
 using EVROLIN.Utils;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
+using AppSettings = GaugeMonitor.Utils.AppSettings;
+using MathHelper = A1207Shared.Utils.MathHelper;
+using FileHelper = GaugeMonitor.Utils.FileHelper;
 
 namespace GaugeMonitor.Fragments
 {
@@ -724,7 +726,7 @@ namespace GaugeMonitor.Fragments
 			if (Bscan == null || Bscan.Items.Count <= 0)
 				return;
 
-			if (!Permissions.CheckAndRequestStoragePermission(Activity))
+			if (!Permissions.CheckAndRequestStoragePermission((CoreLibrary.Activity)Activity))
 				return;
 
 			((MainActivity) Activity).ShowLoading(GetText(Resource.String.msg_saving));

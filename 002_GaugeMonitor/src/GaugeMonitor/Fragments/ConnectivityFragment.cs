@@ -15,6 +15,7 @@ using GaugeMonitor.Classes;
 using CoreLibrary;
 using CoreLibrary.Utils;
 using AbsListView = Android.Widget.AbsListView;
+using Device = GaugeMonitor.Classes.Device;
 
 namespace GaugeMonitor.Fragments
 {
@@ -193,7 +194,7 @@ namespace GaugeMonitor.Fragments
                     {
                         // Without location permission no scan is started and the spinner keeps its
                         // current state.
-                        if (Permissions.CheckAccessLocationPermission(Activity))
+                        if (Permissions.CheckAccessLocationPermission((CoreLibrary.Activity)Activity))
                         {
                             if (BtAdapter.IsDiscovering)
                             {

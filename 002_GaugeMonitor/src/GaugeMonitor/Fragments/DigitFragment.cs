@@ -80,7 +80,7 @@ namespace GaugeMonitor.Fragments
         {
             switch (requestCode)
             {
-                case (int)ActivityResult.GroupList:
+                case (int)ActivityRequest.SelectGroup:
                     {
                         if (resultCode == (int)Result.Ok)
                         {
@@ -93,7 +93,7 @@ namespace GaugeMonitor.Fragments
                         break;
                     }
 
-                case (int)ActivityResult.CellList:
+                case (int)ActivityRequest.SelectCell:
                     {
                         if (resultCode == (int)Result.Ok)
                         {
@@ -118,7 +118,7 @@ namespace GaugeMonitor.Fragments
             // This page always measures in Auto mode, whatever mode is stored.
             CurrentMode = TactMode.Auto;
             _velocityLabel.Text = string.Format(GetString(Resource.String.format_velocity),
-                CurrentUnit == MeasureUnit.Metric ? GetText(Resource.String.label_mps) :
+                CurrentUnit == MeasureUnit.Mm ? GetText(Resource.String.label_mps) :
                                                     GetText(Resource.String.label_fts));
             UpdateVelocity();
             UpdateCurrentGroupCellViews();
@@ -152,7 +152,7 @@ namespace GaugeMonitor.Fragments
             // Until a packet arrives, the velocity of the selected material is shown. English
             // units show 4 decimals and Metric shows none.
             var velocity = Packet?.Velocity ?? EVROLIN.AppSettings.Material.Value;
-            _velocityField.Text = (CurrentUnit == MeasureUnit.English ? velocity.VelocityMetricToAmerican() : velocity).FormatNumber(CurrentUnit == MeasureUnit.English ? 4 : 0);
+            _velocityField.Text = (CurrentUnit == MeasureUnit.Inch ? velocity.VelocityMetricToAmerican() : velocity).FormatNumber(CurrentUnit == MeasureUnit.Inch ? 4 : 0);
         }
 
         private void UpdateCurrentGroupCellViews()
@@ -200,7 +200,7 @@ namespace GaugeMonitor.Fragments
             {
                 var intent = new Intent(Activity, typeof(CellListActivity));
                 intent.PutExtra("extra_group_index", MeasureData.Group);
-                StartActivityForResult(intent, (int)ActivityResult.CellList);
+                StartActivityForResult(intent, (int)ActivityRequest.SelectCell);
             }
             else
             {
@@ -214,7 +214,7 @@ namespace GaugeMonitor.Fragments
             if (IsDebug) return;
 
             var intent = new Intent(Activity, typeof(GroupListActivity));
-            StartActivityForResult(intent, (int)ActivityResult.GroupList);
+            StartActivityForResult(intent, (int)ActivityRequest.SelectGroup);
         }
 
         private void GroupRightOnClick(object sender, EventArgs e)

@@ -13,8 +13,9 @@ using System;
 using System.Text;
 using Environment = Android.OS.Environment;
 using PackageInfoFlags = Android.Content.PM.PackageInfoFlags;
-using AppSettings = SL.AppSettings;
+using AppSettings = EVROLIN.AppSettings;
 using EditTextPreference = GaugeMonitor.Controls.EditTextPreference;
+using Log = CoreLibrary.Utils.Log;
 
 namespace GaugeMonitor.Fragments
 {
@@ -115,6 +116,49 @@ namespace GaugeMonitor.Fragments
             base.OnPause();
         }
 
+        /// <summary>
+        /// Keeps the summaries in step with the stored values. A unit, mode or gain chosen on this
+        /// page is also sent to a connected gauge, as the measuring pages do for their toggles.
+        /// </summary>
+        public void OnSharedPreferenceChanged(ISharedPreferences sharedPreferences, string key)
+        {
+            var connected = UserVisibleHint && MainApplication.IsServiceConnected;
+            switch (key)
+            {
+                case "pref_ascan_min":
+                case "pref_ascan_max":
+                case "pref_bscan_min_x":
+                case "pref_bscan_max_x":
+                case "pref_bscan_min_y":
+                case "pref_bscan_max_y":
+                    SetNumberSummary(key);
+                    break;
+                case "pref_measure_unit":
+                    // The limits and the material velocity are shown in the unit.
+                    foreach (var numberKey in new[] { "pref_ascan_min", "pref_ascan_max", "pref_bscan_min_x", "pref_bscan_max_x", "pref_bscan_min_y", "pref_bscan_max_y" })
+                        SetNumberSummary(numberKey);
+                    SetMaterialSummary(AppSettings.Material);
+                    if (connected)
+                        MainApplication.Service.SetMetric((byte)(AppSettings.Unit == MeasureUnit.Inch ? 0 : 1));
+                    break;
+                case "pref_tact_mode":
+                    if (connected)
+                    {
+                        MainApplication.Service.SetSel((byte)(A1207Shared.AppSettings.Mode == TactMode.Manual ? 1 : 0));
+                        if (A1207Shared.AppSettings.Mode == TactMode.Manual)
+                            MainApplication.Service.SetGain((sbyte)A1207Shared.AppSettings.Gain);
+                    }
+                    break;
+                case "pref_gain":
+                    if (connected)
+                        MainApplication.Service.SetGain((sbyte)A1207Shared.AppSettings.Gain);
+                    break;
+                case "pref_debug_data":
+                    SetDebugDataSummary();
+                    break;
+            }
+        }
+
         public void Init()
         {
             Helper.CancelBluetoothDiscovering();
@@ -184,7 +228,7 @@ namespace GaugeMonitor.Fragments
             // Metric velocity is shown as a whole number. The American unit needs four decimals
             // because it is converted to a much smaller figure.
             int precision = 0;
-            if (AppSettings.Unit == MeasureUnit.American)
+            if (AppSettings.Unit == MeasureUnit.Inch)
             {
                 text = GetText(Resource.String.i_velocity);
                 value = MathHelper.VelocityMetricToAmerican(item.Value);

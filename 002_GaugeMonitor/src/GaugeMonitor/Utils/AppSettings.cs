@@ -22,11 +22,11 @@ namespace GaugeMonitor.Utils {
         /// </summary>
         public static bool CheckAllPermissions(Android.App.Activity context) {
             return CoreLibrary.Utils.Permissions.CheckAndRequestMultiplePermissions(
-                context,
+                (CoreLibrary.Activity)context,
                 new[] {
                     "android.permission.WRITE_EXTERNAL_STORAGE",
                     "android.permission.ACCESS_COARSE_LOCATION",
-                });
+                }, CoreLibrary.PermissionRequest.All);
         }
     }
 }

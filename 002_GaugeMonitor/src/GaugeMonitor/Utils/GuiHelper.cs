@@ -70,13 +70,13 @@ namespace GaugeMonitor.Utils {
         /// If the view has no unit icon, nothing happens. A unit other than MM or Inch leaves the
         /// current image unchanged.
         /// </summary>
-        public static void InitMeasureUnit(View view, MeasureUnit unit = MeasureUnit.MM) {
+        public static void InitMeasureUnit(this View view, MeasureUnit unit = MeasureUnit.Mm) {
             var measureUnit = view.FindViewById<ImageView>(Resource.Id.txt_measure_unit);
             if (measureUnit == null) {
                 return;
             }
             switch (unit) {
-                case MeasureUnit.MM:
+                case MeasureUnit.Mm:
                     measureUnit.SetImageResource(Resource.Drawable.mm);
                     break;
                 case MeasureUnit.Inch:
@@ -85,7 +85,7 @@ namespace GaugeMonitor.Utils {
             }
         }
 
-        public static void InitTactMode(View view, TactMode mode = TactMode.Auto, bool debug = false) {
+        public static void InitTactMode(this View view, TactMode mode = TactMode.Auto, bool debug = false) {
             var infType = view.FindViewById<ImageView>(Resource.Id.inftype_icon);
             if (infType == null) {
                 return;
@@ -106,7 +106,7 @@ namespace GaugeMonitor.Utils {
             }
         }
 
-        public static void InitFreezeIcon(View view, bool enabled) {
+        public static void InitFreezeIcon(this View view, bool enabled) {
             var freezeIcon = view.FindViewById<ImageView>(Resource.Id.freeze_label);
             if (freezeIcon != null) {
                 // The label shows when enabled is false. When enabled is true it is hidden but
@@ -115,7 +115,7 @@ namespace GaugeMonitor.Utils {
             }
         }
 
-        public static void InitMethodIcon(ImageView icon, CalculateMethod method = CalculateMethod.No) {
+        public static void InitMethodIcon(this ImageView icon, CalculateMethod method = CalculateMethod.No) {
             if (icon == null) {
                 return;
             }
@@ -137,7 +137,7 @@ namespace GaugeMonitor.Utils {
             }
         }
 
-        public static void InitContactIcon(ImageView icon, bool enabled) {
+        public static void InitContactIcon(this ImageView icon, bool enabled) {
             if (icon != null) {
                 icon.SetImageResource(GetContactIcon(enabled));
             }

@@ -6,9 +6,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using A1207Shared;
-using A1207Shared.Interfaces;
 using CoreLibrary;
-using static CoreLibrary.Utils.AndroidMiscHelper;
 
 namespace GaugeMonitor.Fragments.Calibration
 {
@@ -132,7 +130,7 @@ namespace GaugeMonitor.Fragments.Calibration
       }
 
       // start confirming, check result
-      if (MainApplication.Service.CalibrationState == CalibrationStatus.Starting)
+      if (MainApplication.Service.CalibrationState == CalibrationStatus.Ok)
       {
         Activity.RunOnUiThread(() =>
         {
