@@ -17,4 +17,35 @@ namespace GaugeMonitor.Tests
 			return dir;
 		}
 	}
+
+	/// <summary>The app on the phone stand-in, driven by the phone's commands.</summary>
+	public sealed class App
+	{
+		public const string Gauge = "A1207:10001,00:11:22:AA:BB:01";
+
+		public App(string storage = null, params string[] gauges)
+		{
+			Storage = storage ?? Tests.Storage.NewFolder();
+			Phone = new global::Phone.Handset(Storage, gauges);
+			Screen = Phone.Start();
+			Assert.DoesNotContain("crash:", Screen);
+		}
+
+		public string Storage { get; }
+
+		public global::Phone.Handset Phone { get; }
+
+		public string Screen { get; private set; }
+
+		/// <summary>Runs the commands and returns the screen after the last; a crash or an error fails the test.</summary>
+		public string Run(params string[] commands)
+		{
+			foreach (var command in commands)
+			{
+				Screen = Phone.Execute(command);
+				Assert.False(Screen.StartsWith("crash:") || Screen.StartsWith("error:"), command + "\n" + Screen);
+			}
+			return Screen;
+		}
+	}
 }

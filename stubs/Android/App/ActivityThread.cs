@@ -31,7 +31,7 @@ namespace Android.App
 		internal static readonly List<Dialog> Dialogs = new List<Dialog>();
 		internal static readonly List<string> Toasts = new List<string>();
 		internal static readonly List<string> Declared = new List<string>();
-		internal static readonly HashSet<string> Denied = new HashSet<string>();
+		internal static readonly HashSet<string> Granted = new HashSet<string>();
 		internal static readonly Dictionary<string, Java.Lang.Object> Services = new Dictionary<string, Java.Lang.Object>();
 
 		/// <summary>What the phone answers an activity it has no screen for (document picker, Bluetooth enable): the result, or null to leave it open.</summary>
@@ -50,6 +50,9 @@ namespace Android.App
 			Broadcasts.Clear();
 			Services.Clear();
 			ContextImpl.ClearPreferences();
+			Granted.Clear();
+			if (File.Exists(PermissionsFile))
+				Granted.UnionWith(File.ReadAllLines(PermissionsFile));
 			ReadManifest(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"));
 			Resources = new Resources(new ResourceTable(Path.Combine(AppContext.BaseDirectory, "Resources")));
 			SystemContext = new ContextImpl();
@@ -112,11 +115,17 @@ namespace Android.App
 
 		#region permissions
 
-		/// <summary>A permission the manifest declares is granted, unless the phone denies it.</summary>
-		internal static bool IsGranted(string permission) => Declared.Contains(permission) && !Denied.Contains(permission);
+		static string PermissionsFile => Path.Combine(StorageDir, "permissions");
 
+		/// <summary>Whether the app holds the permission: granted once asked for, and kept, as Android keeps it.</summary>
+		internal static bool IsGranted(string permission) => Granted.Contains(permission);
+
+		/// <summary>A permission the manifest declares is granted when requested.</summary>
 		internal static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
 		{
+			foreach (var permission in permissions.Where(Declared.Contains))
+				Granted.Add(permission);
+			File.WriteAllLines(PermissionsFile, Granted);
 			var results = permissions.Select(p => IsGranted(p) ? Permission.Granted : Permission.Denied).ToArray();
 			Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, results));
 		}

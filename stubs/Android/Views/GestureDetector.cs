@@ -23,13 +23,21 @@ namespace Android.Views
 			{
 				case MotionEventActions.Down:
 					_down = e;
+					_longPressed = false;
+					App.ActivityThread.Post(_longPress = () =>
+					{
+						_longPressed = true;
+						_listener.OnLongPress(e);
+					}, View.LongPressTimeout);
 					return _listener.OnDown(e);
 				case MotionEventActions.Move:
+					CancelLongPress();
 					return _down != null && _listener.OnScroll(_down, e, _down.GetX() - e.GetX(), _down.GetY() - e.GetY());
 				case MotionEventActions.Up:
+					CancelLongPress();
 					if (_down == null)
 						return false;
-					if (e.LongPressHandled)
+					if (_longPressed)
 					{
 						_down = null;
 						return true;
@@ -59,11 +67,14 @@ namespace Android.Views
 			return false;
 		}
 
-		/// <summary>The press is held: the listener's long press.</summary>
-		internal void LongPress(MotionEvent e)
+		Action _longPress;
+		bool _longPressed;
+
+		void CancelLongPress()
 		{
-			e.LongPressHandled = true;
-			_listener.OnLongPress(e);
+			if (_longPress != null)
+				new OS.Handler(OS.Looper.MainLooper).RemoveCallbacks(_longPress);
+			_longPress = null;
 		}
 
 		public interface IOnGestureListener

@@ -203,18 +203,43 @@ namespace Android.Views
 			{
 				case MotionEventActions.Down:
 					Pressed = true;
+					_longPressed = false;
+					if (LongClickable || HasLongClickHandler)
+						ActivityThread.Post(_checkLongPress = CheckLongPress, LongPressTimeout);
 					return true;
 				case MotionEventActions.Up:
 					var wasPressed = Pressed;
 					Pressed = false;
-					if (wasPressed && !e.LongPressHandled)
+					CancelLongPress();
+					if (wasPressed && !_longPressed)
 						PerformClick();
 					return true;
 				case MotionEventActions.Cancel:
 					Pressed = false;
+					CancelLongPress();
 					return true;
 			}
 			return false;
+		}
+
+		internal const int LongPressTimeout = 500;
+
+		Action _checkLongPress;
+		bool _longPressed;
+
+		/// <summary>Held down long enough: a long click, and the release is then no click.</summary>
+		void CheckLongPress()
+		{
+			_checkLongPress = null;
+			if (Pressed)
+				_longPressed = PerformLongClick();
+		}
+
+		void CancelLongPress()
+		{
+			if (_checkLongPress != null)
+				new Android.OS.Handler(Android.OS.Looper.MainLooper).RemoveCallbacks(_checkLongPress);
+			_checkLongPress = null;
 		}
 
 		public class LongClickEventArgs : EventArgs
@@ -499,9 +524,6 @@ namespace Android.Views
 		}
 
 		readonly float x_, y_;
-
-		/// <summary>Set when a long press on this touch was handled, so its release is no click.</summary>
-		internal bool LongPressHandled { get; set; }
 
 		public MotionEventActions Action { get; }
 

@@ -75,7 +75,7 @@ namespace Android.Content.Res
 					if (framework)
 					{
 						_framework[(kind, Normalize(field.Name))] = id;
-						_names[id] = (kind, "android:" + field.Name);
+						_names[id] = (kind, "android:" + System.Text.RegularExpressions.Regex.Replace(field.Name, "(?<=[a-z0-9])([A-Z])", "_$1").ToLowerInvariant());
 					}
 					else
 					{
