@@ -375,6 +375,7 @@ namespace Phone
 			public string Name => _gauge.Name;
 			public string Address => _gauge.Address;
 			public string Pin => _gauge.Pin;
+			public bool IsOn => _gauge.IsOn;
 			public bool Connect(Action<byte[]> send) => _gauge.Connect(send);
 			public void Receive(byte[] data, int offset, int count) => _gauge.Receive(data, offset, count);
 			public void Disconnect() => _gauge.Disconnect();

@@ -25,7 +25,7 @@ namespace Phone
 
 		public static int Id(string name)
 		{
-			var id = ActivityThread.Resources.Table.GetId("id", name.StartsWith("android:") ? name : name);
+			var id = ActivityThread.Resources.Table.GetId("id", name);
 			if (id == 0)
 				throw new ArgumentException("no id " + name);
 			return id;
@@ -58,17 +58,15 @@ namespace Phone
 			if (view.Visibility != ViewStates.Visible)
 				yield break;
 			yield return view;
-			if (view is ViewGroup group)
+			// A list's rows are shown through the list.
+			if (view is ViewGroup group && !(view is AbsListView))
 				foreach (var child in group.ShownChildren.ToList())
 					foreach (var shown in Shown(child))
 						yield return shown;
 		}
 
-		public static View Find(string name)
-		{
-			var id = Id(name);
-			return Roots().SelectMany(Shown).FirstOrDefault(v => v.Id == id) ?? throw new ArgumentException(name + " is not on the screen");
-		}
+		public static View Find(string name) =>
+			Roots().SelectMany(Shown).FirstOrDefault(v => v.Id != View.NoId && Name(v) == name) ?? throw new ArgumentException(name + " is not on the screen");
 
 		/// <summary>The settings screen shown, if any.</summary>
 		public static PreferenceFragmentCompat Preferences =>
@@ -100,6 +98,10 @@ namespace Phone
 				foreach (var view in Shown(activity.Window.DecorView))
 					Describe(view, text);
 			}
+			var loaders = ActivityThread.Dialogs.OfType<ProgressDialog>().Where(d => d.IsShowing).ToList();
+			foreach (var message in ActivityThread.Loading.Where(m => !loaders.Any(d => d.Message == m)))
+				text.AppendLine("loading: \"" + message + "\" (closed)");
+			ActivityThread.Loading.Clear();
 			foreach (var dialog in ActivityThread.Dialogs.Where(d => d.IsShowing))
 				DescribeDialog(dialog, text);
 			foreach (var pending in ActivityThread.PendingExternal)
@@ -133,7 +135,7 @@ namespace Phone
 				DescribePreferences(preferences.Fragment.PreferenceScreen, "", text);
 				return;
 			}
-			if (view.Id == View.NoId || view.Parent is AbsListView)
+			if (view.Id == View.NoId)
 				return;
 			text.AppendLine(Name(view) + " " + view.GetType().Name + State(view));
 			if (view is AbsListView list)
@@ -155,7 +157,7 @@ namespace Phone
 		static string State(View view)
 		{
 			var state = view.Describe();
-			if (view is ICheckable checkable && !(view is CompoundButton))
+			if (view is ICheckable checkable && !(view is CompoundButton) && (checkable.Checked || !(view.Parent is AbsListView)))
 				state = (state + (checkable.Checked ? " checked" : " unchecked")).Trim();
 			if (view is OxyPlot.Xamarin.Android.PlotView plot)
 				state = Plot(plot.Model);

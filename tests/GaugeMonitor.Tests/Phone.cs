@@ -18,15 +18,26 @@ namespace GaugeMonitor.Tests
 		}
 	}
 
+	/// <summary>The app's strings, as the screen shows them.</summary>
+	public static class Strings
+	{
+		public static string Get(string name) => Android.App.ActivityThread.Resources.GetString(
+			Android.App.ActivityThread.Resources.GetIdentifier(name, "string", null));
+	}
+
 	/// <summary>The app on the phone stand-in, driven by the phone's commands.</summary>
 	public sealed class App
 	{
 		public const string Gauge = "A1207:10001,00:11:22:AA:BB:01";
 
-		public App(string storage = null, params string[] gauges)
+		public App(string storage = null, params string[] gauges) : this(storage ?? Tests.Storage.NewFolder(), (global::Phone.Handset)null, gauges)
 		{
-			Storage = storage ?? Tests.Storage.NewFolder();
-			Phone = new global::Phone.Handset(Storage, gauges);
+		}
+
+		public App(string storage, global::Phone.Handset phone, params string[] gauges)
+		{
+			Storage = storage;
+			Phone = phone ?? new global::Phone.Handset(Storage, gauges);
 			Screen = Phone.Start();
 			Assert.DoesNotContain("crash:", Screen);
 		}

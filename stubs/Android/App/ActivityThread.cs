@@ -30,6 +30,7 @@ namespace Android.App
 		internal static readonly List<Activity> Stack = new List<Activity>();
 		internal static readonly List<Dialog> Dialogs = new List<Dialog>();
 		internal static readonly List<string> Toasts = new List<string>();
+		internal static readonly List<string> Loading = new List<string>();
 		internal static readonly List<string> Declared = new List<string>();
 		internal static readonly HashSet<string> Granted = new HashSet<string>();
 		internal static readonly Dictionary<string, Java.Lang.Object> Services = new Dictionary<string, Java.Lang.Object>();
@@ -43,10 +44,16 @@ namespace Android.App
 			StorageDir = Path.GetFullPath(storageDir);
 			Directory.CreateDirectory(StorageDir);
 			AppAssembly = app;
+			ResetStatics(app);
+			Bluetooth.BluetoothAdapter.Instance.Reset();
+			Nfc.NfcAdapter.Reset();
+			Views.ActionModeImpl.Reset();
+			Java.Util.Locale.Default = new Java.Util.Locale("en", "US");
 			Looper.PrepareMainLooper();
 			Stack.Clear();
 			Dialogs.Clear();
 			Toasts.Clear();
+			Loading.Clear();
 			Broadcasts.Clear();
 			Services.Clear();
 			ContextImpl.ClearPreferences();
@@ -62,6 +69,35 @@ namespace Android.App
 				: new Application();
 			Application.Attach(SystemContext);
 			Application.OnCreate();
+		}
+
+		static Dictionary<FieldInfo, object> _statics;
+
+		/// <summary>
+		/// A new process starts with the static fields of the app's code as their initializers set
+		/// them: they are recorded once and put back at each start.
+		/// </summary>
+		static void ResetStatics(Assembly app)
+		{
+			if (app == null)
+				return;
+			if (_statics != null)
+			{
+				foreach (var field in _statics)
+					field.Key.SetValue(null, field.Value);
+				return;
+			}
+			_statics = new Dictionary<FieldInfo, object>();
+			var android = typeof(ActivityThread).Assembly.GetName().Name;
+			var code = new[] { app }.Concat(app.GetReferencedAssemblies().Select(Assembly.Load))
+				.Where(a => a.GetReferencedAssemblies().Any(r => r.Name == android) || a == app).Distinct();
+			foreach (var type in code.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters))
+			{
+				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+				foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+				                         .Where(f => !f.IsLiteral && !f.IsInitOnly))
+					_statics[field] = field.GetValue(null);
+			}
 		}
 
 		static void ReadManifest(string file)

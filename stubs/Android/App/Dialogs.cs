@@ -57,6 +57,8 @@ namespace Android.App
 			if (IsShowing)
 				return;
 			IsShowing = true;
+			if (this is ProgressDialog)
+				ActivityThread.Loading.Add(Message);
 			ActivityThread.RunOnMainThread(() =>
 			{
 				ActivityThread.Dialogs.Remove(this);

@@ -35,6 +35,8 @@ namespace Android.Bluetooth
 		string Name { get; }
 		string Address { get; }
 		string Pin { get; }
+		/// <summary>Switched on, so it answers a scan.</summary>
+		bool IsOn { get; }
 		bool Connect(Action<byte[]> send);
 		void Receive(byte[] data, int offset, int count);
 		void Disconnect();
@@ -82,6 +84,17 @@ namespace Android.Bluetooth
 			{
 				lock (_devices)
 					return _discovery != 0;
+			}
+		}
+
+		/// <summary>A new phone: no devices known, the radio on.</summary>
+		internal void Reset()
+		{
+			lock (_devices)
+			{
+				_devices.Clear();
+				_enabled = true;
+				_discovery = 0;
 			}
 		}
 
@@ -162,7 +175,7 @@ namespace Android.Bluetooth
 				if (!_enabled)
 					return false;
 				scan = ++_discovery;
-				found = _devices.Values.Where(d => d.Remote != null).ToList();
+				found = _devices.Values.Where(d => d.Remote != null && d.Remote.IsOn).ToList();
 			}
 			ActivityThread.Broadcasts.Send(new Intent(ActionDiscoveryStarted));
 			ThreadPool.QueueUserWorkItem(_ =>
@@ -415,6 +428,8 @@ namespace Android.Bluetooth
 		/// <summary>Bytes written by the device, read by the app; a read blocks until there are some.</summary>
 		sealed class Pipe : Stream
 		{
+			const int Mtu = 990;
+
 			readonly Queue<byte[]> _chunks = new Queue<byte[]>();
 			byte[] _current;
 			int _offset;
@@ -456,7 +471,8 @@ namespace Android.Bluetooth
 						else
 							Monitor.Wait(_chunks);
 					}
-					var n = Math.Min(count, _current.Length - _offset);
+					// RFCOMM hands data on in frames of at most its MTU, so a read returns no more.
+					var n = Math.Min(Math.Min(count, Mtu), _current.Length - _offset);
 					Array.Copy(_current, _offset, buffer, offset, n);
 					_offset += n;
 					return n;

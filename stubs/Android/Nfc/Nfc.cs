@@ -22,6 +22,8 @@ namespace Android.Nfc
 
 		public static NfcAdapter GetDefaultAdapter(Context context) => Instance;
 
+		internal static void Reset() => Instance._foreground = null;
+
 		public bool IsEnabled => true;
 
 		public void EnableForegroundDispatch(Activity activity, PendingIntent intent, IntentFilter[] filters, string[][] techLists) =>

@@ -179,6 +179,8 @@ namespace Android.Views
 	{
 		internal static ActionModeImpl Current { get; private set; }
 
+		internal static void Reset() => Current = null;
+
 		readonly Context _context;
 		readonly Menu _menu;
 		readonly Func<ActionMode, IMenu, bool> _create;

@@ -1,0 +1,163 @@
+using System.Linq;
+using System.Text;
+using A1207Shared;
+using Gauge;
+using Xunit;
+
+namespace GaugeMonitor.Tests
+{
+	/// <summary>Connecting to a gauge: the Connectivity tab, reconnecting, Bluetooth off, NFC.</summary>
+	public class ConnectTests
+	{
+		const string Unpaired = "A1207:10002,00:11:22:AA:BB:02";
+		const string Off = "A1207:10003,00:11:22:AA:BB:03,bonded,off";
+
+		static SimulatedGauge Gauge(App app, int index) => app.Phone.Gauges[index].Gauge;
+
+		[Fact]
+		public void SearchPairAndConnectFromTheConnectivityTab()
+		{
+			var app = new App(null, Unpaired);
+			Assert.DoesNotContain("[0]", app.Screen);
+
+			app.Run("tap fab_add_device", "wait 1600");
+			Assert.Contains("[0] tw_title=\"A1207\" tw_sub_title=\"10002\"", app.Screen);
+
+			var screen = app.Run("item list 0", "wait 1500");
+			Assert.Contains("tw_status=\"Connected\"", screen);
+			Assert.Equal("00:11:22:AA:BB:02", CoreLibrary.Settings.GetString("set_default_device"));
+			Assert.Equal("00:11:22:AA:BB:02", CoreLibrary.Settings.GetString("set_connected_device"));
+			var gauge = Gauge(app, 0);
+			Assert.Equal(new[] { "SL 0", "SM 1", "SS 5920", "SG 0" }, gauge.Received.Where(c => c != "DR").Take(4));
+			Assert.True(gauge.Received.Count(c => c == "DR") >= 5);
+
+			Assert.Contains("field_ascan_value TextView \"10.00\"", app.Run("menu item_digit", "wait 800"));
+		}
+
+		[Fact]
+		public void AGaugeThatIsOffFailsAndAPairedGaugeCanBeRemoved()
+		{
+			var app = new App(null, Off);
+
+			var screen = app.Run("item list 0");
+			Assert.Contains("toast: \"" + Strings.Get("text_connect_failed") + "\"", screen);
+			Assert.Contains("*item_connectivity", screen);
+			Assert.Equal("", CoreLibrary.Settings.GetString("set_connected_device"));
+
+			Assert.Contains("action mode: \"1 selected\" menu_delete", app.Run("longitem list 0"));
+			screen = app.Run("menu menu_delete");
+			Assert.DoesNotContain("[0]", screen);
+			Assert.DoesNotContain("action mode", screen);
+			Assert.Empty(Android.Bluetooth.BluetoothAdapter.DefaultAdapter.BondedDevices);
+		}
+
+		[Fact]
+		public void TheStoredGaugeIsReconnectedAtTheNextStart()
+		{
+			var first = new App(null, App.Gauge + ",bonded");
+			first.Run("item list 0", "wait 500", "quit");
+
+			var app = new App(first.Storage, App.Gauge + ",bonded");
+			Assert.Contains("loading: \"" + Strings.Get("connecting") + "\"", app.Screen);
+			Assert.Contains("field_ascan_value TextView \"10.00\"", app.Run("wait 1000"));
+		}
+
+		[Fact]
+		public void WithBluetoothOffTheAppAsksToSwitchItOn()
+		{
+			var storage = Storage.NewFolder();
+			new App(storage, App.Gauge + ",bonded").Run("item list 0", "wait 300", "quit");
+			var app = new App(storage, new global::Phone.Handset(storage, new[] { App.Gauge + ",bonded" }, bluetooth: false));
+			Assert.Contains("system dialog: an app wants to turn on Bluetooth", app.Screen);
+
+			Assert.Contains("field_ascan_value TextView \"10.00\"", app.Run("dialog positive", "wait 1200"));
+
+			var screen = app.Run("bt off");
+			Assert.Contains("toast: \"" + Strings.Get("lbl_reset_bluetooth_state") + "\"", screen);
+			Assert.Contains("system dialog: an app wants to turn on Bluetooth", screen);
+			Assert.Contains("toast: \"" + Strings.Get("err_bluetooth_enable") + "\"", app.Run("back"));
+		}
+
+		[Fact]
+		public void AnNfcTagConnectsToItsGauge()
+		{
+			var app = new App(null, App.Gauge + ",bonded");
+
+			app.Run("nfc bt://zz:11");
+			Assert.Equal("", CoreLibrary.Settings.GetString("set_default_device"));
+
+			Assert.Contains("tw_status=\"Connected\"", app.Run("nfc bt://00:11:22:AA:BB:01", "wait 800"));
+			Assert.Equal("00:11:22:AA:BB:01", CoreLibrary.Settings.GetString("set_connected_device"));
+			Assert.True(Gauge(app, 0).IsConnected);
+		}
+	}
+
+	/// <summary>The rules under the connection: framing of received bytes, the calibration state.</summary>
+	public class MeasureServiceTests
+	{
+		sealed class Service : MeasureService
+		{
+			public int Packets;
+			public byte[] Last;
+
+			public override void Connect(string address)
+			{
+			}
+
+			public override bool IsConnectedTo(string address) => false;
+
+			protected override void Write(byte[] buffer)
+			{
+			}
+
+			protected override void HandleFullPacketReceived(byte[] buffer)
+			{
+				Packets++;
+				Last = buffer;
+			}
+
+			public void Receive(byte[] bytes, int from, int count)
+			{
+				var chunk = new byte[count];
+				System.Array.Copy(bytes, from, chunk, 0, count);
+				Read(chunk, count);
+			}
+		}
+
+		[Fact]
+		public void APacketArrivingInPiecesIsHandedOnOnceWhole()
+		{
+			var bytes = new SimulatedGauge("A1207:1", "00:11:22:AA:BB:CC").BuildPacket();
+			var service = new Service();
+
+			var from = 0;
+			for (; from + 1000 < bytes.Length; from += 1000)
+				service.Receive(bytes, from, 1000);
+			Assert.Equal(0, service.Packets);
+			service.Receive(bytes, from, bytes.Length - from);
+
+			Assert.Equal(1, service.Packets);
+			Assert.Equal(bytes, service.Last);
+		}
+
+		[Fact]
+		public void TheCalibrationStateFollowsThePacketDelay()
+		{
+			var gauge = new SimulatedGauge("A1207:1", "00:11:22:AA:BB:CC");
+			var service = new Service();
+			var bytes = gauge.BuildPacket();
+
+			service.ProcessCalibrationState(Packet.CreateFromBytes(bytes));
+			Assert.Equal(CalibrationStatus.Ok, service.CalibrationState);
+
+			bytes[26] = 0;
+			bytes[27] = 0;
+			service.ProcessCalibrationState(Packet.CreateFromBytes(bytes));
+			Assert.Equal(CalibrationStatus.Waiting, service.CalibrationState);
+
+			bytes[27] = 0xFF;
+			service.ProcessCalibrationState(Packet.CreateFromBytes(bytes));
+			Assert.Equal(CalibrationStatus.Failed, service.CalibrationState);
+		}
+	}
+}
