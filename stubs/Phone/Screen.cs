@@ -65,8 +65,10 @@ namespace Phone
 						yield return shown;
 		}
 
+		/// <summary>A shown view by its id name, in a list's rows too (the first row that has it).</summary>
 		public static View Find(string name) =>
-			Roots().SelectMany(Shown).FirstOrDefault(v => v.Id != View.NoId && Name(v) == name) ?? throw new ArgumentException(name + " is not on the screen");
+			Roots().SelectMany(Shown).SelectMany(v => v is AbsListView list ? new[] { v }.Concat(list.Rows.SelectMany(Shown)) : new[] { v })
+				.FirstOrDefault(v => v.Id != View.NoId && Name(v) == name) ?? throw new ArgumentException(name + " is not on the screen");
 
 		/// <summary>The settings screen shown, if any.</summary>
 		public static PreferenceFragmentCompat Preferences =>
@@ -93,7 +95,7 @@ namespace Phone
 				var mode = ActionModeImpl.Current;
 				if (mode != null)
 					text.AppendLine("action mode: \"" + mode.Title + "\" " + Items(mode.Menu));
-				else if (activity.OptionsMenu != null)
+				else if (activity.OptionsMenu != null && activity.OptionsMenu.Size() > 0)
 					text.AppendLine("menu: " + Items(activity.OptionsMenu));
 				foreach (var view in Shown(activity.Window.DecorView))
 					Describe(view, text);
@@ -156,15 +158,16 @@ namespace Phone
 
 		static string State(View view)
 		{
-			var state = view.Describe();
+			var parts = new List<string> { view is OxyPlot.Xamarin.Android.PlotView plot ? Plot(plot.Model) : view.Describe() };
 			if (view is ICheckable checkable && !(view is CompoundButton) && (checkable.Checked || !(view.Parent is AbsListView)))
-				state = (state + (checkable.Checked ? " checked" : " unchecked")).Trim();
-			if (view is OxyPlot.Xamarin.Android.PlotView plot)
-				state = Plot(plot.Model);
+				parts.Add(checkable.Checked ? "checked" : "unchecked");
+			if (view.Background is Android.Graphics.Drawables.ColorDrawable color && color.Color.A != 0)
+				parts.Add("bg=" + color.Color);
 			if (view is ImageView && view.Background?.Filter != null)
-				state += " filter=" + view.Background.Filter;
+				parts.Add("filter=" + view.Background.Filter);
 			if (!view.Enabled)
-				state += " disabled";
+				parts.Add("disabled");
+			var state = string.Join(" ", parts.Where(p => p.Length > 0));
 			return state.Length > 0 ? " " + state : "";
 		}
 
