@@ -50,6 +50,7 @@ namespace Android.App
 			Views.ActionModeImpl.Reset();
 			Java.Util.Locale.Default = new Java.Util.Locale("en", "US");
 			Looper.PrepareMainLooper();
+			MainHandler = new Handler(Looper.MainLooper);
 			Stack.Clear();
 			Dialogs.Clear();
 			Toasts.Clear();
@@ -124,7 +125,10 @@ namespace Android.App
 				Post(action);
 		}
 
-		internal static void Post(Action action, long delay = 0) => new Handler(Looper.MainLooper).PostDelayed(action, delay);
+		/// <summary>The main thread's handler, for what the system posts to it.</summary>
+		internal static Handler MainHandler { get; private set; }
+
+		internal static void Post(Action action, long delay = 0) => MainHandler.PostDelayed(action, delay);
 
 		internal static Java.Lang.Object GetSystemService(string name)
 		{

@@ -73,7 +73,7 @@ namespace Android.Views
 		void CancelLongPress()
 		{
 			if (_longPress != null)
-				new OS.Handler(OS.Looper.MainLooper).RemoveCallbacks(_longPress);
+				App.ActivityThread.MainHandler.RemoveCallbacks(_longPress);
 			_longPress = null;
 		}
 

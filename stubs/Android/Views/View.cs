@@ -238,7 +238,7 @@ namespace Android.Views
 		void CancelLongPress()
 		{
 			if (_checkLongPress != null)
-				new Android.OS.Handler(Android.OS.Looper.MainLooper).RemoveCallbacks(_checkLongPress);
+				ActivityThread.MainHandler.RemoveCallbacks(_checkLongPress);
 			_checkLongPress = null;
 		}
 

@@ -1154,10 +1154,8 @@ namespace A1207Shared.Controls
             StrobeMin = newMin;
             StrobeMax = newMax;
 
-            // Compares against Strobe1Min even when gate 2 is selected, so with gate 2 active this
-            // width mixes the two gates and the restore branch below may run although gate 2 kept
-            // its width.
-            var baseGateWidth = StrobeMax - Strobe1Min;
+            // The selected gate's width after clamping, compared with its width before the move.
+            var baseGateWidth = StrobeMax - StrobeMin;
             if (Math.Abs(baseGateWidth - gateWidth) > double.Epsilon)
             {
                 // Min was raised by clamping (gate hit the left edge at 0), so the width is
