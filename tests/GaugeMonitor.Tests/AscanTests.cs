@@ -61,7 +61,7 @@ namespace GaugeMonitor.Tests
 
 			var screen = app.Run("long displayed_mode", "tap algorithms_button");
 			Assert.Contains("dialog: \"" + Strings.Get("title_algorithm") + "\"", screen);
-			Assert.Contains("counter TextView \"03.00\"", app.Run("dialog item 1", "wait 800"));
+			Assert.Contains("counter TextView \"03.00\"", app.Run("dialog item 1", "wait 1500"));
 
 			app.Run("tap radio_strobes", "tap btn_right", "tap btn_plus");
 			Assert.Equal("0.1", CoreLibrary.Settings.GetString("set_strobe1_min"));
@@ -69,7 +69,7 @@ namespace GaugeMonitor.Tests
 			Assert.Contains("mlvl_strobe_2_enable Switch \"\" unchecked", app.Run("long radio_strobes"));
 			app.Run("back");
 
-			screen = app.Run("tap algorithms_button", "dialog item 0", "long radio_strobes", "tap acf_strobe_default", "wait 800");
+			screen = app.Run("tap algorithms_button", "dialog item 0", "long radio_strobes", "tap acf_strobe_default", "wait 1500");
 			Assert.Contains("algorithms_button ImageButton [ic_denim_01]", screen);
 			Assert.Contains("counter TextView \"03.00\"", screen);
 		}

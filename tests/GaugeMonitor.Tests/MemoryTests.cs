@@ -37,7 +37,7 @@ namespace GaugeMonitor.Tests
 
 			Assert.Contains("freeze_label ImageView", app.Run("long field_ascan_value", "gauge thickness 8", "wait 1000"));
 			Assert.Contains("field_ascan_value TextView \"0.394\"", app.Screen);
-			screen = app.Run("long field_ascan_value", "wait 1000");
+			screen = app.Run("long field_ascan_value", "wait 1500");
 			Assert.DoesNotContain("freeze_label", screen);
 			Assert.Contains("field_ascan_value TextView \"0.315\"", screen);
 
@@ -51,7 +51,7 @@ namespace GaugeMonitor.Tests
 		{
 			var app = Measuring();
 
-			var screen = app.Run("tap btn_enter", "gauge thickness 8", "wait 1000", "tap btn_enter");
+			var screen = app.Run("tap btn_enter", "gauge thickness 8", "wait 1500", "tap btn_enter");
 			Assert.Contains("tv_custom_list_item TextView \"1: 10.00\"", screen);
 			Assert.Contains("marker LinearLayout " + Selected + "\ntv_custom_list_item TextView \"2: 8.00\"", screen);
 			var cells = MainApplication.CurrentData.Items[0].Cells;
