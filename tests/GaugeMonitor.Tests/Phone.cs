@@ -34,8 +34,14 @@ namespace GaugeMonitor.Tests
 		{
 		}
 
+		static App _last;
+
 		public App(string storage, global::Phone.Handset phone, params string[] gauges)
 		{
+			// The app of the test before is closed first, as a phone closes it.
+			if (_last != null && !_last.Phone.Closed)
+				_last.Phone.Execute("quit");
+			_last = this;
 			Storage = storage;
 			Phone = phone ?? new global::Phone.Handset(Storage, gauges);
 			Screen = Phone.Start();

@@ -53,6 +53,7 @@ namespace Android.App
 			MainHandler = new Handler(Looper.MainLooper);
 			Stack.Clear();
 			Dialogs.Clear();
+			Pending.Clear();
 			Toasts.Clear();
 			Loading.Clear();
 			Broadcasts.Clear();

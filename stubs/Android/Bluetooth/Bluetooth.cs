@@ -87,9 +87,14 @@ namespace Android.Bluetooth
 			}
 		}
 
-		/// <summary>A new phone: no devices known, the radio on.</summary>
+		/// <summary>A new phone: the old process's links are gone, no devices known, the radio on.</summary>
 		internal void Reset()
 		{
+			List<BluetoothDevice> devices;
+			lock (_devices)
+				devices = _devices.Values.ToList();
+			foreach (var device in devices)
+				device.DropSockets();
 			lock (_devices)
 			{
 				_devices.Clear();
