@@ -13,7 +13,8 @@ namespace GaugeMonitor.Tests
 		static App Ascan(string gauge = App.Gauge + ",bonded")
 		{
 			var app = new App(null, gauge);
-			app.Run("menu item_connectivity", "item list 0", "wait 500", "menu item_ascan", "wait 1000");
+			app.Connect();
+			app.Run("menu item_ascan", "wait 1200");
 			return app;
 		}
 

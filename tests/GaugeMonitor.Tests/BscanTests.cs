@@ -14,7 +14,8 @@ namespace GaugeMonitor.Tests
 		static App Recorded()
 		{
 			var app = new App(null, App.Gauge + ",bonded");
-			app.Run("menu item_connectivity", "item list 0", "wait 500", "menu item_bscan");
+			app.Connect();
+			app.Run("menu item_bscan");
 			Assert.Contains("dialog: \"" + Strings.Get("message_info_first_block") + "\"", app.Screen);
 			app.Run("dialog positive", "tap enter_btn", "wait 1000", "gauge thickness 8", "wait 1000", "tap enter_btn");
 			return app;
@@ -26,7 +27,8 @@ namespace GaugeMonitor.Tests
 		public void RecordingAddsEachReadingToTheProfile()
 		{
 			var app = new App(null, App.Gauge + ",bonded");
-			app.Run("menu item_connectivity", "item list 0", "wait 500", "menu item_bscan", "dialog positive");
+			app.Connect();
+			app.Run("menu item_bscan", "dialog positive");
 
 			var screen = app.Run("tap enter_btn", "wait 1000");
 			Assert.Contains("enter_btn Button \"" + Strings.Get("enter_stop") + "\"", screen);

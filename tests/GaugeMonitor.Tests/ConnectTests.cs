@@ -23,15 +23,16 @@ namespace GaugeMonitor.Tests
 			app.Run("tap fab_add_device", "wait 1600");
 			Assert.Contains("[0] tw_title=\"A1207\" tw_sub_title=\"10002\"", app.Screen);
 
-			var screen = app.Run("item list 0", "wait 1500");
+			var screen = app.Connect();
 			Assert.Contains("tw_status=\"Connected\"", screen);
 			Assert.Equal("00:11:22:AA:BB:02", CoreLibrary.Settings.GetString("set_default_device"));
 			Assert.Equal("00:11:22:AA:BB:02", CoreLibrary.Settings.GetString("set_connected_device"));
 			var gauge = Gauge(app, 0);
 			Assert.Equal(new[] { "SL 0", "SM 1", "SS 5920", "SG 0" }, gauge.Received.Where(c => c != "DR").Take(4));
-			Assert.True(gauge.Received.Count(c => c == "DR") >= 5);
 
-			Assert.Contains("field_ascan_value TextView \"10.00\"", app.Run("menu item_digit", "wait 800"));
+			app.Run("menu item_digit");
+			app.Until("field_ascan_value TextView \"10.00\"");
+			Assert.True(gauge.Received.Count(c => c == "DR") >= 5);
 		}
 
 		[Fact]

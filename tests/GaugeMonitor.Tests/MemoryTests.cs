@@ -16,7 +16,9 @@ namespace GaugeMonitor.Tests
 		static App Measuring(string storage = null)
 		{
 			var app = new App(storage, App.Gauge + ",bonded");
-			app.Run("menu item_connectivity", "item list 0", "wait 500", "menu item_digit", "wait 1000");
+			app.Connect();
+			app.Run("menu item_digit");
+			app.Until("field_ascan_value TextView \"10.00\"");
 			return app;
 		}
 

@@ -54,6 +54,26 @@ namespace GaugeMonitor.Tests
 
 		public string Screen { get; private set; }
 
+		/// <summary>Lets time pass until the screen shows the text (the gauge's readings come at their own pace).</summary>
+		public string Until(string text) => Until(() => Screen.Contains(text), text);
+
+		string Until(Func<bool> done, string what)
+		{
+			for (var waited = 0; !done(); waited += 100)
+			{
+				Assert.True(waited < 5000, "waited for " + what + "\n" + Screen);
+				Run("wait 100");
+			}
+			return Screen;
+		}
+
+		/// <summary>Taps the first gauge of the Connectivity tab and waits until the app is connected to it.</summary>
+		public string Connect()
+		{
+			Run("menu item_connectivity", "item list 0");
+			return Until(() => MainApplication.IsServiceConnected && CoreLibrary.Settings.GetString("set_connected_device") != "", "the connection");
+		}
+
 		/// <summary>Runs the commands and returns the screen after the last; a crash or an error fails the test.</summary>
 		public string Run(params string[] commands)
 		{

@@ -209,7 +209,14 @@ namespace Android.App
 					Post(() => caller.DispatchActivityResult(fragment, requestCode, result.Code, result.Data));
 				}
 				else if (answer == null && caller != null && requestCode >= 0)
+				{
+					// The system's screen covers the app: a dialog (Bluetooth) pauses it, a picker stops it.
 					Pending.Add((intent, caller, requestCode, fragment));
+					if (caller.State == Activity.Resumed)
+						caller.PerformPause();
+					if (intent.Action != Bluetooth.BluetoothAdapter.ActionRequestEnable && caller.State == Activity.Paused)
+						caller.PerformStop();
+				}
 				return;
 			}
 
@@ -265,7 +272,15 @@ namespace Android.App
 				return false;
 			var pending = Pending[index];
 			Pending.RemoveAt(index);
-			pending.Caller.DispatchActivityResult(pending.Fragment, pending.RequestCode, code, data);
+			var caller = pending.Caller;
+			caller.DispatchActivityResult(pending.Fragment, pending.RequestCode, code, data);
+			if (caller == Top && !caller.IsFinishing && Pending.All(p => p.Caller != caller))
+			{
+				if (caller.State < Activity.Started)
+					caller.PerformRestart();
+				if (caller.State != Activity.Resumed)
+					caller.PerformResume();
+			}
 			return true;
 		}
 

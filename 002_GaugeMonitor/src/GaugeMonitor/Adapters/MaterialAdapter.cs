@@ -82,7 +82,7 @@ namespace GaugeMonitor.Adapters
             // Заполняем айтем данными
             var item = GetItem(position);
             // The metric label is the default and is replaced only when the cached unit is Inch.
-            var measure = _activity.GetText(Resource.String.MetricThickness);
+            var measure = _activity.GetText(Resource.String.ms_velocity);
             var value = item.Value;
             // Zero fraction digits for metric velocity; inch velocity gets 4 because the converted
             // value is much smaller.
@@ -90,7 +90,7 @@ namespace GaugeMonitor.Adapters
 
             if (_unit == MeasureUnit.Inch)
             {
-                measure = _activity.GetText(Resource.String.AmericanThickness);
+                measure = _activity.GetText(Resource.String.i_velocity);
                 value = MathHelper.VelocityMetricToAmerican(item.Value);
                 digits = 4;
             }

@@ -156,7 +156,48 @@ namespace GaugeMonitor.Fragments
                 case "pref_debug_data":
                     SetDebugDataSummary();
                     break;
+                case "pref_debug_enabled":
+                    // A saved packet replaces the live ones in debug mode, so the live connection
+                    // stops, and StartMeasuring says why; leaving debug mode connects again.
+                    if (Activity is MainActivity activity)
+                    {
+                        if (A1207Shared.AppSettings.IsDebugEnabled)
+                            activity.CancelMeasuring();
+                        activity.StartMeasuring();
+                    }
+                    break;
             }
+        }
+
+        /// <summary>
+        /// The material, probe and packet file chosen on the screens opened from this page. A new
+        /// material's velocity also goes to a connected gauge, as on connect.
+        /// </summary>
+        public override void OnActivityResult(int requestCode, int resultCode, Intent data)
+        {
+            if (resultCode == (int)Android.App.Result.Ok && data != null)
+            {
+                switch (requestCode)
+                {
+                    case (int)ActivityRequest.SelectMaterial:
+                        var material = Material.Deserialize(data.GetStringExtra(CoreLibrary.AppSettings.EXTRA_MATERIAL));
+                        AppSettings.Material = material;
+                        SetMaterialSummary(material);
+                        if (MainApplication.IsServiceConnected)
+                            MainApplication.Service.SetSpeed((short)material.Value);
+                        break;
+                    case (int)ActivityRequest.SelectProbe:
+                        var probe = Probe.Deserialize(data.GetStringExtra(GaugeMonitor.Utils.AppSettings.EXTRA_PROBE));
+                        A1207Shared.AppSettings.Probe = probe;
+                        SetProbeSummary(probe);
+                        break;
+                    case (int)ActivityRequest.SelectFile:
+                        Settings.SetString("pref_debug_data", data.Data.Path);
+                        SetDebugDataSummary();
+                        break;
+                }
+            }
+            base.OnActivityResult(requestCode, resultCode, data);
         }
 
         public void Init()
