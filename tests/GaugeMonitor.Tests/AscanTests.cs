@@ -31,7 +31,8 @@ namespace GaugeMonitor.Tests
 			Assert.DoesNotContain("device_result", app.Screen);
 
 			app.Run("menu item_settings", "pref pref_show_device_result");
-			Assert.Contains("device_result TextView \"10.01\n0\"", app.Run("menu item_ascan", "wait 500"));
+			app.Run("menu item_ascan");
+			app.Until("device_result TextView \"10.01\n0\"");
 		}
 
 		[Fact]
@@ -62,7 +63,8 @@ namespace GaugeMonitor.Tests
 
 			var screen = app.Run("long displayed_mode", "tap algorithms_button");
 			Assert.Contains("dialog: \"" + Strings.Get("title_algorithm") + "\"", screen);
-			Assert.Contains("counter TextView \"03.00\"", app.Run("dialog item 1", "wait 1500"));
+			app.Run("dialog item 1");
+			app.Until("counter TextView \"03.00\"");
 
 			app.Run("tap radio_strobes", "tap btn_right", "tap btn_plus");
 			Assert.Equal("0.1", CoreLibrary.Settings.GetString("set_strobe1_min"));
@@ -70,9 +72,9 @@ namespace GaugeMonitor.Tests
 			Assert.Contains("mlvl_strobe_2_enable Switch \"\" unchecked", app.Run("long radio_strobes"));
 			app.Run("back");
 
-			screen = app.Run("tap algorithms_button", "dialog item 0", "long radio_strobes", "tap acf_strobe_default", "wait 1500");
+			screen = app.Run("tap algorithms_button", "dialog item 0", "long radio_strobes", "tap acf_strobe_default", "wait 1000");
 			Assert.Contains("algorithms_button ImageButton [ic_denim_01]", screen);
-			Assert.Contains("counter TextView \"03.00\"", screen);
+			app.Until("counter TextView \"03.00\"");
 		}
 
 		[Fact]
@@ -94,7 +96,8 @@ namespace GaugeMonitor.Tests
 
 			var screen = app.Run("tap btn_enter");
 			Assert.Contains("dialog: \"" + Strings.Get("dialog_save_cell") + "\"", screen);
-			app.Run("dialog positive", "wait 300");
+			app.Run("dialog positive");
+			app.Until(() => MainApplication.CurrentData.Items.Count > 0, "the saved cell");
 
 			var cell = MainApplication.CurrentData.Items[0].Cells.Single();
 			var image = Path.Combine(app.Storage, "sdcard/A1207/images", cell.Attachment);

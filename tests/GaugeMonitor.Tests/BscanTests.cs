@@ -17,7 +17,9 @@ namespace GaugeMonitor.Tests
 			app.Connect();
 			app.Run("menu item_bscan");
 			Assert.Contains("dialog: \"" + Strings.Get("message_info_first_block") + "\"", app.Screen);
-			app.Run("dialog positive", "tap enter_btn", "wait 1000", "gauge thickness 8", "wait 1000", "tap enter_btn");
+			app.Run("dialog positive", "tap enter_btn", "wait 1000", "gauge thickness 8");
+			app.Until("min_field TextView \"8.00\"");
+			app.Run("wait 500", "tap enter_btn");
 			return app;
 		}
 
@@ -33,7 +35,9 @@ namespace GaugeMonitor.Tests
 			var screen = app.Run("tap enter_btn", "wait 1000");
 			Assert.Contains("enter_btn Button \"" + Strings.Get("enter_stop") + "\"", screen);
 			Assert.True(CoreLibrary.Settings.GetBoolean("set_scan_enabled"));
-			screen = app.Run("gauge thickness 8", "wait 1000", "tap enter_btn");
+			app.Run("gauge thickness 8");
+			app.Until("counter_field TextView \"08.00\"");
+			screen = app.Run("tap enter_btn");
 			Assert.Contains("enter_btn Button \"" + Strings.Get("enter_start") + "\"", screen);
 			Assert.Contains("min_field TextView \"8.00\"", screen);
 			Assert.Contains("max_field TextView \"10.00\"", screen);

@@ -20,8 +20,8 @@ namespace GaugeMonitor.Tests
 			var app = new App(null, Unpaired);
 			Assert.DoesNotContain("[0]", app.Screen);
 
-			app.Run("tap fab_add_device", "wait 1600");
-			Assert.Contains("[0] tw_title=\"A1207\" tw_sub_title=\"10002\"", app.Screen);
+			app.Run("tap fab_add_device");
+			app.Until("[0] tw_title=\"A1207\" tw_sub_title=\"10002\"");
 
 			var screen = app.Connect();
 			Assert.Contains("tw_status=\"Connected\"", screen);
@@ -40,8 +40,8 @@ namespace GaugeMonitor.Tests
 		{
 			var app = new App(null, Off);
 
-			var screen = app.Run("item list 0");
-			Assert.Contains("toast: \"" + Strings.Get("text_connect_failed") + "\"", screen);
+			app.Run("item list 0");
+			var screen = app.Until("toast: \"" + Strings.Get("text_connect_failed") + "\"");
 			Assert.Contains("*item_connectivity", screen);
 			Assert.Equal("", CoreLibrary.Settings.GetString("set_connected_device"));
 
@@ -60,7 +60,7 @@ namespace GaugeMonitor.Tests
 
 			var app = new App(first.Storage, App.Gauge + ",bonded");
 			Assert.Contains("loading: \"" + Strings.Get("connecting") + "\"", app.Screen);
-			Assert.Contains("field_ascan_value TextView \"10.00\"", app.Run("wait 1000"));
+			app.Until("field_ascan_value TextView \"10.00\"");
 		}
 
 		[Fact]
@@ -71,7 +71,8 @@ namespace GaugeMonitor.Tests
 			var app = new App(storage, new global::Phone.Handset(storage, new[] { App.Gauge + ",bonded" }, bluetooth: false));
 			Assert.Contains("system dialog: an app wants to turn on Bluetooth", app.Screen);
 
-			Assert.Contains("field_ascan_value TextView \"10.00\"", app.Run("dialog positive", "wait 1200"));
+			app.Run("dialog positive");
+			app.Until("field_ascan_value TextView \"10.00\"");
 
 			var screen = app.Run("bt off");
 			Assert.Contains("toast: \"" + Strings.Get("lbl_reset_bluetooth_state") + "\"", screen);
@@ -87,8 +88,8 @@ namespace GaugeMonitor.Tests
 			app.Run("nfc bt://zz:11");
 			Assert.Equal("", CoreLibrary.Settings.GetString("set_default_device"));
 
-			Assert.Contains("tw_status=\"Connected\"", app.Run("nfc bt://00:11:22:AA:BB:01", "wait 800"));
-			Assert.Equal("00:11:22:AA:BB:01", CoreLibrary.Settings.GetString("set_connected_device"));
+			app.Run("nfc bt://00:11:22:AA:BB:01");
+			app.Until(() => CoreLibrary.Settings.GetString("set_connected_device") == "00:11:22:AA:BB:01", "the connection");
 			Assert.True(Gauge(app, 0).IsConnected);
 		}
 	}

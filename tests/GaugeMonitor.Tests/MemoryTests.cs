@@ -39,12 +39,11 @@ namespace GaugeMonitor.Tests
 
 			Assert.Contains("freeze_label ImageView", app.Run("long field_ascan_value", "gauge thickness 8", "wait 1000"));
 			Assert.Contains("field_ascan_value TextView \"0.394\"", app.Screen);
-			screen = app.Run("long field_ascan_value", "wait 1500");
-			Assert.DoesNotContain("freeze_label", screen);
-			Assert.Contains("field_ascan_value TextView \"0.315\"", screen);
+			Assert.DoesNotContain("freeze_label", app.Run("long field_ascan_value"));
+			app.Until("field_ascan_value TextView \"0.315\"");
 
-			screen = app.Run("gauge contact off", "wait 400");
-			Assert.Contains("field_ascan_value TextView \"--.--\"", screen);
+			app.Run("gauge contact off");
+			screen = app.Until("field_ascan_value TextView \"--.--\"");
 			Assert.Contains("field_quality ImageView [contact1]", screen);
 		}
 
@@ -53,7 +52,9 @@ namespace GaugeMonitor.Tests
 		{
 			var app = Measuring();
 
-			var screen = app.Run("tap btn_enter", "gauge thickness 8", "wait 1500", "tap btn_enter");
+			app.Run("tap btn_enter", "gauge thickness 8");
+			app.Until("field_ascan_value TextView \"08.00\"");
+			var screen = app.Run("tap btn_enter");
 			Assert.Contains("tv_custom_list_item TextView \"1: 10.00\"", screen);
 			Assert.Contains("marker LinearLayout " + Selected + "\ntv_custom_list_item TextView \"2: 8.00\"", screen);
 			var cells = MainApplication.CurrentData.Items[0].Cells;

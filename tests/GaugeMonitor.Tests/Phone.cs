@@ -57,7 +57,7 @@ namespace GaugeMonitor.Tests
 		/// <summary>Lets time pass until the screen shows the text (the gauge's readings come at their own pace).</summary>
 		public string Until(string text) => Until(() => Screen.Contains(text), text);
 
-		string Until(Func<bool> done, string what)
+		public string Until(Func<bool> done, string what)
 		{
 			for (var waited = 0; !done(); waited += 100)
 			{

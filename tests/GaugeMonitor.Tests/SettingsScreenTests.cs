@@ -69,7 +69,8 @@ namespace GaugeMonitor.Tests
 			Assert.Contains("pref_material Preference \"" + Strings.Get("Pref_Material_Title") + "\" summary=\"Aluminum - 6320 m/s\"", screen);
 			Assert.Equal(6320, AppSettings.Material.Value);
 			Assert.EndsWith("SS 6320", Received(app));
-			Assert.Contains("field_velocity_value TextView \"6320\"", app.Run("menu item_digit", "wait 400"));
+			app.Run("menu item_digit");
+			app.Until("field_velocity_value TextView \"6320\"");
 		}
 
 		[Fact]
@@ -111,8 +112,8 @@ namespace GaugeMonitor.Tests
 			Assert.StartsWith("[CalibrationActivity]", screen);
 			Assert.Contains("tv_msg_hard_mode TextView \"" + Strings.Get("msg_ready_to_calibrate") + "\"", screen);
 
-			screen = app.Run("tap btn_start_calibration", "wait 1500");
-			Assert.StartsWith("[MainActivity]", screen);
+			app.Run("tap btn_start_calibration");
+			screen = app.Until("[MainActivity]");
 			Assert.Contains("pref_probe Preference \"" + Strings.Get("Pref_Probe_Title") + "\" summary=\"S0025 (2.5 " + Strings.Get("mhz") + ")\"", screen);
 			Assert.Equal("S0025", A1207Shared.AppSettings.Probe.Title);
 			Assert.Contains("DC", Received(app));
