@@ -27,6 +27,7 @@ namespace Gauge
 
         string _pin = "0000";
         bool _isOn = true;
+        bool _calibrates = true;
         double _thickness = 10.0;
         double _velocity = 5920;
         bool _contact = true;
@@ -94,6 +95,15 @@ namespace Gauge
                     Dropped?.Invoke();
                 }
             }
+        }
+
+        /// <summary>
+        /// Whether the gauge answers a DC; a faulty one ignores it and keeps measuring.
+        /// </summary>
+        public bool Calibrates
+        {
+            get { lock (_sync) return _calibrates; }
+            set { lock (_sync) _calibrates = value; }
         }
 
         /// <summary>
@@ -355,7 +365,7 @@ namespace Gauge
         void DoLocked(char suffix)
         {
             _received.Add("D" + suffix);
-            if (suffix == 'C')
+            if (suffix == 'C' && _calibrates)
             {
                 _calibrationLeft = CalibrationPackets;
             }

@@ -83,8 +83,11 @@ namespace Phone
 				case "power":
 					gauge.IsOn = value == "on";
 					break;
+				case "calibration":
+					gauge.Calibrates = value == "on";
+					break;
 				default:
-					throw new ArgumentException("unknown gauge setting " + key + " (thickness, velocity, battery, contact on|off, power on|off)");
+					throw new ArgumentException("unknown gauge setting " + key + " (thickness, velocity, battery, contact on|off, power on|off, calibration on|off)");
 			}
 		}
 

@@ -57,11 +57,11 @@ namespace GaugeMonitor.Tests
 		/// <summary>Lets time pass until the screen shows the text (the gauge's readings come at their own pace).</summary>
 		public string Until(string text) => Until(() => Screen.Contains(text), text);
 
-		public string Until(Func<bool> done, string what)
+		public string Until(Func<bool> done, string what, int timeout = 5000)
 		{
 			for (var waited = 0; !done(); waited += 100)
 			{
-				Assert.True(waited < 5000, "waited for " + what + "\n" + Screen);
+				Assert.True(waited < timeout, "waited for " + what + "\n" + Screen);
 				Run("wait 100");
 			}
 			return Screen;

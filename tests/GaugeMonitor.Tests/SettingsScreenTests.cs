@@ -120,6 +120,18 @@ namespace GaugeMonitor.Tests
 		}
 
 		[Fact]
+		public void AGaugeThatDoesNotAnswerTheCalibrationIsReported()
+		{
+			var app = Settings();
+			app.Run("pref pref_probe", "item list 1", "gauge calibration off", "tap btn_start_calibration");
+
+			app.Until(() => app.Screen.Contains("toast: \"" + Strings.Get("msg_calibration_request_error") + "\""), "the calibration to time out", 20000);
+			Assert.StartsWith("[CalibrationActivity]", app.Screen);
+			Assert.Contains("btn_start_calibration Button", app.Screen);
+			Assert.Equal("S0073", A1207Shared.AppSettings.Probe.Title);
+		}
+
+		[Fact]
 		public void TheDeveloperSectionAndTheCodeScreen()
 		{
 			var app = Settings(connected: false);
