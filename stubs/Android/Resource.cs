@@ -15,9 +15,7 @@ namespace Android
 		public sealed class Id
 		{
 			public const int Content = 16908290;
-			public const int Home = 16908332;
 			public const int List = 16908298;
-			public const int Text1 = 16908308;
 		}
 
 		public sealed class String

@@ -80,8 +80,6 @@ namespace Android.App
 
 		public bool IsFinishing { get; private set; }
 
-		public bool IsDestroyed => State == Destroyed;
-
 		internal void MarkFinishing() => IsFinishing = true;
 
 		public Window Window => _window ?? (_window = new Window(this));
@@ -89,8 +87,6 @@ namespace Android.App
 		public virtual MenuInflater MenuInflater => new MenuInflater(this);
 
 		public LayoutInflater LayoutInflater => LayoutInflater.From(this);
-
-		public View CurrentFocus => null;
 
 		public string Title { get; set; }
 

@@ -21,7 +21,6 @@ namespace Android.App
 		internal static string StorageDir { get; private set; }
 		internal static string PackageName { get; private set; } = "app";
 		internal static string VersionName { get; private set; } = "1.0";
-		internal static int VersionCode { get; private set; } = 1;
 		internal static Resources Resources { get; private set; }
 		internal static Application Application { get; private set; }
 		internal static ContextImpl SystemContext { get; private set; }
@@ -111,7 +110,6 @@ namespace Android.App
 			XNamespace android = ResourceTable.AndroidNs;
 			PackageName = (string)manifest.Attribute("package") ?? PackageName;
 			VersionName = (string)manifest.Attribute(android + "versionName") ?? VersionName;
-			VersionCode = int.Parse((string)manifest.Attribute(android + "versionCode") ?? "1");
 			Declared.AddRange(manifest.Elements("uses-permission").Select(e => (string)e.Attribute(android + "name")));
 		}
 
@@ -141,9 +139,6 @@ namespace Android.App
 					{
 						case Context.VibratorService:
 							service = new Vibrator();
-							break;
-						case Context.InputMethodService:
-							service = new Views.InputMethods.InputMethodManager();
 							break;
 						default:
 							return null;

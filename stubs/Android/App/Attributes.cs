@@ -97,7 +97,6 @@ namespace Android.Content.PM
 	{
 		public string PackageName { get; internal set; }
 		public string VersionName { get; internal set; }
-		public int VersionCode { get; internal set; }
 	}
 
 	/// <summary>The installed app's package: what the manifest declares.</summary>
@@ -110,12 +109,9 @@ namespace Android.Content.PM
 			return new PackageInfo
 			{
 				PackageName = packageName,
-				VersionName = Android.App.ActivityThread.VersionName,
-				VersionCode = Android.App.ActivityThread.VersionCode
+				VersionName = Android.App.ActivityThread.VersionName
 			};
 		}
-
-		public Permission CheckPermission(string permission, string packageName) => Android.App.ActivityThread.IsGranted(permission) ? Permission.Granted : Permission.Denied;
 
 		public class NameNotFoundException : Java.Lang.Exception
 		{
@@ -133,11 +129,8 @@ namespace Android
 		public static class Permission
 		{
 			public const string Bluetooth = "android.permission.BLUETOOTH";
-			public const string BluetoothAdmin = "android.permission.BLUETOOTH_ADMIN";
 			public const string AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
-			public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
 			public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
-			public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
 			public const string Nfc = "android.permission.NFC";
 			public const string Vibrate = "android.permission.VIBRATE";
 		}

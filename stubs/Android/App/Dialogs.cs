@@ -211,6 +211,6 @@ namespace Android.App
 		{
 		}
 
-		public new void SetMessage(string message) => MessageText = message;
+		public void SetMessage(string message) => MessageText = message;
 	}
 }

@@ -130,12 +130,6 @@ namespace Android.Bluetooth
 			return true;
 		}
 
-		public bool Disable()
-		{
-			SetEnabled(false);
-			return true;
-		}
-
 		internal BluetoothDevice Register(IRemoteDevice remote, bool bonded)
 		{
 			lock (_devices)
@@ -308,8 +302,6 @@ namespace Android.Bluetooth
 
 		public BluetoothSocket CreateInsecureRfcommSocketToServiceRecord(UUID uuid) => CreateSocket();
 
-		public BluetoothSocket CreateRfcommSocketToServiceRecord(UUID uuid) => CreateSocket();
-
 		BluetoothSocket CreateSocket()
 		{
 			var socket = new BluetoothSocket(this);
@@ -353,8 +345,6 @@ namespace Android.Bluetooth
 			_device = device;
 			OutputStream = new Output(this);
 		}
-
-		public BluetoothDevice RemoteDevice => _device;
 
 		public bool IsConnected => _connected && !_closed;
 

@@ -14,8 +14,6 @@ namespace Android.Content
 	{
 		public const string VibratorService = "vibrator";
 		public const string LayoutInflaterService = "layout_inflater";
-		public const string InputMethodService = "input_method";
-		public const string BluetoothService = "bluetooth";
 
 		protected Context()
 		{
@@ -46,8 +44,6 @@ namespace Android.Content
 		public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
 
 		public string GetText(int resId) => Resources.GetString(resId);
-
-		public Java.Lang.ICharSequence GetTextFormatted(int resId) => new Java.Lang.String(Resources.GetString(resId));
 
 		public Android.Graphics.Color GetColor(int resId) => Resources.GetColor(resId, Theme);
 

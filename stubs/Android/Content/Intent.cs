@@ -10,11 +10,8 @@ namespace Android.Content
 	[Flags]
 	public enum ActivityFlags
 	{
-		NoHistory = 0x40000000,
 		SingleTop = 0x20000000,
-		NewTask = 0x10000000,
-		ClearTop = 0x04000000,
-		GrantReadUriPermission = 1
+		ClearTop = 0x04000000
 	}
 
 	public class Intent : Java.Lang.Object
@@ -22,9 +19,7 @@ namespace Android.Content
 		public const string ActionMain = "android.intent.action.MAIN";
 		public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
 		public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
-		public const string ActionGetContent = "android.intent.action.GET_CONTENT";
 		public const string CategoryOpenable = "android.intent.category.OPENABLE";
-		public const string CategoryDefault = "android.intent.category.DEFAULT";
 
 		public Intent()
 		{
@@ -106,12 +101,8 @@ namespace Android.Content
 		public Intent PutExtra(string name, IParcelable value) => Put(name, value);
 		public Intent PutExtra(string name, IParcelable[] value) => Put(name, value);
 
-		public bool HasExtra(string name) => ExtrasBundle.ContainsKey(name);
 		public string GetStringExtra(string name) => ExtrasBundle.Get<string>(name, null);
 		public int GetIntExtra(string name, int defaultValue) => ExtrasBundle.Get(name, defaultValue);
-		public long GetLongExtra(string name, long defaultValue) => ExtrasBundle.Get(name, defaultValue);
-		public bool GetBooleanExtra(string name, bool defaultValue) => ExtrasBundle.Get(name, defaultValue);
-		public double GetDoubleExtra(string name, double defaultValue) => ExtrasBundle.Get(name, defaultValue);
 		public Java.Lang.Object GetParcelableExtra(string name) => ExtrasBundle.Get<object>(name, null) as Java.Lang.Object;
 		public IParcelable[] GetParcelableArrayExtra(string name) => ExtrasBundle.Get<IParcelable[]>(name, null);
 	}
@@ -151,8 +142,6 @@ namespace Android.Content
 
 	public class ContentResolver : Java.Lang.Object
 	{
-		/// <summary>Opens a content or file uri the document picker handed out.</summary>
-		public System.IO.Stream OpenInputStream(Net.Uri uri) => System.IO.File.OpenRead(uri.Path);
 	}
 }
 
@@ -191,8 +180,6 @@ namespace Android.Net
 		public static Uri Parse(string text) => new Uri(text);
 
 		public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
-
-		public string Scheme => _text.Contains("://") ? _text.Substring(0, _text.IndexOf("://", StringComparison.Ordinal)) : null;
 
 		/// <summary>The path of a file or content uri; the document picker's content uris carry the file's path.</summary>
 		public string Path => _text.Contains("://") ? System.Uri.UnescapeDataString(_text.Substring(_text.IndexOf("://", StringComparison.Ordinal) + 3)).TrimStart('/').Insert(0, "/") : _text;

@@ -34,7 +34,6 @@ namespace Android.Graphics
 		public static implicit operator int(Color color) => color._argb;
 
 		public static Color Transparent => new Color(0);
-		public static Color Black => new Color(unchecked((int)0xFF000000));
 		public static Color White => new Color(unchecked((int)0xFFFFFFFF));
 		public static Color Coral => new Color(unchecked((int)0xFFFF7F50));
 		public static Color DodgerBlue => new Color(unchecked((int)0xFF1E90FF));

@@ -16,8 +16,6 @@ namespace Java.Lang
 		{
 		}
 
-		public IntPtr Handle => IntPtr.Zero;
-
 		/// <summary>The Java class of this object: its C# type.</summary>
 		public Class Class => new Class(GetType());
 
@@ -75,8 +73,6 @@ namespace Java.Lang
 		}
 
 		public string Name => Type.FullName;
-
-		public string SimpleName => Type.Name;
 
 		/// <summary>A method of the class found by its Java name (lower camel case of the C# name).</summary>
 		public Reflect.Method GetMethod(string name, params Class[] parameterTypes)

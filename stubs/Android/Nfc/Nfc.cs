@@ -97,6 +97,5 @@ namespace Android.Nfc
 
 		public byte[] GetPayload() => _payload;
 
-		public static NdefRecord CreateMime(string mimeType, byte[] mimeData) => new NdefRecord(mimeType, mimeData);
 	}
 }

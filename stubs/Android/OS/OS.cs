@@ -131,19 +131,11 @@ namespace Android.OS
 			return true;
 		}
 
-		public bool SendEmptyMessage(int what) => SendMessage(ObtainMessage(what));
-
-		public bool SendEmptyMessageDelayed(int what, long delayMillis) => SendMessageDelayed(ObtainMessage(what), delayMillis);
-
 		public bool Post(Action action) => PostDelayed(action, 0);
 
 		public bool PostDelayed(Action action, long delayMillis) => SendMessageDelayed(new Message { Callback = action }, delayMillis);
 
 		public void RemoveCallbacks(Action action) => _looper.Remove(this, m => m.Callback == action);
-
-		public void RemoveMessages(int what) => _looper.Remove(this, m => m.Callback == null && m.What == what);
-
-		public void RemoveCallbacksAndMessages(Java.Lang.Object token) => _looper.Remove(this, m => true);
 
 		public bool HasMessages(int what) => _looper.HasMessages(this, what);
 	}
@@ -192,14 +184,8 @@ namespace Android.OS
 		public int ReadInt() => (int)_values[_position++];
 		public void WriteDouble(double value) => _values.Add(value);
 		public double ReadDouble() => (double)_values[_position++];
-		public void WriteFloat(float value) => _values.Add(value);
-		public float ReadFloat() => (float)_values[_position++];
-		public void WriteString(string value) => _values.Add(value);
-		public string ReadString() => (string)_values[_position++];
-		public void WriteParcelable(IParcelable value, ParcelableWriteFlags flags) => _values.Add(value);
 		public void WriteValue(Java.Lang.Object value) => _values.Add(value);
 		public Java.Lang.Object ReadValue(Java.Lang.ClassLoader loader) => (Java.Lang.Object)_values[_position++];
-		public Java.Lang.Object ReadParcelable(Java.Lang.ClassLoader loader) => (Java.Lang.Object)_values[_position++];
 	}
 
 	/// <summary>Saved state and extras: values by key.</summary>
@@ -218,8 +204,6 @@ namespace Android.OS
 					Values[value.Key] = value.Value;
 		}
 
-		public ICollection<string> KeySet() => Values.Keys;
-
 		public bool ContainsKey(string key) => Values.ContainsKey(key);
 
 		internal T Get<T>(string key, T defValue) => Values.TryGetValue(key, out var value) && value is T typed ? typed : defValue;
@@ -233,10 +217,6 @@ namespace Android.OS
 		public void PutBoolean(string key, bool value) => Values[key] = value;
 		public bool GetBoolean(string key) => Get(key, false);
 		public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
-		public void PutDouble(string key, double value) => Values[key] = value;
-		public double GetDouble(string key) => Get(key, 0.0);
-		public void PutParcelable(string key, IParcelable value) => Values[key] = value;
-		public IParcelable GetParcelable(string key) => Get<IParcelable>(key, null);
 	}
 
 	public enum BuildVersionCodes
@@ -266,7 +246,6 @@ namespace Android.OS
 
 	public class Vibrator : Java.Lang.Object
 	{
-		public bool HasVibrator => true;
 
 		public void Vibrate(long milliseconds)
 		{

@@ -24,19 +24,6 @@ namespace Android.Runtime
 	public sealed class GeneratedEnumAttribute : Attribute
 	{
 	}
-
-	[AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
-	public sealed class RegisterAttribute : Attribute
-	{
-		public RegisterAttribute(string name)
-		{
-			Name = name;
-		}
-
-		public string Name { get; }
-
-		public bool DoNotGenerateAcw { get; set; }
-	}
 }
 
 namespace Java.Interop

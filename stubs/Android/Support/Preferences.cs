@@ -332,8 +332,6 @@ namespace Android.Support.V7.Preferences
 
 		public int FindIndexOfValue(string value) => Array.IndexOf(EntryValues, value);
 
-		public void SetValueIndex(int index) => Value = EntryValues[index];
-
 		/// <summary>As the support library does, a summary with %s shows the chosen entry.</summary>
 		public override ICharSequence SummaryFormatted
 		{
@@ -427,11 +425,7 @@ namespace Android.Support.V7.Preferences
 		{
 		}
 
-		public int PreferenceCount => _preferences.Count;
-
 		internal IReadOnlyList<Preference> Preferences => _preferences;
-
-		public Preference GetPreference(int index) => _preferences[index];
 
 		public bool AddPreference(Preference preference)
 		{

@@ -42,13 +42,9 @@ namespace Android.Support.V4.App
 
 		public int Id => ContainerId;
 
-		public Bundle Arguments { get; set; }
-
 		public bool UserVisibleHint { get; set; } = true;
 
 		public bool IsAdded => Activity != null && Manager != null && Manager.Added.Contains(this);
-
-		public bool IsResumed => State == Resumed;
 
 		public bool IsVisible => IsAdded && View != null && View.IsShown;
 

@@ -58,17 +58,6 @@ namespace Android.Support.V7.App
 			set => _toolbar.Subtitle = value;
 		}
 
-		public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp)
-		{
-		}
-
-		public void SetHomeButtonEnabled(bool enabled)
-		{
-		}
-
-		public void SetDisplayShowTitleEnabled(bool showTitle)
-		{
-		}
 	}
 
 	public class AlertDialog : AlertDialogBase
@@ -146,20 +135,6 @@ namespace Android.Support.V7.App
 
 			public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNeutralButton(Text(textId), handler);
 
-			public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler)
-			{
-				_dialog.ItemTexts = items;
-				_dialog.ItemHandler = handler;
-				return this;
-			}
-
-			public Builder SetAdapter(IListAdapter adapter, EventHandler<DialogClickEventArgs> handler)
-			{
-				_dialog.Adapter = adapter;
-				_dialog.ItemHandler = handler;
-				return this;
-			}
-
 			/// <summary>A list with one item checked; a tap checks the item and calls the handler.</summary>
 			public Builder SetSingleChoiceItems(IListAdapter adapter, int checkedItem, EventHandler<DialogClickEventArgs> handler)
 			{
@@ -197,10 +172,6 @@ namespace Android.Support.V7.Widget
 		public string Subtitle { get; set; }
 
 		public event EventHandler<NavigationClickEventArgs> NavigationClick;
-
-		public void SetNavigationIcon(int resId)
-		{
-		}
 
 		/// <summary>The toolbar's up arrow; the phone's `up` taps it.</summary>
 		internal bool PerformNavigationClick()
@@ -263,8 +234,6 @@ namespace Android.Support.Design.Widget
 	public class Snackbar : Java.Lang.Object
 	{
 		public const int LengthIndefinite = -2;
-		public const int LengthShort = -1;
-		public const int LengthLong = 0;
 
 		readonly string _text;
 		Action<Android.Views.View> _action;

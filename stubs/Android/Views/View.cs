@@ -85,8 +85,6 @@ namespace Android.Views
 
 		public virtual bool Selected { get; set; }
 
-		public bool Activated { get; set; }
-
 		public bool Pressed { get; set; }
 
 		public bool Clickable { get; set; }
@@ -95,17 +93,9 @@ namespace Android.Views
 
 		public bool Focusable { get; set; }
 
-		public bool FocusableInTouchMode { get; set; }
-
-		public float Alpha { get; set; } = 1f;
-
 		public virtual int Width => 720;
 
 		public virtual int Height => 480;
-
-		public int MeasuredWidth => Width;
-
-		public int MeasuredHeight => Height;
 
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
@@ -114,12 +104,6 @@ namespace Android.Views
 		public void SetBackgroundResource(int resid) => Background = resid == 0 ? null : Context.Resources.GetDrawable(resid);
 
 		public virtual void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
-
-		public void SetBackgroundDrawable(Drawable drawable) => Background = drawable;
-
-		public void SetPadding(int left, int top, int right, int bottom)
-		{
-		}
 
 		/// <summary>Whether the view and all its parents are visible.</summary>
 		internal bool IsShown => Visibility == ViewStates.Visible && (!(Parent is View parent) || parent.IsShown);
@@ -275,8 +259,6 @@ namespace Android.Views
 
 		internal virtual View FindViewTraversal(int id) => Id == id ? this : null;
 
-		public View FindViewWithTag(Java.Lang.Object tag) => Descendants().FirstOrDefault(v => Equals(v.Tag, tag));
-
 		internal virtual IEnumerable<View> Descendants()
 		{
 			yield return this;
@@ -295,12 +277,6 @@ namespace Android.Views
 		}
 
 		public virtual void RequestLayout() => Parent?.RequestLayout();
-
-		public bool RequestFocus() => true;
-
-		public void ClearFocus()
-		{
-		}
 
 		protected virtual void OnFinishInflate()
 		{
@@ -322,8 +298,6 @@ namespace Android.Views
 		#endregion
 
 		#region drawable state
-
-		public int[] GetDrawableState() => _drawableState ?? (_drawableState = CreateDrawableState());
 
 		public virtual void RefreshDrawableState()
 		{
@@ -369,10 +343,6 @@ namespace Android.Views
 		/// <summary>The view's picture: nothing is drawn here, so a blank bitmap of its size.</summary>
 		public Bitmap DrawingCache => DrawingCacheEnabled ? Bitmap.CreateBitmap(Width, Height, Bitmap.Config.Argb8888) : null;
 
-		public void BuildDrawingCache()
-		{
-		}
-
 		#endregion
 
 		/// <summary>What the screen print shows of the view's state.</summary>
@@ -404,8 +374,6 @@ namespace Android.Views
 		public int ChildCount => _children.Count;
 
 		public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
-
-		public int IndexOfChild(View child) => _children.IndexOf(child);
 
 		internal IReadOnlyList<View> Children => _children;
 
@@ -470,7 +438,6 @@ namespace Android.Views
 		public class LayoutParams : Java.Lang.Object
 		{
 			public const int MatchParent = -1;
-			public const int FillParent = -1;
 			public const int WrapContent = -2;
 
 			public LayoutParams(int width, int height)
@@ -498,9 +465,6 @@ namespace Android.Views
 			{
 			}
 
-			public void SetMargins(int left, int top, int right, int bottom)
-			{
-			}
 		}
 	}
 
@@ -529,8 +493,6 @@ namespace Android.Views
 
 		public MotionEventActions ActionMasked { get; }
 
-		public int PointerCount => 1;
-
 		public long EventTime { get; }
 
 		public float GetX() => x_;
@@ -540,10 +502,6 @@ namespace Android.Views
 		public float GetX(int pointerIndex) => x_;
 
 		public float GetY(int pointerIndex) => y_;
-
-		public float RawX => x_;
-
-		public float RawY => y_;
 
 		public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
 	}
@@ -568,12 +526,6 @@ namespace Android.Views
 		public WindowManagerFlags Attributes { get; private set; }
 
 		public void AddFlags(WindowManagerFlags flags) => Attributes |= flags;
-
-		public void ClearFlags(WindowManagerFlags flags) => Attributes &= ~flags;
-
-		public void SetSoftInputMode(SoftInput mode)
-		{
-		}
 
 		internal void SetContentView(View view)
 		{
@@ -604,14 +556,6 @@ namespace Android.Views
 				});
 			}
 		}
-	}
-
-	[Flags]
-	public enum SoftInput
-	{
-		StateHidden = 2,
-		AdjustResize = 16,
-		AdjustPan = 32
 	}
 
 	public class ContextThemeWrapper : ContextWrapper

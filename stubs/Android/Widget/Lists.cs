@@ -104,17 +104,9 @@ namespace Android.Widget
 
 		internal override Java.Lang.Object GetItemObject(int position) => GetItem(position) as Java.Lang.Object;
 
-		public int GetPosition(T item) => _items.IndexOf(item);
-
 		public void Add(T item)
 		{
 			_items.Add(item);
-			NotifyDataSetChanged();
-		}
-
-		public void AddAll(ICollection<T> items)
-		{
-			_items.AddRange(items);
 			NotifyDataSetChanged();
 		}
 
@@ -334,8 +326,6 @@ namespace Android.Widget
 			Invalidated();
 		}
 
-		public bool IsItemChecked(int position) => _checked.Get(position);
-
 		public void SetMultiChoiceModeListener(IMultiChoiceModeListener listener) => _multiChoiceListener = listener;
 
 		public void SetItemChecked(int position, bool value)
@@ -425,8 +415,5 @@ namespace Android.Database
 		{
 		}
 
-		public virtual void OnInvalidated()
-		{
-		}
 	}
 }

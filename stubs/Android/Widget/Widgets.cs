@@ -163,8 +163,6 @@ namespace Android.Widget
 		/// <summary>The cursor: after typing it stands at the end of the text.</summary>
 		public int SelectionStart => Math.Min(_selection, _text.Length);
 
-		public int SelectionEnd => SelectionStart;
-
 		public void SetSelection(int index) => _selection = index;
 
 		/// <summary>What the user types into the field: the whole text, with the cursor after it.</summary>
@@ -190,19 +188,8 @@ namespace Android.Widget
 
 		public InputTypes InputType { get; set; } = InputTypes.ClassText;
 
-		public ImeAction ImeOptions { get; set; }
-
 		public void SetText(int resid) => Text = Context.GetString(resid);
 
-		public void SetText(string text, BufferType type) => Text = text;
-
-		public void SetTextColor(Color color)
-		{
-		}
-
-		public void SetTextSize(ComplexUnitType unit, float size)
-		{
-		}
 
 		public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
 
@@ -235,21 +222,7 @@ namespace Android.Widget
 			public ImeAction ActionId { get; }
 		}
 
-		public enum BufferType
-		{
-			Normal,
-			Spannable,
-			Editable
-		}
-
 		internal override string Describe() => "\"" + Text + "\"" + (Error != null ? " error=\"" + Error + "\"" : "");
-	}
-
-	public enum ComplexUnitType
-	{
-		Px = 0,
-		Dip = 1,
-		Sp = 2
 	}
 
 	public class EditText : TextView
@@ -270,9 +243,6 @@ namespace Android.Widget
 		{
 		}
 
-		public void SelectAll()
-		{
-		}
 	}
 
 	public class Button : TextView
@@ -406,13 +376,7 @@ namespace Android.Widget
 			ImageUri = uri?.Path;
 		}
 
-		public void SetImageBitmap(Bitmap bitmap) => Drawable = null;
-
 		public void SetColorFilter(Color color)
-		{
-		}
-
-		public void SetScaleType(ScaleType scaleType)
 		{
 		}
 
@@ -420,14 +384,6 @@ namespace Android.Widget
 
 		/// <summary>ImageView makes this public; the view's own states come from View's.</summary>
 		public new virtual int[] OnCreateDrawableState(int extraSpace) => base.OnCreateDrawableState(extraSpace);
-
-		public enum ScaleType
-		{
-			FitCenter,
-			CenterInside,
-			CenterCrop,
-			FitXy
-		}
 
 		internal override string Describe() => Drawable != null ? "[" + Drawable.Describe() + "]" : ImageUri != null ? "[" + System.IO.Path.GetFileName(ImageUri) + "]" : "[]";
 	}
@@ -531,24 +487,5 @@ namespace Android.Views.InputMethods
 		Send = 4,
 		Next = 5,
 		Done = 6
-	}
-
-	[Flags]
-	public enum HideSoftInputFlags
-	{
-		None = 0,
-		ImplicitOnly = 1
-	}
-
-	public class InputMethodManager : Java.Lang.Object
-	{
-		public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) => true;
-	}
-}
-
-namespace Android.OS
-{
-	public interface IBinder
-	{
 	}
 }

@@ -157,8 +157,6 @@ namespace Android.Content.Res
 			throw new Android.Content.Res.Resources.NotFoundException("0x" + id.ToString("x8"));
 		}
 
-		public bool IsFramework(int id) => id != 0 && GetName(id).Name.StartsWith("android:");
-
 		XElement Value(int id, string type)
 		{
 			var name = GetName(id);

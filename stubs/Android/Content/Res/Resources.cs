@@ -66,8 +66,6 @@ namespace Android.Content.Res
 			return name.StartsWith("android:") ? name.Substring(8) : name;
 		}
 
-		public string GetResourceTypeName(int id) => Table.GetName(id).Type;
-
 		public void UpdateConfiguration(Configuration config, DisplayMetrics metrics)
 		{
 			Configuration.Locale = config.Locale;
@@ -142,8 +140,6 @@ namespace Android.Content.Res
 
 		public string GetString(int index) => _resources.Table.ResolveText(Text(index));
 
-		public int GetResourceId(int index, int defValue) => Text(index) == null || !Text(index).StartsWith("@") ? defValue : _resources.Table.GetId(Text(index));
-
 		public int GetColor(int index, int defValue) => Text(index) == null ? defValue : _resources.Table.ParseColor(Text(index));
 
 		public void Recycle()
@@ -181,11 +177,5 @@ namespace Android.Util
 	public class DisplayMetrics : Java.Lang.Object
 	{
 		public float Density { get; set; } = 2f;
-		public float ScaledDensity { get; set; } = 2f;
-		public int DensityDpi { get; set; } = 320;
-		public int WidthPixels { get; set; } = 720;
-		public int HeightPixels { get; set; } = 1280;
-		public float Xdpi { get; set; } = 320f;
-		public float Ydpi { get; set; } = 320f;
 	}
 }
