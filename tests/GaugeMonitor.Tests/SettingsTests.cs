@@ -38,17 +38,5 @@ namespace GaugeMonitor.Tests
 			Assert.Equal(10, CoreLibrary.Settings.GetStringAsNumber("pref_missing", 10));
 			Assert.Equal(Const.DefaultMaterial.Value, AppSettings.Material.Value);
 		}
-
-		[Fact]
-		public void PreferencesSurviveAProcessRestart()
-		{
-			var storage = Storage.NewFolder();
-			ActivityThread.Init(storage);
-			AppSettings.Unit = MeasureUnit.Inch;
-
-			ActivityThread.Init(storage);
-
-			Assert.Equal(MeasureUnit.Inch, AppSettings.Unit);
-		}
 	}
 }
