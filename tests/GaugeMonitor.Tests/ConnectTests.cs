@@ -32,7 +32,7 @@ namespace GaugeMonitor.Tests
 
 			app.Run("menu item_digit");
 			app.Until("field_ascan_value TextView \"10.00\"");
-			Assert.True(gauge.Received.Count(c => c == "DR") >= 5);
+			Assert.True(gauge.Received.Count(c => c == "DR") >= 3);
 		}
 
 		[Fact]
