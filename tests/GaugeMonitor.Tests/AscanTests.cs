@@ -53,7 +53,9 @@ namespace GaugeMonitor.Tests
 			Assert.Equal("0.1", CoreLibrary.Settings.GetString("pref_ascan_min"));
 			Assert.Equal("10.2", CoreLibrary.Settings.GetString("pref_ascan_max"));
 
+			Plot.SoftwareGain = 6;
 			Assert.Contains("units_gain TextView \"1/0\"", app.Run("long block_gain"));
+			Assert.Equal(0, Plot.SoftwareGain);
 		}
 
 		[Fact]
