@@ -316,18 +316,6 @@ namespace Android.App
 			Dialogs.RemoveAll(d => d.Owner == activity);
 		}
 
-		/// <summary>The home screen: every activity stops, the process keeps running.</summary>
-		internal static void StopAll()
-		{
-			foreach (var activity in Stack.AsEnumerable().Reverse().ToList())
-			{
-				if (activity.State == Activity.Resumed)
-					activity.PerformPause();
-				if (activity.State >= Activity.Started)
-					activity.PerformStop();
-			}
-		}
-
 		/// <summary>The app closes: every activity finishes, top first.</summary>
 		internal static void DestroyAll()
 		{

@@ -80,9 +80,6 @@ namespace Android.OS
 				next.Target.DispatchMessage(next);
 			}
 		}
-
-		/// <summary>Runs what is due now and what that posts, until nothing is due.</summary>
-		internal void RunPending() => RunUntil(Now);
 	}
 
 	public class Handler : Java.Lang.Object

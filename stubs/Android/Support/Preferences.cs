@@ -171,10 +171,6 @@ namespace Android.Support.V7.Preferences
 		{
 		}
 
-		protected void NotifyChanged()
-		{
-		}
-
 		/// <summary>What the screen print shows of the preference's value.</summary>
 		internal virtual string Describe() => "";
 

@@ -66,10 +66,6 @@ namespace Android.Support.V7.App
 		{
 		}
 
-		public void SetMessage(string message) => MessageText = message;
-
-		public void SetTitle(string title) => TitleText = title;
-
 		public class Builder : Java.Lang.Object
 		{
 			readonly AlertDialog _dialog;
@@ -172,15 +168,6 @@ namespace Android.Support.V7.Widget
 		public string Subtitle { get; set; }
 
 		public event EventHandler<NavigationClickEventArgs> NavigationClick;
-
-		/// <summary>The toolbar's up arrow; the phone's `up` taps it.</summary>
-		internal bool PerformNavigationClick()
-		{
-			if (NavigationClick == null)
-				return false;
-			NavigationClick(this, new NavigationClickEventArgs());
-			return true;
-		}
 
 		public class NavigationClickEventArgs : EventArgs
 		{

@@ -199,16 +199,6 @@ namespace Android.Widget
 
 		public event EventHandler<EditorActionEventArgs> EditorAction;
 
-		/// <summary>The keyboard's action key (Done, Next) on this field.</summary>
-		internal bool PerformEditorAction(ImeAction action)
-		{
-			if (EditorAction == null)
-				return false;
-			var args = new EditorActionEventArgs(true, action);
-			EditorAction(this, args);
-			return args.Handled;
-		}
-
 		public class EditorActionEventArgs : EventArgs
 		{
 			public EditorActionEventArgs(bool handled, ImeAction actionId)

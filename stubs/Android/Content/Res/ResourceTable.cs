@@ -36,7 +36,6 @@ namespace Android.Content.Res
 			AddResourceClass(typeof(Android.Resource), true);
 			foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
 				AddAssembly(assembly);
-			AppDomain.CurrentDomain.AssemblyLoad += (sender, args) => AddAssembly(args.LoadedAssembly);
 			if (System.IO.Directory.Exists(directory))
 				foreach (var file in System.IO.Directory.GetFiles(directory, "*.xml", SearchOption.AllDirectories)
 				                           .Where(f => Path.GetFileName(Path.GetDirectoryName(f)) == "values").OrderBy(f => f, StringComparer.Ordinal))
@@ -58,9 +57,8 @@ namespace Android.Content.Res
 			{
 				types = e.Types.Where(t => t != null).ToArray();
 			}
-			lock (_names)
-				foreach (var type in types.Where(t => t.Name == "Resource" && t.DeclaringType == null && t.GetNestedType("String") != null))
-					AddResourceClass(type, false);
+			foreach (var type in types.Where(t => t.Name == "Resource" && t.DeclaringType == null && t.GetNestedType("String") != null))
+				AddResourceClass(type, false);
 		}
 
 		void AddResourceClass(Type resource, bool framework)
@@ -127,8 +125,7 @@ namespace Android.Content.Res
 		{
 			if (name.StartsWith("android:"))
 				return _framework.TryGetValue((type, Normalize(name.Substring(8))), out var frameworkId) ? frameworkId : 0;
-			lock (_names)
-				return _ids.TryGetValue((type, FieldName(name)), out var id) ? id : 0;
+			return _ids.TryGetValue((type, FieldName(name)), out var id) ? id : 0;
 		}
 
 		/// <summary>The id a reference such as "@string/x", "@+id/x" or "@android:id/list" names.</summary>
@@ -151,9 +148,8 @@ namespace Android.Content.Res
 
 		public (string Type, string Name) GetName(int id)
 		{
-			lock (_names)
-				if (_names.TryGetValue(id, out var name))
-					return name;
+			if (_names.TryGetValue(id, out var name))
+				return name;
 			throw new Android.Content.Res.Resources.NotFoundException("0x" + id.ToString("x8"));
 		}
 
