@@ -208,9 +208,7 @@ namespace Phone
 					SetGauge(Gauge(), Need(arg), Need(rest));
 					break;
 				case "pick":
-					if (!ActivityThread.AnswerExternal(i => i.Action == Intent.ActionOpenDocument, Result.Ok,
-						    new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(Need(arg))))))
-						throw new ArgumentException("no document picker is open");
+					Pick(Need(arg));
 					break;
 				case "wait":
 					RunFor(int.Parse(Need(arg)));
@@ -338,6 +336,18 @@ namespace Phone
 			}
 			else
 				preference.PerformClick();
+		}
+
+		/// <summary>A file on the phone's external storage chosen in the document picker: it answers with the file's document uri.</summary>
+		static void Pick(string path)
+		{
+			var storage = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath + "/";
+			var file = System.IO.Path.GetFullPath(path);
+			if (!file.StartsWith(storage, StringComparison.Ordinal) || !System.IO.File.Exists(file))
+				throw new ArgumentException(path + " is no file on the phone's external storage");
+			var uri = Android.Net.Uri.Parse("content://com.android.externalstorage.documents/document/" + Uri.EscapeDataString("primary:" + file.Substring(storage.Length)));
+			if (!ActivityThread.AnswerExternal(i => i.Action == Intent.ActionOpenDocument, Result.Ok, new Intent().SetData(uri)))
+				throw new ArgumentException("no document picker is open");
 		}
 
 		/// <summary>The back key: a dialog, system request or action mode closes first, else the activity goes back.</summary>

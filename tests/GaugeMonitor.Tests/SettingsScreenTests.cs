@@ -32,7 +32,7 @@ namespace GaugeMonitor.Tests
 			var app = Settings();
 
 			var screen = app.Run("pref pref_measure_unit 2");
-			Assert.Contains("pref_measure_unit ListPreference \"" + Strings.Get("Pref_Measureunit_Title") + "\" value=2", screen);
+			Assert.Contains("pref_measure_unit ListPreference \"" + Strings.Get("Pref_Measureunit_Title") + "\" summary=\"Inches\"", screen);
 			Assert.Contains("summary=\"Steel - 0.2331 " + Strings.Get("i_velocity") + "\"", screen);
 			Assert.Contains("pref_ascan_max EditNumberAutoPreference \"" + Strings.Get("Pref_AscanMax_Title") + "\" summary=\"0.39\"", screen);
 			Assert.EndsWith("SM 0", Received(app));

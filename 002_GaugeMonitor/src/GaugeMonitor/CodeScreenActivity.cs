@@ -12,6 +12,7 @@ using System;
 namespace GaugeMonitor
 {
     [Activity(
+        Name = "com.gaugemonitor.CodeScreenActivity",
         Label = "@string/App.CodeScreen",
         ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.Locale | ConfigChanges.KeyboardHidden)]
     public class CodeScreenActivity : ResultActivity

@@ -9,6 +9,7 @@ namespace Android.App
 	public sealed class ActivityAttribute : Attribute
 	{
 		public bool MainLauncher { get; set; }
+		public string Name { get; set; }
 		public string Label { get; set; }
 		public string Icon { get; set; }
 		public string Theme { get; set; }

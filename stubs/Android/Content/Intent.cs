@@ -143,6 +143,14 @@ namespace Android.Content
 	public class ContentResolver : Java.Lang.Object
 	{
 	}
+
+	/// <summary>An intent names an activity that no app registers.</summary>
+	public class ActivityNotFoundException : Java.Lang.RuntimeException
+	{
+		public ActivityNotFoundException(string message) : base(message)
+		{
+		}
+	}
 }
 
 namespace Android.App
@@ -179,10 +187,22 @@ namespace Android.Net
 
 		public static Uri Parse(string text) => new Uri(text);
 
-		public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
+		/// <summary>The encoded path: what follows the scheme and authority of a hierarchical uri.</summary>
+		string EncodedPath
+		{
+			get
+			{
+				var start = _text.IndexOf("://", StringComparison.Ordinal);
+				var slash = start < 0 ? 0 : _text.IndexOf('/', start + 3);
+				return slash < 0 ? "" : _text.Substring(slash);
+			}
+		}
 
-		/// <summary>The path of a file or content uri; the document picker's content uris carry the file's path.</summary>
-		public string Path => _text.Contains("://") ? System.Uri.UnescapeDataString(_text.Substring(_text.IndexOf("://", StringComparison.Ordinal) + 3)).TrimStart('/').Insert(0, "/") : _text;
+		/// <summary>The decoded path: for a content uri, its own path, not a file's.</summary>
+		public string Path => System.Uri.UnescapeDataString(EncodedPath);
+
+		/// <summary>The decoded segments of the path: an escaped '/' stays inside its segment.</summary>
+		internal IList<string> PathSegments => EncodedPath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(System.Uri.UnescapeDataString).ToList();
 
 		public override string ToString() => _text;
 	}

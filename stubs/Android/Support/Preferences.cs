@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using Android.App;
 using Android.Content;
@@ -20,6 +21,7 @@ namespace Android.Support.V7.Preferences
 	public class Preference : Java.Lang.Object
 	{
 		ICharSequence _summary;
+		string _missingClass;
 
 		public Preference(Context context) : this(context, null)
 		{
@@ -42,9 +44,14 @@ namespace Android.Support.V7.Preferences
 			var intent = (attrs as XmlAttributeSet)?.Element.Element("intent");
 			if (intent != null)
 			{
+				// As in the manifest, an activity is found by the name it registers, not by its C# type.
 				XNamespace android = ResourceTable.AndroidNs;
-				var type = ActivityThread.AppAssembly?.GetType((string)intent.Attribute(android + "targetClass"));
+				var target = (string)intent.Attribute(android + "targetClass");
+				var type = (string)intent.Attribute(android + "targetPackage") == ActivityThread.PackageName
+					? ActivityThread.AppAssembly?.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.Name == target)
+					: null;
 				Intent = type != null ? new Intent(context, type) : new Intent((string)intent.Attribute(android + "action"));
+				_missingClass = type == null ? target : null;
 			}
 		}
 
@@ -120,6 +127,8 @@ namespace Android.Support.V7.Preferences
 				if (args.Handled)
 					return;
 			}
+			if (_missingClass != null)
+				throw new ActivityNotFoundException("Unable to find explicit activity class " + _missingClass);
 			if (Intent != null)
 				ActivityThread.StartActivity(Intent, ActivityThread.Top, -1, null);
 		}
@@ -353,8 +362,6 @@ namespace Android.Support.V7.Preferences
 			if (CallChangeListener(EntryValues[index]))
 				Value = EntryValues[index];
 		}
-
-		internal override string Describe() => "value=" + Value + (Entry != null ? " (" + Entry + ")" : "");
 	}
 
 	public abstract class TwoStatePreference : Preference

@@ -192,7 +192,10 @@ namespace GaugeMonitor.Fragments
                         SetProbeSummary(probe);
                         break;
                     case (int)ActivityRequest.SelectFile:
-                        Settings.SetString("pref_debug_data", data.Data.Path);
+                        // The picker answers with a document uri: its id, "primary:PATH", names the
+                        // file under the external storage.
+                        var documentId = Android.Provider.DocumentsContract.GetDocumentId(data.Data);
+                        Settings.SetString("pref_debug_data", System.IO.Path.Combine(Environment.ExternalStorageDirectory.AbsolutePath, documentId.Substring(documentId.IndexOf(':') + 1)));
                         SetDebugDataSummary();
                         break;
                 }
