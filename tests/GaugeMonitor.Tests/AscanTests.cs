@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using A1207Shared;
 using Android.App;
 using GaugeMonitor.Controls;
 using OxyPlot.Series;
@@ -72,6 +73,9 @@ namespace GaugeMonitor.Tests
 			Assert.Equal("0.1", CoreLibrary.Settings.GetString("set_strobe1_min"));
 			Assert.Equal("5.2", CoreLibrary.Settings.GetString("set_strobe1_max"));
 			Assert.Contains("mlvl_strobe_2_enable Switch \"\" unchecked", app.Run("long radio_strobes"));
+			app.Run("tap mlvl_strobe_2_enable", "back", "long displayed_mode", "long displayed_mode");
+			Assert.Equal(StrobeMode.Both, A1207Shared.AppSettings.StrobeMode);
+			Assert.Contains("mlvl_strobe_2_enable Switch \"\" checked", app.Run("long radio_strobes"));
 			app.Run("back");
 
 			screen = app.Run("tap algorithms_button", "dialog item 0", "long radio_strobes", "tap acf_strobe_default", "wait 1000");
@@ -119,6 +123,9 @@ namespace GaugeMonitor.Tests
 			plot.PanStrobe(5, 0);
 			plot.SelectStrobe(1);
 			plot.ZoomStrobe(4, 6);
+			plot.PanStrobe(3, 0);
+			Assert.Equal((7.0, 9.0), (plot.Strobe2Min, plot.Strobe2Max));
+			plot.PanStrobe(-3, 0);
 
 			plot.PanStrobe(-5, 0);
 			Assert.Equal((4.0, 6.0), (plot.Strobe2Min, plot.Strobe2Max));

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text;
 using A1207Shared;
+using A1207Shared.RALNONO;
 using Gauge;
 using Xunit;
 
@@ -20,6 +21,7 @@ namespace GaugeMonitor.Tests
 			var app = new App(null, Unpaired);
 			Assert.DoesNotContain("[0]", app.Screen);
 
+			app.Until(() => !Android.Bluetooth.BluetoothAdapter.DefaultAdapter.IsDiscovering, "the scan at start");
 			app.Run("tap fab_add_device");
 			app.Until("[0] tw_title=\"A1207\" tw_sub_title=\"10002\"");
 
@@ -50,6 +52,43 @@ namespace GaugeMonitor.Tests
 			Assert.DoesNotContain("[0]", screen);
 			Assert.DoesNotContain("action mode", screen);
 			Assert.Empty(Android.Bluetooth.BluetoothAdapter.DefaultAdapter.BondedDevices);
+		}
+
+		[Fact]
+		public void AGaugeThatRefusesThePinLeavesTheScreenAnswering()
+		{
+			var app = new App(null, Unpaired);
+			Gauge(app, 0).Pin = "1234";
+			app.Until(() => !Android.Bluetooth.BluetoothAdapter.DefaultAdapter.IsDiscovering, "the scan at start");
+			app.Run("tap fab_add_device");
+			app.Until("[0] tw_title=\"A1207\" tw_sub_title=\"10002\"");
+
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			app.Run("item list 0", "wait 500", "screen");
+			Assert.True(clock.ElapsedMilliseconds < 5000, clock.ElapsedMilliseconds + " ms");
+
+			app.Until(() => app.Screen.Contains("toast: \"" + Strings.Get("err_pairing") + "\""), "the pairing to fail", 15000);
+			Assert.Empty(Android.Bluetooth.BluetoothAdapter.DefaultAdapter.BondedDevices);
+		}
+
+		[Fact]
+		public void AScanMarksTheGaugesItSeesAndThoseItDoesNot()
+		{
+			var app = new App(null, Off, App.Gauge + ",bonded", Unpaired);
+			var adapter = Android.Bluetooth.BluetoothAdapter.DefaultAdapter;
+			app.Run("wait 2000");
+
+			var screen = "";
+			for (var scan = 0; scan < 2; scan++)
+			{
+				app.Until(() => !adapter.IsDiscovering, "the scan before");
+				app.Run("tap fab_add_device");
+				screen = app.Until(() => !adapter.IsDiscovering, "the scan");
+			}
+
+			Assert.Contains("[0] tw_title=\"A1207\" tw_sub_title=\"10003\" tw_status=\"Offline\"", screen);
+			Assert.Contains("[1] tw_title=\"A1207\" tw_sub_title=\"10001\" tw_status=\"Online\"", screen);
+			Assert.Contains("[2] tw_title=\"A1207\" tw_sub_title=\"10002\" tw_status=\"NotPaired\"", screen);
 		}
 
 		[Fact]
@@ -140,6 +179,22 @@ namespace GaugeMonitor.Tests
 
 			Assert.Equal(1, service.Packets);
 			Assert.Equal(bytes, service.Last);
+		}
+
+		[Fact]
+		public void TheQueueKeepsItsSpareSlotAndReadsAcrossTheArrayEnd()
+		{
+			var queue = new CircularQueue<byte>(8);
+			Assert.Throws<System.StackOverflowException>(() => queue.Enqueue(new byte[8]));
+
+			queue.Enqueue(new byte[] { 1, 2, 3, 4, 5, 6, 7 });
+			Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6 }, queue.Dequeue(6));
+			queue.Enqueue(new byte[] { 8, 9, 10, 11, 12 });
+
+			Assert.True(queue.Read(3, 2, out var middle));
+			Assert.Equal(new byte[] { 10, 11 }, middle);
+			Assert.True(queue.Read(0, 6, out var all));
+			Assert.Equal(new byte[] { 7, 8, 9, 10, 11, 12 }, all);
 		}
 
 		[Fact]

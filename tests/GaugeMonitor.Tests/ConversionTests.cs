@@ -30,6 +30,23 @@ namespace GaugeMonitor.Tests
 			Assert.Equal(expected, MathHelper.FormatCounter(value, unit));
 		}
 
+		sealed class Axis : EVROLIN.Classes.DistanceAxis
+		{
+			public double Step(double range) => CalcScaleStep(range);
+		}
+
+		[Fact]
+		public void ANarrowInchAxisGetsAStep()
+		{
+			Android.App.ActivityThread.Init(Storage.NewFolder());
+			AppSettings.Unit = MeasureUnit.Inch;
+
+			var step = System.Threading.Tasks.Task.Run(() => new Axis().Step(0.2));
+
+			Assert.True(step.Wait(2000), "the step search ends");
+			Assert.Equal(0.08, step.Result);
+		}
+
 		[Fact]
 		public void NumbersFormatAndParseWithADot()
 		{

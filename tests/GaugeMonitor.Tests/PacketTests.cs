@@ -3,6 +3,7 @@ using System.Threading;
 using A1207Shared;
 using A1207Shared.Algorithms;
 using A1207Shared.RALNONO;
+using EVROLIN.Utils;
 using Gauge;
 using Xunit;
 
@@ -57,6 +58,72 @@ namespace GaugeMonitor.Tests
 			Assert.Equal(d, level.Thickness, 2);
 			Assert.True(acf.IsOk);
 			Assert.Equal(d, acf.Thickness, 2);
+		}
+
+		[Fact]
+		public void TheLevelSearchIsOkOnlyForTheEchoesItFinds()
+		{
+			var packet = Measure(10);
+			var data = new short[packet.Vector.Length];
+
+			var none = new AutoEstimator().EstimateByLevel(packet, data);
+			data[199] = -200;
+			var first = new AutoEstimator().EstimateByLevel(packet, data);
+
+			Assert.False(none.IsOk1);
+			Assert.True(first.IsOk1);
+			Assert.Equal(200, first.Sample1);
+			Assert.False(first.IsOk2);
+		}
+
+		[Fact]
+		public void ManualGatesReachFromZeroDepthToTheLastSample()
+		{
+			var gauge = new SimulatedGauge("A1207:1", "00:11:22:AA:BB:CC") { Thickness = 10 };
+			gauge.Connect(_ => { });
+			gauge.Receive(new DoCalibration().GetBytes(), 0, 2);
+			var packet = Packet.CreateFromBytes(gauge.BuildPacket());
+			gauge.Disconnect();
+			var data = packet.Vector;
+			data[0] = -100;
+
+			var level = new ManualEstimator
+			{
+				Params = new EstimatorParams
+				{
+					Strobe1Min = 0, Strobe1Max = 0.015, Strobe1Amplitude = 100, Strobe2Min = 0, Strobe2Amplitude = 50,
+					Strobe2Max = (data.Length + 0.5) / EstimatorParams.SamplingFrequency * packet.Automatic.Speed / 2
+				}
+			}.EstimateByLevel(packet, data);
+
+			Assert.Equal(0, packet.RawOffset);
+			Assert.True(level.IsOk1);
+			Assert.Equal(170, level.Sample1);
+			Assert.True(level.IsOk2);
+		}
+
+		[Fact]
+		public void AGatesRawPeakIsTakenAtItsOwnSample()
+		{
+			var packet = Measure(10);
+			var data = new short[packet.Vector.Length];
+			data[150] = 300;
+
+			var level = new ManualEstimator
+			{
+				Params = new EstimatorParams { Strobe1Min = 0.005, Strobe1Max = 0.015, Strobe1Amplitude = 100, Strobe2Min = 0.02, Strobe2Max = 0.03, Strobe2Amplitude = 100 }
+			}.EstimateByLevel(packet, data);
+
+			Assert.True(level.IsOk1);
+			Assert.Equal(151, level.Sample1);
+		}
+
+		[Fact]
+		public void TheLargestAbsoluteSampleMayBeTheMostNegativeShort()
+		{
+			new short[] { 5, short.MinValue, -7 }.MaxAbs(out var index, out var value);
+
+			Assert.Equal((1, 32768), (index, value));
 		}
 
 		[Fact]

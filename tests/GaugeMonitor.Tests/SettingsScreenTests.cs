@@ -120,6 +120,19 @@ namespace GaugeMonitor.Tests
 		}
 
 		[Fact]
+		public void LeavingTheCalibrationWhileItRunsEndsItQuietly()
+		{
+			var app = Settings();
+			app.Run("pref pref_probe", "item list 1", "tap btn_start_calibration");
+			app.Until("tv_msg_hard_mode TextView \"" + Strings.Get("msg_confirm_calibration") + "\"");
+
+			var screen = app.Run("back", "wait 1500");
+
+			Assert.StartsWith("[ProbeListActivity]", screen);
+			Assert.Equal("S0073", A1207Shared.AppSettings.Probe.Title);
+		}
+
+		[Fact]
 		public void AGaugeThatDoesNotAnswerTheCalibrationIsReported()
 		{
 			var app = Settings();

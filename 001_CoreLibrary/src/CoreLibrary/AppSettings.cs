@@ -104,9 +104,10 @@ namespace CoreLibrary {
 
             //include new language - not necessary
 			if (BuildHelper.IsAtLeastAPI25()) {
-				// On API 25 and above, the returned context is discarded, so this call does not
-				// update the activity's own resources.
-				activity.CreateConfigurationContext(configuration);
+				// On API 25 and above the locale comes from the configuration context and is put
+				// into the activity's own resources.
+				Context context = activity.CreateConfigurationContext(configuration);
+				activity.Resources.UpdateConfiguration(context.Resources.Configuration, activity.Resources.DisplayMetrics);
 			}
 			else {
 				activity.Resources.UpdateConfiguration(configuration, activity.Resources.DisplayMetrics);

@@ -171,10 +171,11 @@ namespace GaugeMonitor
 				var id = item.ItemId;
 				if (id == Resource.Id.ACT_CBS_TOGGLE_ALL)
 				{
-					// This only checks rows and never unchecks them.
+					// Checks every row, or unchecks them all when every row is already checked.
+					var check = _activity.List.CheckedItemCount < _activity.List.Count;
 					for (var i = 0; i < _activity.List.Count; i++)
 					{
-						_activity.List.SetItemChecked(i, true);
+						_activity.List.SetItemChecked(i, check);
 					}
 				}
 				else if (id == Resource.Id.ACT_CBS_DELETE)

@@ -230,7 +230,8 @@ namespace GaugeMonitor
 				{
 					if (grantResults.Length > 0 && grantResults[0] == Permission.Granted)
 					{
-						MainApplication.CurrentData = FileHelper.LoadDataFromFile();
+						// Without a readable file the data of this session stay.
+						MainApplication.CurrentData = FileHelper.LoadDataFromFile() ?? MainApplication.CurrentData;
 					}
 				}
 					break;
@@ -579,19 +580,22 @@ namespace GaugeMonitor
 
 					DateTime start = DateTime.Now;
 					// Pairing requests are answered with a fixed PIN, retrying SetPin every
-					// TIME_CHECK ms for at most MAX_PAIRING_TIME seconds. This loop runs inside
-					// OnReceive on the main thread, so the UI is blocked while it retries.
+					// TIME_CHECK ms for at most MAX_PAIRING_TIME seconds. The retries run on a pool
+					// thread, so the main thread is not blocked while they wait.
 					byte[] pin = (new ASCIIEncoding()).GetBytes("0000");
 
-					while (!device.SetPin(pin))
+					ThreadPool.QueueUserWorkItem(state =>
 					{
-						double totalSecs = (DateTime.Now - start).TotalSeconds;
+						while (!device.SetPin(pin))
+						{
+							double totalSecs = (DateTime.Now - start).TotalSeconds;
 
-						if(totalSecs > MAX_PAIRING_TIME)
-							break;
-						
-						Thread.Sleep(TIME_CHECK);
-					}
+							if(totalSecs > MAX_PAIRING_TIME)
+								break;
+
+							Thread.Sleep(TIME_CHECK);
+						}
+					});
 				}
 			}
 		}

@@ -316,9 +316,10 @@ namespace GaugeMonitor
 						return true;
 						
 					case Resource.Id.ACT_CBS_TOGGLE_ALL:
+						var check = _activity.List.CheckedItemCount < _activity.List.Count;
 						for (var i = 0; i < _activity.List.Count; i++)
 						{
-							_activity.List.SetItemChecked(i, true);
+							_activity.List.SetItemChecked(i, check);
 						}
 						break;
 					

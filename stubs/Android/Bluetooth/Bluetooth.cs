@@ -57,6 +57,8 @@ namespace Android.Bluetooth
 		readonly Dictionary<string, BluetoothDevice> _devices = new Dictionary<string, BluetoothDevice>();
 		bool _enabled = true;
 		int _discovery;
+		// Numbers every scan, so a cancelled or old scan's thread never takes a later scan for its own.
+		int _scans;
 
 		public static BluetoothAdapter DefaultAdapter => Instance;
 
@@ -173,7 +175,7 @@ namespace Android.Bluetooth
 			{
 				if (!_enabled)
 					return false;
-				scan = ++_discovery;
+				scan = _discovery = ++_scans;
 				found = _devices.Values.Where(d => d.Remote != null && d.Remote.IsOn).ToList();
 			}
 			ActivityThread.Broadcasts.Send(new Intent(ActionDiscoveryStarted));

@@ -182,8 +182,8 @@ namespace CoreLibrary.Classes
                 }
             }
 
-            // Divides by Width, not Width - 1, so the last pixel gives slightly under 1.
-            return index / (double)spectrum.Width;
+            // Divides by Width - 1, as GetColorFromSpectrum multiplies, so the last pixel gives 1.
+            return index / (double)(spectrum.Width - 1);
         }
     }
 }

@@ -116,7 +116,9 @@ namespace EVROLIN.Classes
                 }
                 else if (nTickCounter < MIN_TICK_LABELS)
                 {
-                    if (--nStartIndex < 0)
+                    // A smaller interval that gives too many ticks would bounce back here, so
+                    // the current one is kept.
+                    if (--nStartIndex < 0 || (int)(dRange / TicksTable[nStartIndex]) > MAX_TICK_LABELS)
                         return DefaultScaleInterval;
                     DefaultScaleInterval = TicksTable[nStartIndex];
                 }

@@ -37,6 +37,11 @@ namespace EVROLIN.Classes
         /// </summary>
         protected IList<OxyRect> ActualBarRectangles { get; set; }
 
+        /// <summary>
+        /// Index in Items of each rectangle in ActualBarRectangles
+        /// </summary>
+        protected IList<int> ActualBarItemIndexes { get; set; }
+
         #endregion
         
 
@@ -60,6 +65,7 @@ namespace EVROLIN.Classes
             double maxX = Double.MaxValue;
             // Rebuilt on every render, and read by GetNearestPoint to hit-test touches.
             ActualBarRectangles = new List<OxyRect>();
+            ActualBarItemIndexes = new List<int>();
             if (IsXMonotonic)
             {
                 // optimization in case of visible series window
@@ -84,10 +90,10 @@ namespace EVROLIN.Classes
 
                     bool isItemSelected = this.IsItemSelected(i);
                     OxyRect rect = OxyRect.Create(pt0.X, pt0.Y, pt1.X, pt1.Y);
-                    // Only items with valid coordinates are added, so when any are skipped a list
-                    // index no longer matches an Items index.
+                    // Only items with valid coordinates are added, so each one keeps its Items index.
                     ActualBarRectangles.Add(rect);
-                    rc.DrawClippedRectangleAsPolygon(clippingRect, rect, isItemSelected ? SelectedItemFillColor : rectItem.Color.GetActualColor(ActualFillColor), isItemSelected ? SelectedItemStrokeColor : StrokeColor, StrokeThickness);
+                    ActualBarItemIndexes.Add(i);
+                    rc.DrawClippedRectangleAsPolygon(clippingRect, rect, isItemSelected ? SelectedItemFillColor.GetActualColor(rectItem.Color.GetActualColor(ActualFillColor)) : rectItem.Color.GetActualColor(ActualFillColor), isItemSelected ? SelectedItemStrokeColor : StrokeColor, StrokeThickness);
 
                     if (LabelFormatString != null)
                     {
@@ -130,14 +136,14 @@ namespace EVROLIN.Classes
                 return null;
             }
 
-            for (int idx = 0; idx < ActualBarRectangles.Count; idx++)
+            for (int i = 0; i < ActualBarRectangles.Count; i++)
             {
-                var rect = this.ActualBarRectangles[idx];
+                var rect = this.ActualBarRectangles[i];
                 // return drag point if point is within marker
                 if (rect.Contains(point))
                 {
-                    // idx indexes the drawn list but is used to read Items, so the two agree only
-                    // when rendering started at 0 and skipped nothing.
+                    // The drawn rectangle is mapped back to its item in Items.
+                    int idx = ActualBarItemIndexes[i];
                     double y = (Items[idx].Y0 + Items[idx].Y1) / 2;
                     ScreenPoint sp = point; 
                     DataPoint dp = new DataPoint(idx, y);

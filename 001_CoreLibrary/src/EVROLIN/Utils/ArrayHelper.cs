@@ -110,11 +110,11 @@ namespace EVROLIN.Utils {
 			// An empty array throws here. The result is an int because Math.Abs of short.MinValue
 			// is 32768, which does not fit in a short.
 			index = 0;
-			value = Math.Abs(data[0]);
+			value = Math.Abs((int)data[0]);
 
 			int dataLen = data.Length;
 			for (int i = 1; i < dataLen; ++i) {
-				int tmp = Math.Abs(data[i]);
+				int tmp = Math.Abs((int)data[i]);
 				if (tmp > value) {
 					value = tmp;
 					index = i;

@@ -186,8 +186,8 @@ namespace A1207Shared.Algorithms
 
         /// <summary>
         /// This finds the first and second negative echoes. Each is the first local minimum below
-        /// the noise floor and below a fraction of the deepest sample. IsOk flags are set to true
-        /// whether or not a minimum was found; when none is found, the sample stays at 1.
+        /// the noise floor and below a fraction of the deepest sample. When none is found, the
+        /// sample stays at 1 and its IsOk flag is false.
         /// </summary>
         public LevelResult EstimateByLevel(Packet packet, short[] data)
         {
@@ -255,7 +255,7 @@ namespace A1207Shared.Algorithms
 
             result.SampleInterpolated1 = lvl1;
             result.Sample1 = result1;
-            result.IsOk1 = true;
+            result.IsOk1 = result1 != 1;
             result.Amplitude1 = Math.Abs(minData1);
 
             // The search for the second echo starts at 1.5 times the first echo's position. This
@@ -287,7 +287,7 @@ namespace A1207Shared.Algorithms
 
             result.SampleInterpolated2 = lvl2;
             result.Sample2 = result2;
-            result.IsOk2 = true;
+            result.IsOk2 = result2 != 1;
             result.Amplitude2 = Math.Abs(minData2);
 
             return result;

@@ -223,16 +223,14 @@ namespace A1207Shared.Algorithms
                 beginRook = 1;
             if (endRook <= 0)
                 endRook = 1;
-            // This sub-array begins at beginRook in 0-based terms, one sample later than the
-            // 1-based gate start. index1 maps it back.
-            var subdata = data.GetSubArray(beginRook, endRook);
+            // The 1-based gate start beginRook is 0-based beginRook - 1; index1 maps it back.
+            var subdata = data.GetSubArray(beginRook - 1, endRook - 1);
 
             double minData1 = 0;
             int resultTemp1 = 1;
 
-            // The search needs iData - 1 >= 0, so beginRook must be at least 2. The clamp above
-            // only ensures 1.
-            for (int i = beginRook; i < endRook; i++)
+            // The search needs iData - 1 >= 0, so it starts at sample 2 at the earliest.
+            for (int i = Math.Max(beginRook, 2); i < endRook; i++)
             {
                 int y = (int)Math.Floor(i / frTemp) <= 10 ? (int)Math.Floor(i / frTemp) == 0 ? 1 : (int)Math.Floor(i / frTemp) : 10;
                 int iTemp = packet.Automatic.Noise[(10 * (volt_i - 1)) + (y - 1)];
@@ -283,13 +281,13 @@ namespace A1207Shared.Algorithms
                 beginRook2 = 1;
             if (endRook2 <= 0)
                 endRook2 = 1;
-            var subdataStrobe2 = data.GetSubArray(beginRook2, endRook2);
+            var subdataStrobe2 = data.GetSubArray(beginRook2 - 1, endRook2 - 1);
 
             double minData2 = 0;
             int result2_t = 1;
 
-            // Unlike gate 1, this loop includes endRook2, so data[endRook2] must exist.
-            for (int i = beginRook2; i <= endRook2; i++)
+            // As for gate 1, the search needs iData - 1 >= 0 and stops before endRook2.
+            for (int i = Math.Max(beginRook2, 2); i < endRook2; i++)
             {
                 int y = (int)Math.Floor(i / frTemp) <= 10 ? (int)Math.Floor(i / frTemp) == 0 ? 1 : (int)Math.Floor(i / frTemp) : 10;
                 int iTemp = packet.Automatic.Noise[(10 * (volt_i - 1)) + (y - 1)];

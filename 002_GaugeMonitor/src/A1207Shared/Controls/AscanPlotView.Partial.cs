@@ -956,7 +956,10 @@ namespace A1207Shared.Controls
 
                 if (Strobe2Visible)
                 {
+                    // Hiding gate 2 here keeps the saved gate mode for when manual mode returns.
+                    var strobeMode = AppSettings.StrobeMode;
                     Strobe2Visible = false;
+                    AppSettings.StrobeMode = strobeMode;
                 }
             }
             else
@@ -1119,8 +1122,12 @@ namespace A1207Shared.Controls
             // dragging.
             if (StrobeMin + deltaX >= absoluteMin && StrobeMax + deltaX <= absoluteMax)
             {
+                // Moving right, Max moves first, so Min is not clamped to the old Max.
+                var newMax = StrobeMax + deltaX;
+                if (deltaX > 0)
+                    StrobeMax = newMax;
                 StrobeMin += deltaX;
-                StrobeMax += deltaX;
+                StrobeMax = newMax;
             }
 
             ApplyStrobe();
@@ -1269,7 +1276,7 @@ namespace A1207Shared.Controls
                 MarkerOutline = outline,
                 MarkerSize = 4,
                 MarkerStrokeThickness = 2,
-                MarkerStroke = _selectedStrobeColor
+                MarkerStroke = _strobeColor
             };
 
             // Labels have no line or marker; only the text is drawn.

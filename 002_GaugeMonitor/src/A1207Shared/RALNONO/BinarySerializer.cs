@@ -48,9 +48,8 @@ namespace A1207Shared.RALNONO
             {
                 int size = Marshal.SizeOf(typeof(T));
                 p = Marshal.AllocHGlobal(size);
-                // true releases what the freshly allocated block holds before writing; on
-                // uninitialised memory this may touch garbage.
-                Marshal.StructureToPtr(obj, p, true);
+                // false: the freshly allocated block holds nothing to release before writing.
+                Marshal.StructureToPtr(obj, p, false);
                 byte[] bytes = new byte[size];
                 Marshal.Copy(p, bytes, 0, size);
                 return bytes;

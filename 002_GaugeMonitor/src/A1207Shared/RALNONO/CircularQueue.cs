@@ -109,9 +109,9 @@ namespace A1207Shared.RALNONO
         /// <returns></returns>
         public bool CanEnqueue(T[] data)
         {
-            // Free() counts the reserved slot as free, so this check allows a block that fills
-            // every slot. _End then lands on _Begin and the queue reads as empty.
-            return !IsFull() && !(Free() < data.Length);
+            // Free() counts the reserved slot as free, so the block must leave that slot unused;
+            // otherwise _End would land on _Begin and the queue would read as empty.
+            return !IsFull() && !(Free() <= data.Length);
         }
 
         /// <summary>
@@ -200,24 +200,24 @@ namespace A1207Shared.RALNONO
         /// <returns></returns>
         public bool Read(int from, int count, out T[] result)
         {
-            // True only when the window ends strictly before Used(). Reading up to exactly the
-            // last item returns false, though the data is still copied.
-            bool unlocked = from + count < Used();
-            // Read does not move _Begin; from is relative to the current head.
+            // True when the window ends at or before the last queued item.
+            bool unlocked = from + count <= Used();
+            // Read does not move _Begin; from is relative to the current head, wrapping past the
+            // array end.
             result = new T[count];
+            int start = (from + _Begin) % _Data.Length;
 
             // One copy when the window ends before the array end. Otherwise it is split into a
             // tail piece and a piece from index 0.
-            if ((from + _Begin + result.Length) * _SizeOf_T < _Data.Length * _SizeOf_T)
+            if ((start + result.Length) * _SizeOf_T < _Data.Length * _SizeOf_T)
             {
-                Buffer.BlockCopy(_Data, (from + _Begin) * _SizeOf_T, result, 0, result.Length * _SizeOf_T);
+                Buffer.BlockCopy(_Data, start * _SizeOf_T, result, 0, result.Length * _SizeOf_T);
                 return unlocked;
             }
 
-            // The tail part runs from from + _Begin to the array end. The rest continues from
-            // index 0.
-            Buffer.BlockCopy(_Data, (from + _Begin) * _SizeOf_T, result, 0, (_Data.Length - from - _Begin) * _SizeOf_T);
-            Buffer.BlockCopy(_Data, 0, result, (_Data.Length - from - _Begin) * _SizeOf_T, (count - _Data.Length + from + _Begin) * _SizeOf_T);
+            // The tail part runs from start to the array end. The rest continues from index 0.
+            Buffer.BlockCopy(_Data, start * _SizeOf_T, result, 0, (_Data.Length - start) * _SizeOf_T);
+            Buffer.BlockCopy(_Data, 0, result, (_Data.Length - start) * _SizeOf_T, (count - _Data.Length + start) * _SizeOf_T);
             return unlocked;
         }
 

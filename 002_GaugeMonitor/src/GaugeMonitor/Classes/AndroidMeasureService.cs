@@ -66,11 +66,12 @@ namespace GaugeMonitor.Classes
         {
             State = MeasureServiceState.None;
             
-            // Unhook the handler so the next Communicate does not add it a second time.
+            // Unhook the handler so the next Communicate does not add it a second time, also when
+            // the reading loop has already ended by itself.
+            _worker.DoWork -= WorkerOnDoWork;
             if (_worker.IsBusy)
             {
                 _worker.CancelAsync();
-                _worker.DoWork -= WorkerOnDoWork;
             }
 
             if (force)
@@ -245,10 +246,14 @@ namespace GaugeMonitor.Classes
             while (true)
             {
                 if (!Adapter.IsEnabled)
+                {
+                    socket.Close();
                     return;
+                }
 
                 if (currentTries >= _maxConnectionTries)
                 {
+                    socket.Close();
                     ConnectionFailed();
                     return;
                 }

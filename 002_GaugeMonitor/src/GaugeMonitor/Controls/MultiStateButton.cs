@@ -96,6 +96,6 @@ namespace GaugeMonitor.Controls
 
         private const int MAX_STATES = 5;
 
-        private int _maxStates;
+        private int _maxStates = MAX_STATES;
     }
 }

@@ -32,13 +32,13 @@ namespace GaugeMonitor.Controls
             : base(javaReference, transfer) { }
 
         public RepeatImageButton(Context context)
-            : base(context) { }
+            : this(context, null) { }
 
         public RepeatImageButton(Context context, IAttributeSet attrs)
             : base(context, attrs)
         {
-            // Timer is created only by this constructor; the other constructors leave it null, so
-            // OnTouchEvent would fail for those instances.
+            // Timer is created by this constructor, which the context-only one calls too; the
+            // handle constructor leaves it null.
             _repeatTimer = new Timer(_delay) {Enabled = false, AutoReset = true};
             _repeatTimer.Elapsed += RepeatTimerOnElapsed;
 
@@ -92,16 +92,21 @@ namespace GaugeMonitor.Controls
         }
 
         /// <summary>
-        /// Runs on a timer thread, not the UI thread, so click handlers are invoked off the UI
-        /// thread.
+        /// Runs on a timer thread, so each tick is posted to the UI thread, where click handlers
+        /// run and where a release has already stopped the timer.
         /// </summary>
         protected void RepeatTimerOnElapsed(object sender, ElapsedEventArgs e)
         {
-            IsStarted = true;
-            Ticks++;
-            // After the first tick, later ticks come at the shorter repeat interval.
-            _repeatTimer.Interval = _updateTime;
-            CallOnClick();
+            Post(() =>
+            {
+                if (!_repeatTimer.Enabled)
+                    return;
+                IsStarted = true;
+                Ticks++;
+                // After the first tick, later ticks come at the shorter repeat interval.
+                _repeatTimer.Interval = _updateTime;
+                CallOnClick();
+            });
         }
     }
 }

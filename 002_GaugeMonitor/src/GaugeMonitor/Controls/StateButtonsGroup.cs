@@ -111,8 +111,8 @@ namespace GaugeMonitor.Controls
                 SetCheckedStateForView(_checkedId, false);
             _protectFromCheckedChanged = false;
 
-            // The new id is recorded even when the sender was unchecked by the user, not checked.
-            SetCheckedId(button.Id);
+            // A sender that was unchecked leaves no button checked.
+            SetCheckedId(button.Checked ? button.Id : -1);
         }
 
         protected virtual void OnCheckedChanged(StateButtonsGroupChangedEventArgs e)

@@ -236,14 +236,14 @@ namespace GaugeMonitor.Fragments
                         _fragment.Plot.Pan(previous, current);
                         // The Y bounds match the 0..100 percent amplitude axis, so the gain only
                         // changes while the drag stays inside the plotted range.
-                        if (Math.Abs(_current.Y - _previous.Y) > 0.1f && _previous.Y > 0 && _current.Y >= 0 &&
+                        if (Math.Abs(_current.Y - _previous.Y) > 0.1f && _previous.Y > 0 && _current.Y > 0 &&
                             _previous.Y <= 100 && _current.Y <= 100)
                         {
                             // Dragging vertically in plot mode also adjusts software gain by the
                             // amplitude ratio in decibels, 20*log10(current/previous). For
                             // example, dragging a point from 50 to 100 percent adds about 6 dB.
-                            // The guards keep the ratio finite and positive: previous must be
-                            // above zero, both values within 0..100, and the change over 0.1 so
+                            // The guards keep the ratio finite and positive: both values must be
+                            // above zero and within 0..100, and the change over 0.1 so
                             // jitter does not drift the gain.
                             _fragment.Plot.SoftwareGain += (float)(20 * Math.Log10(_current.Y / _previous.Y));
                             _fragment.UpdateGainText();

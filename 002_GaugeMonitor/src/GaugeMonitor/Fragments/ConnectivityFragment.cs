@@ -76,8 +76,8 @@ namespace GaugeMonitor.Fragments
             filter.AddAction(BluetoothAdapter.ActionDiscoveryStarted);
             filter.AddAction(BluetoothAdapter.ActionDiscoveryFinished);
 
-            // Discovery start, finish and found events all come through this receiver, which is
-            // the only place that changes IsSearching, the search icon and the refresh spinner.
+            // Discovery start, finish and found events all come through this receiver, which
+            // changes IsSearching, the search icon and the refresh spinner.
             Activity.RegisterReceiver(_btReceiver, filter);
             base.OnStart();
         }
@@ -160,8 +160,9 @@ namespace GaugeMonitor.Fragments
                     if (BtAdapter.IsDiscovering)
                     {
                         // A running scan is cancelled so that its found events don't race with the
-                        // list being cleared.
+                        // list being cleared, and a new one may start before its finished event.
                         BtAdapter.CancelDiscovery();
+                        IsSearching = false;
                     }
 
                     Adapter.Clear();
@@ -186,14 +187,15 @@ namespace GaugeMonitor.Fragments
         /// </summary>
         public void AdvancedUpdateDevices()
         {
+            // The spinner shows again when a scan starts; without a scan it would keep spinning.
+            SwipeLayout.Refreshing = false;
             if (BtAdapter != null)
             {
                 if (BtAdapter.IsEnabled)
                 {
                     if (!IsSearching)
                     {
-                        // Without location permission no scan is started and the spinner keeps its
-                        // current state.
+                        // Without location permission no scan is started.
                         if (Permissions.CheckAccessLocationPermission((CoreLibrary.Activity)Activity))
                         {
                             if (BtAdapter.IsDiscovering)
@@ -396,8 +398,8 @@ namespace GaugeMonitor.Fragments
                 {
                     // A device has been found
                     var device = (BluetoothDevice)intent.GetParcelableExtra(BluetoothDevice.ExtraDevice);
-                    // A found device that is already listed is shown as Connected if it is bonded,
-                    // otherwise as Offline.
+                    // A found device that is already listed is shown as Online if it is bonded,
+                    // otherwise as NotPaired.
                     bool isPaired = _fragment.BtAdapter.BondedDevices.Contains(device);
                     if (!_fragment.Adapter.Contains(device))
                     {
@@ -405,7 +407,7 @@ namespace GaugeMonitor.Fragments
                     }
                     else
                     {
-                        _fragment.UpdateItem(device, isPaired ? DeviceStatus.Connected : DeviceStatus.Offline);
+                        _fragment.UpdateItem(device, isPaired ? DeviceStatus.Online : DeviceStatus.NotPaired);
                     }
                     _devices.Add(device);
                 }
@@ -422,15 +424,15 @@ namespace GaugeMonitor.Fragments
                     _fragment.SwipeLayout.Refreshing = false;
                     _fragment.IsSearching = false;
 
-                    // When a scan ends, listed devices it did not see are marked NotPaired if
-                    // bonded and Offline if not.
+                    // When a scan ends, listed devices it did not see are marked Offline if
+                    // bonded and NotPaired if not.
                     for (int i = 0; i < _fragment.Adapter.Count; i++)
                     {
                         var device = _fragment.Adapter.GetItem(i);
                         if (!Contains(device))
                         {
                             bool isPaired = _fragment.BtAdapter.BondedDevices.Contains(device.BtDevice);
-                            _fragment.UpdateItem(device.BtDevice, isPaired ? DeviceStatus.NotPaired : DeviceStatus.Offline);
+                            _fragment.UpdateItem(device.BtDevice, isPaired ? DeviceStatus.Offline : DeviceStatus.NotPaired);
                         }
                     }
                 }

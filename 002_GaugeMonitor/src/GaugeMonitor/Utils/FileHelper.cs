@@ -22,9 +22,9 @@ namespace GaugeMonitor.Utils {
                 // The drawing cache is built only while enabled, so it is switched on just around
                 // taking the bitmap and switched off right after.
                 view.DrawingCacheEnabled = true;
-                Bitmap bitmap = Bitmap.CreateBitmap(view.DrawingCache);
+                using Bitmap bitmap = Bitmap.CreateBitmap(view.DrawingCache);
                 view.DrawingCacheEnabled = false;
-                var fs = new FileStream(path, FileMode.Create);
+                using var fs = new FileStream(path, FileMode.Create);
                 bitmap.Compress(Bitmap.CompressFormat.Png, 100, fs);
                 fs.Flush();
                 fs.Close();

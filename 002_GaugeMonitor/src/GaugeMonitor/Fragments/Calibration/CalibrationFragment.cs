@@ -46,18 +46,21 @@ namespace GaugeMonitor.Fragments.Calibration
     private void ResetViews()
     {
       _btn.Visibility = ViewStates.Visible;
+      _btn.Enabled = true;
       _msg.Text = GetText(Resource.String.msg_ready_to_calibrate);
     }
 
     /// <summary>
-    /// Runs on a thread-pool thread, so every view change is posted back through RunOnUiThread.
+    /// Runs on a thread-pool thread, so every view change is posted back through RunOnUiThread,
+    /// and dropped once the user has left the screen and the fragment has no activity.
     /// </summary>
     private void PerformCalibration(Object state)
     {
       // make sure service is connected
       if (!MainApplication.IsServiceConnected)
       {
-        // Returns without any message, leaving the start button visible so the user can try again.
+        // Returns without any message, enabling the start button again so the user can try again.
+        Activity?.RunOnUiThread(ResetViews);
         return;
       }
 
@@ -67,7 +70,7 @@ namespace GaugeMonitor.Fragments.Calibration
 
       // wait until done
       var err = true;
-      Activity.RunOnUiThread(() =>
+      Activity?.RunOnUiThread(() =>
       {
         _btn.Visibility = ViewStates.Invisible;
         _activity.ShowLoading(GetText(Resource.String.msg_calibrating));
@@ -84,14 +87,14 @@ namespace GaugeMonitor.Fragments.Calibration
 
         System.Threading.Thread.Sleep(WAIT_PER_CHECK);
       }
-      Activity.RunOnUiThread(() =>
+      Activity?.RunOnUiThread(() =>
       {
         _activity.HideLoading();
       });
 
       if (!err)
       {
-        Activity.RunOnUiThread(() =>
+        Activity?.RunOnUiThread(() =>
         {
           ResetViews();
           Toast.MakeText(Activity, Resource.String.msg_calibration_request_error, ToastLength.Short).Show();
@@ -103,7 +106,7 @@ namespace GaugeMonitor.Fragments.Calibration
       var confirmErr = true;
       // The clock restarts so the confirmation stage gets its own full time limit.
       dt = DateTime.Now;
-      Activity.RunOnUiThread(() =>
+      Activity?.RunOnUiThread(() =>
       {
         _msg.Text = GetText(Resource.String.msg_confirm_calibration);
       });
@@ -121,7 +124,7 @@ namespace GaugeMonitor.Fragments.Calibration
 
       if (!confirmErr)
       {
-        Activity.RunOnUiThread(() =>
+        Activity?.RunOnUiThread(() =>
         {
           ResetViews();
           Toast.MakeText(Activity, Resource.String.msg_calibration_confirm_error, ToastLength.Short).Show();
@@ -132,14 +135,14 @@ namespace GaugeMonitor.Fragments.Calibration
       // start confirming, check result
       if (MainApplication.Service.CalibrationState == CalibrationStatus.Ok)
       {
-        Activity.RunOnUiThread(() =>
+        Activity?.RunOnUiThread(() =>
         {
           _activity.CalibrationComplete();
         });
       }
       else if (MainApplication.Service.CalibrationState == CalibrationStatus.Failed)
       {
-        Activity.RunOnUiThread(() =>
+        Activity?.RunOnUiThread(() =>
         {
           ResetViews();
           Toast.MakeText(Activity, Resource.String.msg_calibration_failed, ToastLength.Short).Show();
@@ -149,8 +152,10 @@ namespace GaugeMonitor.Fragments.Calibration
 
     private void BtnOnClick(object sender, EventArgs eventArgs)
     {
-      // Sets the prompt back to its starting text before the background run begins.
+      // Sets the prompt back to its starting text before the background run begins, and takes
+      // no second tap until the run ends.
       ResetViews();
+      _btn.Enabled = false;
 
       // perform calibration on separate thread
       System.Threading.ThreadPool.QueueUserWorkItem(PerformCalibration, this);
