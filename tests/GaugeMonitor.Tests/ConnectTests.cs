@@ -15,13 +15,16 @@ namespace GaugeMonitor.Tests
 
 		static SimulatedGauge Gauge(App app, int index) => app.Phone.Gauges[index].Gauge;
 
+		/// <summary>Lets time pass until no Bluetooth scan runs.</summary>
+		static string ScanDone(App app, string what) => app.Until(() => !Android.Bluetooth.BluetoothAdapter.DefaultAdapter.IsDiscovering, what);
+
 		[Fact]
 		public void SearchPairAndConnectFromTheConnectivityTab()
 		{
 			var app = new App(null, Unpaired);
 			Assert.DoesNotContain("[0]", app.Screen);
 
-			app.Until(() => !Android.Bluetooth.BluetoothAdapter.DefaultAdapter.IsDiscovering, "the scan at start");
+			ScanDone(app, "the scan at start");
 			app.Run("tap fab_add_device");
 			app.Until("[0] tw_title=\"A1207\" tw_sub_title=\"10002\"");
 
@@ -59,7 +62,7 @@ namespace GaugeMonitor.Tests
 		{
 			var app = new App(null, Unpaired);
 			Gauge(app, 0).Pin = "1234";
-			app.Until(() => !Android.Bluetooth.BluetoothAdapter.DefaultAdapter.IsDiscovering, "the scan at start");
+			ScanDone(app, "the scan at start");
 			app.Run("tap fab_add_device");
 			app.Until("[0] tw_title=\"A1207\" tw_sub_title=\"10002\"");
 
@@ -75,15 +78,14 @@ namespace GaugeMonitor.Tests
 		public void AScanMarksTheGaugesItSeesAndThoseItDoesNot()
 		{
 			var app = new App(null, Off, App.Gauge + ",bonded", Unpaired);
-			var adapter = Android.Bluetooth.BluetoothAdapter.DefaultAdapter;
 			app.Run("wait 2000");
 
 			var screen = "";
 			for (var scan = 0; scan < 2; scan++)
 			{
-				app.Until(() => !adapter.IsDiscovering, "the scan before");
+				ScanDone(app, "the scan before");
 				app.Run("tap fab_add_device");
-				screen = app.Until(() => !adapter.IsDiscovering, "the scan");
+				screen = ScanDone(app, "the scan");
 			}
 
 			Assert.Contains("[0] tw_title=\"A1207\" tw_sub_title=\"10003\" tw_status=\"Offline\"", screen);
