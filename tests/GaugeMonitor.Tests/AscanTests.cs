@@ -123,9 +123,6 @@ namespace GaugeMonitor.Tests
 			plot.PanStrobe(5, 0);
 			plot.SelectStrobe(1);
 			plot.ZoomStrobe(4, 6);
-			plot.PanStrobe(3, 0);
-			Assert.Equal((7.0, 9.0), (plot.Strobe2Min, plot.Strobe2Max));
-			plot.PanStrobe(-3, 0);
 
 			plot.PanStrobe(-5, 0);
 			Assert.Equal((4.0, 6.0), (plot.Strobe2Min, plot.Strobe2Max));

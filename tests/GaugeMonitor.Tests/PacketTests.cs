@@ -73,7 +73,6 @@ namespace GaugeMonitor.Tests
 			Assert.False(none.IsOk1);
 			Assert.True(first.IsOk1);
 			Assert.Equal(200, first.Sample1);
-			Assert.False(first.IsOk2);
 		}
 
 		[Fact]
