@@ -34,8 +34,8 @@ namespace CoreLibrary {
 		#region bluetooth logic
 		public void IntentEnableBT() {
 			Intent enableBluetoothIntent = new Intent(BluetoothAdapter.ActionRequestEnable);
-            // Request code 1 identifies this result in OnActivityResult.
-            StartActivityForResult(enableBluetoothIntent, 1);
+            // The request code identifies this result in OnActivityResult.
+            StartActivityForResult(enableBluetoothIntent, (int) BluetoothAction.Enable);
 		}
 
 		#endregion

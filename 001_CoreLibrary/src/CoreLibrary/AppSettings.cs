@@ -95,7 +95,7 @@ namespace CoreLibrary {
 		/// <param name="activity"></param>
 		public static void ApplyLocalization(Android.App.Activity activity) {
             //change locale and language
-            string[] countries = Settings.GetString(PREF_APP_LANGUAGE, "en").Split(new char[] { '_' });
+            string[] countries = Settings.GetString(PREF_APP_LANGUAGE, EVROLIN.Const.DEFAULT_LANGUAGE).Split(new char[] { '_' });
             // Changes the process-wide default locale, not just this activity.
             Java.Util.Locale.Default = new Java.Util.Locale(countries[0], countries.Length > 1 ? countries[1] : "");
 

@@ -42,8 +42,8 @@ namespace EVROLIN {
 				CoreLibrary.Settings.SetString(PREF_MEASURE_UNIT, ((int) value).ToString());
 			}
 			get {
-				// When nothing is stored the getter yields enum value 1.
-				return (MeasureUnit)CoreLibrary.Settings.GetStringAsInteger(PREF_MEASURE_UNIT, 1);
+				// When nothing is stored the getter yields Mm.
+				return (MeasureUnit)CoreLibrary.Settings.GetStringAsInteger(PREF_MEASURE_UNIT, (int) MeasureUnit.Mm);
 			}
 		}
 
@@ -53,8 +53,8 @@ namespace EVROLIN {
 			}
 			get {
 				// Same integer-as-string storage as Unit. When nothing is stored the getter yields
-				// enum value 1.
-				return (AppOrientaion) CoreLibrary.Settings.GetStringAsInteger(PREF_APP_ORIENTAION, 1);
+				// Auto.
+				return (AppOrientaion) CoreLibrary.Settings.GetStringAsInteger(PREF_APP_ORIENTAION, (int) AppOrientaion.Auto);
 			}
 		}
 

@@ -13,7 +13,7 @@ namespace CoreLibrary.Classes
         public Rect Rect { get; set; }
 
         /// <summary>
-        /// Minus one is PixelFormat.Unknown.
+        /// Minus one is PixelFormat.OPAQUE.
         /// </summary>
         public override int Opacity { get; } = -1;
         

@@ -9,22 +9,22 @@ namespace CoreLibrary.Utils
 	{
 		public static bool IsAtLeastAPI26()
 		{
-			return (int) Build.VERSION.SdkInt >= 26;
+			return Build.VERSION.SdkInt >= BuildVersionCodes.O;
 		}
 		
 		public static bool IsAtLeastAPI25()
 		{
-			return (int) Build.VERSION.SdkInt >= 25;
+			return Build.VERSION.SdkInt >= BuildVersionCodes.NMr1;
 		}
         
         public static bool IsAtLeastAPI24()
         {
-            return (int) Build.VERSION.SdkInt >= 24;
+            return Build.VERSION.SdkInt >= BuildVersionCodes.N;
         }
         
         public static bool IsAtLeastAPI23()
 		{
-			return (int) Build.VERSION.SdkInt >= 23;
+			return Build.VERSION.SdkInt >= BuildVersionCodes.M;
 		}
 	}
 }
