@@ -15,18 +15,14 @@ namespace CoreLibrary
         {
             ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
             
-            var res = prefs.GetBoolean(key, defaultValue);
-            
-            return res;
+            return prefs.GetBoolean(key, defaultValue);
         }
 
         public static string GetString(string key, string defaultValue = "")
         {
             ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
             
-            string res = prefs.GetString(key, defaultValue);
-            
-            return res;
+            return prefs.GetString(key, defaultValue);
         }
 
         /// <summary>
@@ -37,9 +33,7 @@ namespace CoreLibrary
         {
             ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
             
-            int res = MathHelper.NumberFromString(prefs.GetString(key, defaultValue.ToString()), defaultValue);
-            
-            return res;
+            return MathHelper.NumberFromString(prefs.GetString(key, defaultValue.ToString()), defaultValue);
         }
         
         public static double GetStringAsNumber(string key, double defaultValue = 0)
@@ -48,9 +42,7 @@ namespace CoreLibrary
             
             // The default is written with two decimals and a dot, e.g. 2.5 becomes "2.50" in any
             // culture, so NumberFromString sees the same format as stored values.
-            double res = MathHelper.NumberFromString(prefs.GetString(key, defaultValue.ToString("F").Replace(",", ".")), defaultValue);
-            
-            return res;
+            return MathHelper.NumberFromString(prefs.GetString(key, defaultValue.ToString("F").Replace(",", ".")), defaultValue);
         }
         
         public static T GetStringAs<T>(string key, object defaultValue = null)
@@ -66,9 +58,7 @@ namespace CoreLibrary
         {
             ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
 
-            int res = prefs.GetInt(key, defaultValue);
-            
-            return res;
+            return prefs.GetInt(key, defaultValue);
         }
 
         public static double GetNumber(string key, double defaultValue = 0)
@@ -76,9 +66,7 @@ namespace CoreLibrary
             ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
             
             // Stored as a float, so a double read back carries only float precision.
-            double res = prefs.GetFloat(key, (float)defaultValue);
-            
-            return res;
+            return prefs.GetFloat(key, (float)defaultValue);
         }
 
         public static void SetBoolean(string key, bool value)
@@ -158,9 +146,7 @@ namespace CoreLibrary
         {
             ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
             
-            bool res = prefs.Contains(key);
-
-            return res;
+            return prefs.Contains(key);
         }
 
         /// <summary>

@@ -11,15 +11,15 @@ namespace CoreLibrary.Utils
 	{
 		public static string Translate(Context context, string value)
 		{
-			int materialId = context.Resources.GetIdentifier(value, "string", context.PackageName);
+			int stringId = context.Resources.GetIdentifier(value, "string", context.PackageName);
 			
 			// GetIdentifier returns 0 when no resource has this name.
-			if (materialId <= 0)
+			if (stringId <= 0)
 			{
 				return value;
 			}
 			
-			return context.GetString(materialId);
+			return context.GetString(stringId);
 		}
 		
 		public static string TranslateMaterial(Context context, string value)

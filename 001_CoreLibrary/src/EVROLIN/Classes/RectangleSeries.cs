@@ -77,7 +77,7 @@ namespace EVROLIN.Classes
                 startIdx = WindowStartIndex;
             }
             // extension - optimization - to prevent displaying rectangles on others area in right direction (preprocessing reduces count of verifying in after cycle) 
-            int cousntOut = 0;
+            int countOut = 0;
             // render actual rectangles on screen
             for (int i = startIdx; i < Items.Count; i++)
             {
@@ -112,9 +112,9 @@ namespace EVROLIN.Classes
                     }
 
                     // compare the actual rectangles start point with boundary coordinates
-                    cousntOut += rectItem.X0 > maxX ? 1 : 0;
+                    countOut += rectItem.X0 > maxX ? 1 : 0;
                     // set exit if enought rectangles outrange 
-                    if (cousntOut > 1)
+                    if (countOut > 1)
                         break;
                 }
             }
@@ -145,15 +145,13 @@ namespace EVROLIN.Classes
                     // The drawn rectangle is mapped back to its item in Items.
                     int idx = ActualBarItemIndexes[i];
                     double y = (Items[idx].Y0 + Items[idx].Y1) / 2;
-                    ScreenPoint sp = point; 
-                    DataPoint dp = new DataPoint(idx, y);
                     object item = this.GetItem(idx); 
 
                     return new TrackerHitResult
                     {
                         Series = this,
-                        DataPoint = dp,
-                        Position = sp,
+                        DataPoint = new DataPoint(idx, y),
+                        Position = point,
                         Item = item,
                         Index = idx,
                         Text = StringHelper.Format(

@@ -24,8 +24,7 @@ namespace EVROLIN.Utils {
 		public static long DatetimeToTimestamp(DateTime datetime) {
 			// ToLocalTime treats an Unspecified kind as UTC, so an unspecified input is shifted
 			// before it is converted.
-			var dt = new DateTimeOffset(datetime.ToLocalTime());
-			return dt.ToUnixTimeSeconds();
+			return new DateTimeOffset(datetime.ToLocalTime()).ToUnixTimeSeconds();
 		}
 	}
 }
