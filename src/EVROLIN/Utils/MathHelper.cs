@@ -10,7 +10,7 @@ namespace EVROLIN.Utils
         /// <summary>
 		/// fixed tollerance
         /// </summary>
-        public const double TOLERANCE = 5e-324;
+        public const double TOLERANCE = double.Epsilon;
 		public const double GAIN_COEFFICIENT = 0.05;
 		public const int FLOAT_SIZE = 4; // 4 bytes
 		public const int INT_SIZE = 4; // 4 bytes
@@ -194,10 +194,10 @@ namespace EVROLIN.Utils
 			}
 			// For example, with length 4, jj is 1 and the median averages indices 1 and 2. With
 			// length 5, index 2 is used.
-			int jj = (int)Math.Floor((double)dataLen / 2) - 1;
+			int jj = dataLen / 2 - 1;
 			double result;
 			if (dataLen % 2 == 0) {
-				result = ((array[jj + 1] + array[jj])) / 2;
+				result = (array[jj + 1] + array[jj]) / 2;
 			} else {
 				result = array[jj + 1];
 			}
