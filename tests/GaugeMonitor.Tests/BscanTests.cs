@@ -96,6 +96,7 @@ namespace GaugeMonitor.Tests
 			var count = MainApplication.CurrentBscan.Items.Count;
 
 			app.Run("tap save_btn");
+			app.Until(() => !app.Screen.Contains(Strings.Get("msg_saving")), "the save");
 			var file = Directory.GetFiles(Files(app), "*.json").Single();
 			var saved = MeasureBscan.Deserialize(File.ReadAllText(file));
 			Assert.Equal(count, saved.Items.Count);
