@@ -17,10 +17,9 @@ namespace A1207Shared
         public const string DEVICE_PIN = "0000";
 
         /// <summary>
-        /// Default maximum number of samples; the name is spelled this way and callers reference it
-        /// by that spelling.
+        /// Default maximum number of samples
         /// </summary>
-        public const int DEFAUTL_MAX_SAMPLES = 6144;
+        public const int DEFAULT_MAX_SAMPLES = 6144;
 
         public const double DEFAULT_STROBE_AMPLITUDE = 50;
         public const double DEFAULT_STROBE_MAX = 5;

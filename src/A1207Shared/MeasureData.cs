@@ -146,11 +146,10 @@ namespace A1207Shared
         public static MeasureData Deserialize(string data)
         {
             var items = JsonSerializer.Deserialize<List<MeasureGroup>>(data);
-            var result = new MeasureData
+            return new MeasureData
             {
                 Items = items,
             };
-            return result; 
         } 
 
         private int _cell = -1;

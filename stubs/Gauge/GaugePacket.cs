@@ -11,7 +11,7 @@ namespace Gauge
     internal static class GaugePacket
     {
         /// <summary>
-        /// Samples per packet (the app's DEFAUTL_MAX_SAMPLES).
+        /// Samples per packet (the app's DEFAULT_MAX_SAMPLES).
         /// </summary>
         public const int Samples = 6144;
 

@@ -100,7 +100,7 @@ namespace A1207Shared.Controls
         /// Sample count of one A-scan buffer; XAxisAbsoluteMax and so every gate limit are derived
         /// from it.
         /// </summary>
-        public int MaxSamples { get; set; } = 6144;
+        public int MaxSamples { get; set; } = Const.DEFAULT_MAX_SAMPLES;
 
         /// <summary>
         /// Свойство для получения оси X (шкала, координата в мм).
@@ -151,14 +151,14 @@ namespace A1207Shared.Controls
             set
             {
                 _softwareGain = value;
-                if (_softwareGain > 40)
+                if (_softwareGain > Const.SOFTWARE_GAIN_MAX)
                 {
-                    _softwareGain = 40;
+                    _softwareGain = Const.SOFTWARE_GAIN_MAX;
                 }
 
-                if (_softwareGain < -20)
+                if (_softwareGain < Const.SOFTWARE_GAIN_MIN)
                 {
-                    _softwareGain = -20;
+                    _softwareGain = Const.SOFTWARE_GAIN_MIN;
                 }
 
                 ApplyGain();
@@ -179,14 +179,14 @@ namespace A1207Shared.Controls
             set
             {
                 _hardwareGain = value;
-                if (_hardwareGain > 40)
+                if (_hardwareGain > Const.HARDWARE_GAIN_MAX)
                 {
-                    _hardwareGain = 40;
+                    _hardwareGain = Const.HARDWARE_GAIN_MAX;
                 }
 
-                if (_hardwareGain < 0)
+                if (_hardwareGain < Const.HARDWARE_GAIN_MIN)
                 {
-                    _hardwareGain = 0;
+                    _hardwareGain = Const.HARDWARE_GAIN_MIN;
                 }
 
                 AppSettings.Gain = _hardwareGain;
@@ -230,7 +230,7 @@ namespace A1207Shared.Controls
             Colors = GeneratePlotColors();
 
             OxyColor axisColor = Colors["axis"];
-            OxyColor minorGrindColor = OxyColor.FromAColor(192, axisColor);
+            OxyColor minorGridColor = OxyColor.FromAColor(192, axisColor);
             
             MeasureUnit currentUnit = Unit;
             // The field is written directly so startup does not resend the stored gain to the
@@ -245,8 +245,8 @@ namespace A1207Shared.Controls
                 AxislineColor = axisColor,
                 TicklineColor = axisColor,
                 MajorGridlineColor = axisColor,
-                MinorGridlineColor = minorGrindColor,
-                MinorTicklineColor = minorGrindColor,
+                MinorGridlineColor = minorGridColor,
+                MinorTicklineColor = minorGridColor,
                 TextColor = axisColor,
                 MajorGridlineStyle = LineStyle.Solid,
                 MinorGridlineStyle = LineStyle.Dash,
@@ -290,12 +290,12 @@ namespace A1207Shared.Controls
             model.Series.Add(Strobe1Series);
             model.Series.Add(Strobe2Series);
 
-            var t = model.PlotMargins;
-            var p = model.Padding;
+            var margins = model.PlotMargins;
+            var padding = model.Padding;
             // The left margin is built from the right margin on purpose, so both sides get the
             // same extra 4 units and the plot stays centred.
-            model.PlotMargins = new OxyThickness(t.Right + 4, t.Top, t.Right + 4, t.Bottom);
-            model.Padding = new OxyThickness(p.Left, p.Top, p.Right + 6, p.Bottom);
+            model.PlotMargins = new OxyThickness(margins.Right + 4, margins.Top, margins.Right + 4, margins.Bottom);
+            model.Padding = new OxyThickness(padding.Left, padding.Top, padding.Right + 6, padding.Bottom);
 
             Model = model;
         }

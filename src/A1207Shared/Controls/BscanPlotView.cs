@@ -27,7 +27,7 @@ namespace A1207Shared.Controls
 
         private int _cursorPosition;
 
-        public int MaxSamples { get; set; } = 6144;
+        public int MaxSamples { get; set; } = Const.DEFAULT_MAX_SAMPLES;
 
         protected BscanPlotView(Android.Content.Context context) : base(context)
         {
@@ -91,7 +91,7 @@ namespace A1207Shared.Controls
             get
             {
                 var speed = AppSettings.BscanSpeed;
-                return 5 - speed + 1;
+                return Const.BSCAN_SPEED_MAX - speed + Const.BSCAN_SPEED_MIN;
             }
         }
 
@@ -112,8 +112,7 @@ namespace A1207Shared.Controls
         {
             var colors = GeneratePlotColors();
             Colors = colors;
-            // The cast is a no-op, since the dictionary already holds OxyColor values.
-            var baseColor = (OxyColor) colors["plot"];
+            var baseColor = colors["plot"];
             var lightBaseColor = OxyColor.FromAColor(192, baseColor);
 
             // Min starts at the largest and max at the smallest possible value, so the first
@@ -125,7 +124,7 @@ namespace A1207Shared.Controls
 
             // StartPosition 1 and EndPosition 0 flip the axis, so thickness grows downward from
             // the top.
-            var yaxis = new DistanceAxis {
+            YAxis = new DistanceAxis {
                     Key = "y-axis",
                     AxislineColor = baseColor,
                     TicklineColor = baseColor,
@@ -144,9 +143,7 @@ namespace A1207Shared.Controls
                     Minimum = MathHelper.ToMeasureValue(AppSettings.VisualBscanMinY, unit),
                 };
 
-            YAxis = yaxis;
-
-            var xaxis = new LinearAxis
+            XAxis = new LinearAxis
             {
                 Key = "x-axis",
                 AxislineColor = baseColor,
@@ -162,8 +159,6 @@ namespace A1207Shared.Controls
                 Maximum = MathHelper.ToMeasureValue(AppSettings.VisualBscanMaxX, unit),
                 Minimum = MathHelper.ToMeasureValue(AppSettings.VisualBscanMinX, unit),
             };
-
-            XAxis = xaxis;
 
             var plotModel = new PlotModel
             {
@@ -278,8 +273,8 @@ namespace A1207Shared.Controls
                 return null;
             }
 
-            var c = BscanData.Items.Count;
-            if (cursor < 0 || cursor >= c)
+            var count = BscanData.Items.Count;
+            if (cursor < 0 || cursor >= count)
             {
                 return null;
             }
@@ -531,18 +526,18 @@ namespace A1207Shared.Controls
 
         protected void InitializeSeries()
         {
-            var seriesColor = (OxyColor) Colors["series"];
-            var cursorColor = (OxyColor) Colors["cursor"];
+            var seriesColor = Colors["series"];
+            var cursorColor = Colors["cursor"];
 
             // The series type is chosen once, from the setting at creation time. An area series is
             // used through its LineSeries base.
-            DataSeries = AppSettings.BscanType == EVROLIN.PlotType.Filled ? (LineSeries) new AreaSeries() : new LineSeries();
+            DataSeries = AppSettings.BscanType == EVROLIN.PlotType.Filled ? new AreaSeries() : new LineSeries();
             
             DataSeries.MarkerType = MarkerType.None;
             DataSeries.Color = seriesColor;
             DataSeries.StrokeThickness = 1;
 
-            CursorSeries = (LineSeries) new LineSeries
+            CursorSeries = new LineSeries
             {
                 MarkerType = MarkerType.None,
                 Color = cursorColor,

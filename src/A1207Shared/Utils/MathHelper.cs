@@ -55,16 +55,16 @@ namespace A1207Shared.Utils
             // 2 passes below 10, 3 from 10 up.
             double result = value * 10000;
             int count;
-            int num;
+            int divisor;
             if (value < 10)
             {
                 count = 2;
-                num = 100;
+                divisor = 100;
             }
             else
             {
                 count = 3;
-                num = 10;
+                divisor = 10;
             }
 
             for (var i = 0; i < count; i++)
@@ -78,11 +78,11 @@ namespace A1207Shared.Utils
             // 10 ends in an odd hundredth.
             if (System.Math.Abs(result % 2) < double.Epsilon && value >= 10)
             {
-                result = result / num + 0.01;
+                result = result / divisor + 0.01;
             }
             else
             {
-                result = result / num;
+                result = result / divisor;
             }
 
             return result; 

@@ -27,7 +27,7 @@ namespace A1207Shared.Utils
             // packet file is written.
             if (groupIndex < 0) return;
 
-            var filename = DateTimeHelper.DatetimeToTimestamp(DateTime.Now) + ".bin";
+            var filename = DateTimeHelper.DatetimeToTimestamp(DateTime.Now) + "." + Const.PACKET_FILE_EXTENSION;
             // A failed packet save still keeps the reading; the cell just has a null packet name.
             if (!FileHelper.MakePacketAndSave(packet, filename))
             {
