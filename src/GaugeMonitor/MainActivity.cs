@@ -209,9 +209,8 @@ namespace GaugeMonitor
 		{
 			switch (requestCode)
 			{
-				// Request code 0 is treated as required permissions: any single denial closes the
-				// activity.
-				case 0:
+				// All is treated as required permissions: any single denial closes the activity.
+				case (int) PermissionRequest.All:
 				{
 					foreach (var result in grantResults)
 					{
@@ -225,8 +224,8 @@ namespace GaugeMonitor
 					}
 				}
 					break;
-				// Request code 1 is the storage permission; data is reloaded once it is granted.
-				case 1:
+				// Storage: data is reloaded once it is granted.
+				case (int) PermissionRequest.Storage:
 				{
 					if (grantResults.Length > 0 && grantResults[0] == Permission.Granted)
 					{
@@ -562,7 +561,7 @@ namespace GaugeMonitor
 			{
 				if (intent.Action.Equals(BluetoothAdapter.ActionStateChanged))
 				{
-					BluetoothState state = (BluetoothState) intent.GetIntExtra(BluetoothAdapter.ExtraState, -1);
+					BluetoothState state = (BluetoothState) intent.GetIntExtra(BluetoothAdapter.ExtraState, (int) BluetoothState.None);
 
 					switch (state)
 					{

@@ -45,9 +45,9 @@ namespace GaugeMonitor
 		
 		protected override void OnActivityResult(int requestCode, Result resultCode, Intent data) 
 		{
-			// Request code 7 matches StartActivityForResult in ListViewOnItemClick. The probe
+			// The request code matches StartActivityForResult in ListViewOnItemClick. The probe
 			// string from calibration is passed on unchanged under the same key.
-			if (requestCode == 7 && resultCode == Result.Ok)
+			if (requestCode == (int) CoreLibrary.ActivityRequest.Calibration && resultCode == Result.Ok)
 			{
 				var probeString = data.Extras.GetString("extra_probe");
 				var intent = new Intent();
@@ -78,7 +78,7 @@ namespace GaugeMonitor
 			// The probe travels as its ToString() text. The receiving activity must parse that
 			// same format.
 			intent.PutExtra("extra_probe", probe.ToString());
-			StartActivityForResult(intent, 7);
+			StartActivityForResult(intent, (int) CoreLibrary.ActivityRequest.Calibration);
 		}
 	}
 }

@@ -356,10 +356,10 @@ namespace GaugeMonitor.Fragments
 
 		public override void OnActivityResult(int requestCode, int resultCode, Intent data)
 		{
-			// Request code 10 matches the one used by BtnLoadOnClick. Existing plot data is
+			// The request code matches the one used by BtnLoadOnClick. Existing plot data is
 			// cleared before it is rebuilt from the loaded Bscan, and the view is fitted to the
 			// extents stored with that recording.
-			if (requestCode == 10 && resultCode == (int) Result.Ok)
+			if (requestCode == (int) ActivityRequest.SelectBscan && resultCode == (int) Result.Ok)
 			{
 				// Clear current data
 				Plot.ClearData(false);
@@ -714,7 +714,7 @@ namespace GaugeMonitor.Fragments
 			PerformVibrate();
 
 			var intent = new Intent(Activity, typeof(BscanListActivity));
-			StartActivityForResult(intent, 10);
+			StartActivityForResult(intent, (int) ActivityRequest.SelectBscan);
 		}
 
 		private void BtnSaveOnClick(object sender, EventArgs eventArgs)

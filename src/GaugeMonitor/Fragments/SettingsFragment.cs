@@ -342,8 +342,8 @@ namespace GaugeMonitor.Fragments
         void OnMaterialPreferenceClick(object sender, Preference.PreferenceClickEventArgs e)
         {
             var intent = new Intent(Activity, typeof(MaterialListActivity));
-            // Request code 5 identifies the material result when it comes back to this fragment.
-            StartActivityForResult(intent, 5);
+            // The request code identifies the material result when it comes back to this fragment.
+            StartActivityForResult(intent, (int)ActivityRequest.SelectMaterial);
         }
 
         void OnProbePreferenceClick(object sender, Preference.PreferenceClickEventArgs e)
@@ -359,8 +359,8 @@ namespace GaugeMonitor.Fragments
                 }
 
                 var intent = new Intent(Activity, typeof(ProbeListActivity));
-                // Request code 6 identifies the probe result.
-                StartActivityForResult(intent, 6);
+                // The request code identifies the probe result.
+                StartActivityForResult(intent, (int)ActivityRequest.SelectProbe);
             }
         }
 
@@ -395,10 +395,10 @@ namespace GaugeMonitor.Fragments
         {
             var intent = new Intent(Intent.ActionOpenDocument);
             intent.AddCategory(Intent.CategoryOpenable);
-            // The octet-stream type lets the picker offer raw binary files. Request code 9
+            // The octet-stream type lets the picker offer raw binary files. The request code
             // identifies the chosen document.
             intent.SetType("application/octet-stream");
-            StartActivityForResult(intent, 9);
+            StartActivityForResult(intent, (int)ActivityRequest.SelectFile);
         }
     }
 }
