@@ -24,10 +24,10 @@ namespace GaugeMonitor {
 				// stacked.
 				intent.AddFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop);
 				IntentFilter ndefFilter = new IntentFilter();
-				ndefFilter.AddAction("android.nfc.action.NDEF_DISCOVERED");
+				ndefFilter.AddAction(Android.Nfc.NfcAdapter.ActionNdefDiscovered);
 				ndefFilter.AddCategory("android.intent.category.DEFAULT");
 				// Only NDEF tags carrying this MIME type are intercepted.
-				ndefFilter.AddDataType("a1207/device");
+				ndefFilter.AddDataType(A1207Shared.Const.NFC_MIMETYPE);
 				IntentFilter[] filter = new IntentFilter[] {
 					ndefFilter
 				};

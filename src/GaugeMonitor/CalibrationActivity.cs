@@ -48,7 +48,7 @@ namespace GaugeMonitor
 
             // The probe arrives as a serialized string under "extra_probe" and is sent back under
             // the same key.
-            string data = this.Intent.GetStringExtra("extra_probe");
+            string data = this.Intent.GetStringExtra(GaugeMonitor.Utils.AppSettings.EXTRA_PROBE);
             _probe = Probe.Deserialize(data);
         }
 
@@ -56,7 +56,7 @@ namespace GaugeMonitor
         {
             Intent data = new Intent();
             // Returns the probe as serialized by ToString under the key it was read from.
-            data.PutExtra("extra_probe", _probe.ToString());
+            data.PutExtra(GaugeMonitor.Utils.AppSettings.EXTRA_PROBE, _probe.ToString());
             SetResult(Android.App.Result.Ok, data);
 
             Finish();

@@ -195,7 +195,7 @@ namespace GaugeMonitor {
 			int index = e.Position;
 			Intent resultIntent = new Intent();
 			// The caller reads the tapped row's position from this extra.
-			resultIntent.PutExtra("extra_cell_index", index);
+			resultIntent.PutExtra(GaugeMonitor.Utils.AppSettings.EXTRA_CELL_INDEX, index);
 			SetResult(Result.Ok, resultIntent);
 			Finish();
 		}

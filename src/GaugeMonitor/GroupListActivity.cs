@@ -216,7 +216,7 @@ namespace GaugeMonitor
 			int index = e.Position;
 			Intent resultIntent = new Intent();
 			// The caller reads the tapped row's position from this extra.
-			resultIntent.PutExtra("extra_group_index", index);
+			resultIntent.PutExtra(GaugeMonitor.Utils.AppSettings.EXTRA_GROUP_INDEX, index);
 			SetResult(Result.Ok, resultIntent);
 			Finish();
 		}

@@ -34,9 +34,9 @@ namespace GaugeMonitor
 	          , ResizeableActivity = false
 	          , ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Locale
 	          , LaunchMode = LaunchMode.SingleTask)]
-	[IntentFilter(new[] {"android.nfc.action.NDEF_DISCOVERED"},
+	[IntentFilter(new[] {NfcAdapter.ActionNdefDiscovered},
 	              Categories = new[] {"android.intent.category.DEFAULT"},
-	              DataMimeType = "a1207/device")]
+	              DataMimeType = Const.NFC_MIMETYPE)]
 	public class MainActivity : Activity
 	{
 		/// <summary>
@@ -273,7 +273,7 @@ namespace GaugeMonitor
 				return;
 			}
 
-			string mac = Settings.GetString("set_default_device", "");
+			string mac = Settings.GetString(A1207Shared.AppSettings.SET_DEFAULT_DEVICE, "");
 
 			if (!string.IsNullOrEmpty(mac) && BluetoothAdapter.CheckBluetoothAddress(mac))
 			{
@@ -500,7 +500,7 @@ namespace GaugeMonitor
 
 						// The address from the tag becomes the default device, so later starts
 						// without a tag reconnect to it.
-						Settings.SetString("set_default_device", mac);
+						Settings.SetString(A1207Shared.AppSettings.SET_DEFAULT_DEVICE, mac);
 
 						StartMeasuring();
 
@@ -581,7 +581,7 @@ namespace GaugeMonitor
 					// Pairing requests are answered with a fixed PIN, retrying SetPin every
 					// TIME_CHECK ms for at most MAX_PAIRING_TIME seconds. The retries run on a pool
 					// thread, so the main thread is not blocked while they wait.
-					byte[] pin = (new ASCIIEncoding()).GetBytes("0000");
+					byte[] pin = (new ASCIIEncoding()).GetBytes(Const.DEVICE_PIN);
 
 					ThreadPool.QueueUserWorkItem(state =>
 					{

@@ -45,7 +45,7 @@ namespace GaugeMonitor
 
 			// The saved list under "set_materials" takes priority. The bundled defaults are used
 			// only when nothing is saved.
-			Materials = CoreLibrary.Settings.GetStringAs<List<Material>>("set_materials", GetDefaultMaterials());
+			Materials = CoreLibrary.Settings.GetStringAs<List<Material>>(AppSettings.SET_MATERIALS, GetDefaultMaterials());
 			Adapter = new MaterialAdapter(this, Materials);
 			
 			List = FindViewById<ListView>(Resource.Id.list);
@@ -94,7 +94,7 @@ namespace GaugeMonitor
 		/// </summary>
 		protected override void OnStop()
 		{
-			CoreLibrary.Settings.SetString("set_materials", Materials);
+			CoreLibrary.Settings.SetString(AppSettings.SET_MATERIALS, Materials);
 			base.OnStop();
 		}
 
@@ -126,7 +126,7 @@ namespace GaugeMonitor
 				textTitle.Text = GetMaterialTitle(material.Title);
 				// Values are stored in metric. In AM units the value is shown converted with 4
 				// decimals, otherwise with 0 decimals.
-				textValue.Text = MathHelper.FormatNumber(unit == MeasureUnit.Inch ? MathHelper.VelocityMetricToAmerican(material.Value) : material.Value, unit == MeasureUnit.Inch ? 4 : 0);
+				textValue.Text = MathHelper.FormatNumber(unit == MeasureUnit.Inch ? MathHelper.VelocityMetricToAmerican(material.Value) : material.Value, unit == MeasureUnit.Inch ? Const.DEFAULT_DECIMALS_VELOCITY_AMERICAN : Const.DEFAULT_DECIMALS_VELOCITY_METRIC);
 			}
 
 			var builder = new AlertDialog.Builder(this);
@@ -281,7 +281,7 @@ namespace GaugeMonitor
 			var intent = new Intent();
 			// Selecting a material only returns it to the caller. AppSettings.Material is not
 			// changed here.
-			intent.PutExtra("extra_material", material.ToString());
+			intent.PutExtra(CoreLibrary.AppSettings.EXTRA_MATERIAL, material.ToString());
 			SetResult(Result.Ok, intent);
 			Finish();
 		}

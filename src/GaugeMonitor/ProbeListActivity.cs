@@ -49,9 +49,9 @@ namespace GaugeMonitor
 			// string from calibration is passed on unchanged under the same key.
 			if (requestCode == (int) CoreLibrary.ActivityRequest.Calibration && resultCode == Result.Ok)
 			{
-				var probeString = data.Extras.GetString("extra_probe");
+				var probeString = data.Extras.GetString(GaugeMonitor.Utils.AppSettings.EXTRA_PROBE);
 				var intent = new Intent();
-				intent.PutExtra("extra_probe", probeString);
+				intent.PutExtra(GaugeMonitor.Utils.AppSettings.EXTRA_PROBE, probeString);
 				SetResult(Result.Ok, intent);
 				Finish();
 			}
@@ -77,7 +77,7 @@ namespace GaugeMonitor
 			var intent = new Intent(this, typeof(CalibrationActivity));
 			// The probe travels as its ToString() text. The receiving activity must parse that
 			// same format.
-			intent.PutExtra("extra_probe", probe.ToString());
+			intent.PutExtra(GaugeMonitor.Utils.AppSettings.EXTRA_PROBE, probe.ToString());
 			StartActivityForResult(intent, (int) CoreLibrary.ActivityRequest.Calibration);
 		}
 	}

@@ -8,12 +8,12 @@ namespace GaugeMonitor
 		{
 			base.OnResume();
 			// This flag is true only while a derived activity is in the foreground.
-			CoreLibrary.Settings.SetBoolean("set_result_activity_launched", true);
+			CoreLibrary.Settings.SetBoolean(CoreLibrary.AppSettings.SET_RESULT_ACTICITY_LAUNCHED, true);
 		}
 
 		protected override void OnPause()
 		{
-			CoreLibrary.Settings.SetBoolean("set_result_activity_launched", false);
+			CoreLibrary.Settings.SetBoolean(CoreLibrary.AppSettings.SET_RESULT_ACTICITY_LAUNCHED, false);
 			base.OnPause();
 		}
 	}

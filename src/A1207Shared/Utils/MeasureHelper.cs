@@ -45,7 +45,7 @@ namespace A1207Shared.Utils
             int index;
             // Edit mode overwrites the cell at the cursor instead of adding one; it needs at least
             // one cell to overwrite.
-            if (Settings.GetBoolean("set_cell_edit_mode", false) && measureData.Items[groupIndex].Cells.Count > 0)
+            if (Settings.GetBoolean(AppSettings.SET_CELL_EDIT_MODE, false) && measureData.Items[groupIndex].Cells.Count > 0)
             {
                 index = measureData.Cell;
                 measureData.Items[groupIndex].Cells[index].Clear();

@@ -49,7 +49,7 @@ namespace GaugeMonitor.Adapters
 
             // An empty default means that, with no device saved, no list address can match unless
             // a device has an empty address.
-            var address = Settings.GetString("set_connected_device", "");
+            var address = Settings.GetString(A1207Shared.AppSettings.SET_CONNECTED_DEVICE, "");
             // Connected is only set on the item here and never reset, so it stays Connected after
             // the service disconnects until something else changes Status.
             if (MainApplication.IsServiceConnected && address == item.Address)

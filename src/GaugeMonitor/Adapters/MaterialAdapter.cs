@@ -86,13 +86,13 @@ namespace GaugeMonitor.Adapters
             var value = item.Value;
             // Zero fraction digits for metric velocity; inch velocity gets 4 because the converted
             // value is much smaller.
-            var digits = 0;
+            var digits = Const.DEFAULT_DECIMALS_VELOCITY_METRIC;
 
             if (_unit == MeasureUnit.Inch)
             {
                 measure = _activity.GetText(Resource.String.i_velocity);
                 value = MathHelper.VelocityMetricToAmerican(item.Value);
-                digits = 4;
+                digits = Const.DEFAULT_DECIMALS_VELOCITY_AMERICAN;
             }
 
             var vh = (ViewHolder) view.Tag;

@@ -37,19 +37,19 @@ namespace GaugeMonitor.Classes
                 case MESSAGE_TOAST_FAILED:
                     Toast.MakeText(_activity, Resource.String.text_connect_failed, ToastLength.Short).Show();
                     // Clearing the stored device stops it being treated as connected.
-                    Settings.SetString("set_connected_device", "");
+                    Settings.SetString(AppSettings.SET_CONNECTED_DEVICE, "");
                     _activity.SelectTab(Page.Connectivity);
                     _activity.HideLoading();
                     break;
                 case MESSAGE_TOAST_LOST:
                     Log.Debug(_activity.GetText(Resource.String.ConnectionLost));
-                    Settings.SetString("set_connected_device", "");
+                    Settings.SetString(AppSettings.SET_CONNECTED_DEVICE, "");
                     _activity.SelectTab(Page.Connectivity);
                     break;
                 case MESSAGE_DEVICE:
                     var address = (string)msg.Obj;
                     Log.Debug(_activity.GetText(Resource.String.ConnectedTo) + ": " + address);
-                    Settings.SetString("set_connected_device", address);
+                    Settings.SetString(AppSettings.SET_CONNECTED_DEVICE, address);
                     if (_activity.CurrentTab == Page.Connectivity)
                         _activity.UpdateConnectivityList();
                     _activity.HideLoading();
@@ -66,7 +66,7 @@ namespace GaugeMonitor.Classes
                     }
                     break;
                 case MESSAGE_TOAST:
-                    Toast.MakeText(_activity, msg.Data.GetString("extra_bt_message_toast"), ToastLength.Short).Show();
+                    Toast.MakeText(_activity, msg.Data.GetString(AppSettings.EXTRA_BT_MSG_TOAST), ToastLength.Short).Show();
                     break;
             }
             base.HandleMessage(msg);

@@ -57,7 +57,7 @@ namespace GaugeMonitor.Controls
       var format = Context.GetText(Resource.String.list_cell_format);
       var cellCount = data.Items[gi].Cells.Count;
       // Uses a different highlight colour while cell edit mode is on.
-      var selectedColor = Settings.GetBoolean("set_cell_edit_mode", false) ? 
+      var selectedColor = Settings.GetBoolean(AppSettings.SET_CELL_EDIT_MODE, false) ? 
         new Color(Context.GetColor(Resource.Color.item_edit_selection)) : 
         new Color(Context.GetColor(Resource.Color.item_selection));
 

@@ -26,7 +26,7 @@ namespace GaugeMonitor.Controls
             : base(context, attrs)
         {
             // Read once at construction; a later unit change does not update existing fields.
-            Decimals = AppSettings.Unit == MeasureUnit.Inch ? 2 : 1;
+            Decimals = AppSettings.Unit == MeasureUnit.Inch ? Const.DEFAULT_DECIMALS_INCH : Const.DEFAULT_DECIMALS_MM;
         }
 
         public EditNumberAuto(Context context, IAttributeSet attrs, int defStyleAttr)

@@ -43,7 +43,7 @@ namespace GaugeMonitor.Controls
             {
                 // Outside initialisation the entered value is converted from the display unit back
                 // to mm before storing.
-                if (!Settings.GetBoolean("set_preferences_init", false))
+                if (!Settings.GetBoolean(AppSettings.SET_PREFERENCES_INIT, false))
                 {
                     var val = MathHelper.ToMeasureValueRevert(MathHelper.NumberFromString(value, 0.0), AppSettings.Unit);
                     base.Text = MathHelper.FormatMeasureValue(val, MeasureUnit.Mm);

@@ -50,7 +50,7 @@ namespace GaugeMonitor.Controls
             {
                 // While the preferences init flag is set, values are written as given with no unit
                 // conversion.
-                if (!Settings.GetBoolean("set_preferences_init", false))
+                if (!Settings.GetBoolean(AppSettings.SET_PREFERENCES_INIT, false))
                 {
                     var val = MathHelper.NumberFromString(value, 0.0);
                     if (AppSettings.Unit == MeasureUnit.Inch)

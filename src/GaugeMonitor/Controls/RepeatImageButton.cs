@@ -60,9 +60,9 @@ namespace GaugeMonitor.Controls
             // VibrationEffect is only available from API 26; older devices use the millisecond
             // overload.
             if (BuildHelper.IsAtLeastAPI26())
-                _vibrator.Vibrate(VibrationEffect.CreateOneShot(10, VibrationEffect.DefaultAmplitude));
+                _vibrator.Vibrate(VibrationEffect.CreateOneShot(EVROLIN.Const.DEFAULT_VIBRATE_TIME, VibrationEffect.DefaultAmplitude));
             else
-                _vibrator.Vibrate(10);
+                _vibrator.Vibrate(EVROLIN.Const.DEFAULT_VIBRATE_TIME);
         }
 
         public override bool OnTouchEvent(MotionEvent e)

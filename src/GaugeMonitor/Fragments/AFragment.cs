@@ -106,7 +106,7 @@ namespace GaugeMonitor.Fragments
             // active connection.
             Helper.CancelBluetoothDiscovering();
 
-            MeasureEnabled = Settings.GetBoolean("set_measure_enabled", MeasureEnabled);
+            MeasureEnabled = Settings.GetBoolean(GaugeMonitor.Utils.AppSettings.SET_MEASURE_ENABLED, MeasureEnabled);
             IsDebug = A1207Shared.AppSettings.IsDebugEnabled;
             CurrentUnit = EVROLIN.AppSettings.Unit;
             CurrentMode = A1207Shared.AppSettings.Mode;
@@ -116,7 +116,7 @@ namespace GaugeMonitor.Fragments
             {
                 // In debug mode a packet saved to a file replaces live data and forces Manual
                 // mode; it is fed once through AfterInit.
-                var path = Settings.GetString("pref_debug_data", "");
+                var path = Settings.GetString(A1207Shared.AppSettings.PREF_DEBUG_DATA, "");
                 if (!String.IsNullOrEmpty(path) && File.Exists(path))
                 {
                     var bin = System.IO.File.ReadAllBytes(path);
@@ -200,12 +200,12 @@ namespace GaugeMonitor.Fragments
         {
             if (BuildHelper.IsAtLeastAPI26())
             {
-                // A 10 ms tick; -1 selects the default amplitude. Older APIs only take a duration.
-                Vibrator.Vibrate(VibrationEffect.CreateOneShot(10, -1));
+                // A 10 ms tick at the default amplitude. Older APIs only take a duration.
+                Vibrator.Vibrate(VibrationEffect.CreateOneShot(EVROLIN.Const.DEFAULT_VIBRATE_TIME, VibrationEffect.DefaultAmplitude));
             }
             else
             {
-                Vibrator.Vibrate(10);
+                Vibrator.Vibrate(EVROLIN.Const.DEFAULT_VIBRATE_TIME);
             }
         }
 
@@ -263,7 +263,7 @@ namespace GaugeMonitor.Fragments
 
         protected void InternalSetMeasure()
         {
-            Settings.SetBoolean("set_measure_enabled", MeasureEnabled);
+            Settings.SetBoolean(GaugeMonitor.Utils.AppSettings.SET_MEASURE_ENABLED, MeasureEnabled);
         }
 
         protected void SaveCell(Packet packet, string attachment = null)

@@ -297,7 +297,7 @@ namespace GaugeMonitor.Fragments
             }
 
             // fill data
-            _acfSearchInterval = Math.Abs(Settings.GetStringAsInteger("pref_acf_peak_interval", 5));
+            _acfSearchInterval = Math.Abs(Settings.GetStringAsInteger(AppSettings.PREF_ACF_PEAK_INTERVAL, A1207Shared.Const.DEFAULT_ACF_PEAK_INTERVAL));
 
             // correct selectedIndex
 
@@ -337,7 +337,7 @@ namespace GaugeMonitor.Fragments
             UpdateGainText();
 
             // update visibilities
-            _deviceResultField.Visibility = Settings.GetBoolean("pref_show_device_result", false) ? ViewStates.Visible : ViewStates.Gone;
+            _deviceResultField.Visibility = Settings.GetBoolean(AppSettings.PREF_SHOW_DEVICE_RESULT, false) ? ViewStates.Visible : ViewStates.Gone;
 
             // update algorithm button image
             _algorithmBtn.SetImageResource(_algorithms[_selectedAlgorithmIndex].DrawableId);
@@ -769,7 +769,7 @@ namespace GaugeMonitor.Fragments
                 return;
             }
 
-            bool confirm = Settings.GetBoolean("set_cell_edit_mode", false);
+            bool confirm = Settings.GetBoolean(AppSettings.SET_CELL_EDIT_MODE, false);
             // Cell numbers are zero-based in the data and shown one-based, so cell 0 appears as 1.
             int cell = MainApplication.CurrentData.Cell + 1;
             var builder = new AlertDialog.Builder(Activity);

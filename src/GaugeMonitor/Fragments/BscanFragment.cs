@@ -401,7 +401,7 @@ namespace GaugeMonitor.Fragments
 		private void InternalSetScan()
 		{
 			// The scan state is persisted, so AfterInit restores it on the next Init.
-			Settings.SetBoolean("set_scan_enabled", ScanEnabled);
+			Settings.SetBoolean(AppSettings.SET_SCAN_ENABLED, ScanEnabled);
 			_btnEnter.Text = ScanEnabled ? GetText(Resource.String.enter_stop) : GetText(Resource.String.enter_start);
 		}
 
@@ -423,7 +423,7 @@ namespace GaugeMonitor.Fragments
 			if (View == null)
 				return;
 
-			ScanEnabled = Settings.GetBoolean("set_scan_enabled", ScanEnabled);
+			ScanEnabled = Settings.GetBoolean(AppSettings.SET_SCAN_ENABLED, ScanEnabled);
 			_btnEnter.Text = ScanEnabled ? GetText(Resource.String.enter_stop) : GetText(Resource.String.enter_start);
 
 			// Strobes
@@ -435,7 +435,7 @@ namespace GaugeMonitor.Fragments
 			_strobe2Value = AppSettings.AscanStrobe2Amplitude;
 
 			// Params
-			_acfSearchInterval = Math.Abs(Settings.GetStringAsInteger("pref_acf_peak_interval", 5));
+			_acfSearchInterval = Math.Abs(Settings.GetStringAsInteger(AppSettings.PREF_ACF_PEAK_INTERVAL, A1207Shared.Const.DEFAULT_ACF_PEAK_INTERVAL));
 
 			// The first launch stops any scan persisted from a previous session and fits the view
 			// to the configured visual window. _isLaunched is saved in the instance state, so a

@@ -126,7 +126,7 @@ namespace GaugeMonitor.Fragments
             {
                 Log.Debug("Switch to device: " + address);
                 // The chosen address is stored as the default device before measuring starts.
-                Settings.SetString("set_default_device", address);
+                Settings.SetString(A1207Shared.AppSettings.SET_DEFAULT_DEVICE, address);
                 var parent = (MainActivity)Activity;
                 parent.StartMeasuring();
             }
@@ -253,7 +253,7 @@ namespace GaugeMonitor.Fragments
             // Only names of the form "A1207:serial" are listed. For example, "A1207:0042" gives
             // Name "A1207" and Serial "0042"; any other name is ignored.
             string[] n = device.Name.Trim().Split(':');
-            if (n.Length >= 2 && n[0] == "A1207")
+            if (n.Length >= 2 && n[0] == Const.BT_FILTER_NAME)
             {
                 Adapter.Add(new Device { Name = n[0], Serial = n[1], Address = device.Address, Status = status, BtDevice = device });
                 NotifyListUpdate();

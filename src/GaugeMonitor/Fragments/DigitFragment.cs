@@ -86,7 +86,7 @@ namespace GaugeMonitor.Fragments
                         {
                             // Group and cell pickers return the chosen index only on Ok; the
                             // blocks are refreshed either way.
-                            var groupIndex = data.Extras.GetInt("extra_group_index");
+                            var groupIndex = data.Extras.GetInt(GaugeMonitor.Utils.AppSettings.EXTRA_GROUP_INDEX);
                             MeasureData.Group = groupIndex;
                         }
                         UpdateCurrentGroupCellViews();
@@ -97,7 +97,7 @@ namespace GaugeMonitor.Fragments
                     {
                         if (resultCode == (int)Result.Ok)
                         {
-                            var cellIndex = data.Extras.GetInt("extra_cell_index");
+                            var cellIndex = data.Extras.GetInt(GaugeMonitor.Utils.AppSettings.EXTRA_CELL_INDEX);
                             MeasureData.Cell = cellIndex;
                         }
                         UpdateCurrentGroupCellViews();
@@ -152,7 +152,7 @@ namespace GaugeMonitor.Fragments
             // Until a packet arrives, the velocity of the selected material is shown. English
             // units show 4 decimals and Metric shows none.
             var velocity = Packet?.Velocity ?? EVROLIN.AppSettings.Material.Value;
-            _velocityField.Text = (CurrentUnit == MeasureUnit.Inch ? velocity.VelocityMetricToAmerican() : velocity).FormatNumber(CurrentUnit == MeasureUnit.Inch ? 4 : 0);
+            _velocityField.Text = (CurrentUnit == MeasureUnit.Inch ? velocity.VelocityMetricToAmerican() : velocity).FormatNumber(CurrentUnit == MeasureUnit.Inch ? EVROLIN.Const.DEFAULT_DECIMALS_VELOCITY_AMERICAN : EVROLIN.Const.DEFAULT_DECIMALS_VELOCITY_METRIC);
         }
 
         private void UpdateCurrentGroupCellViews()
@@ -185,8 +185,8 @@ namespace GaugeMonitor.Fragments
             // A negative cell index means no cell is selected, so there is nothing to edit.
             if (MeasureData.Cell < 0) return;
 
-            var edit = Settings.GetBoolean("set_cell_edit_mode", false);
-            Settings.SetBoolean("set_cell_edit_mode", !edit);
+            var edit = Settings.GetBoolean(A1207Shared.AppSettings.SET_CELL_EDIT_MODE, false);
+            Settings.SetBoolean(A1207Shared.AppSettings.SET_CELL_EDIT_MODE, !edit);
             UpdateCurrentGroupCellViews();
         }
 
@@ -199,7 +199,7 @@ namespace GaugeMonitor.Fragments
             if (MeasureData.Items.Count > 0)
             {
                 var intent = new Intent(Activity, typeof(CellListActivity));
-                intent.PutExtra("extra_group_index", MeasureData.Group);
+                intent.PutExtra(GaugeMonitor.Utils.AppSettings.EXTRA_GROUP_INDEX, MeasureData.Group);
                 StartActivityForResult(intent, (int)ActivityRequest.SelectCell);
             }
             else

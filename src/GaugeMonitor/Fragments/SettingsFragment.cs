@@ -60,15 +60,15 @@ namespace GaugeMonitor.Fragments
             // The flag is raised only while the preference XML is loaded, so code that reads it
             // can tell inflation apart from a real user change. It must be cleared again right
             // after loading.
-            Settings.SetBoolean("set_preferences_init", true);
+            Settings.SetBoolean(CoreLibrary.AppSettings.SET_PREFERENCES_INIT, true);
             AddPreferencesFromResource(Resource.Xml.fragment_settings);
-            Settings.SetBoolean("set_preferences_init", false);
+            Settings.SetBoolean(CoreLibrary.AppSettings.SET_PREFERENCES_INIT, false);
 
-            _developerCategory = (PreferenceCategory)FindPreference("pref_section_developer");
-            _materialPreference = FindPreference("pref_material");
-            _probePreference = FindPreference("pref_probe");
-            _versionPreference = FindPreference("pref_version");
-            _debugDataPreference = FindPreference("pref_debug_data");
+            _developerCategory = (PreferenceCategory)FindPreference(AppSettings.PREF_SECTION_DEVELOPER);
+            _materialPreference = FindPreference(AppSettings.PREF_MATERIAL);
+            _probePreference = FindPreference(A1207Shared.AppSettings.PREF_PROBE);
+            _versionPreference = FindPreference(AppSettings.PREF_VERSION);
+            _debugDataPreference = FindPreference(A1207Shared.AppSettings.PREF_DEBUG_DATA);
 
             Material material = AppSettings.Material;
             _materialPreference.PreferenceClick += OnMaterialPreferenceClick;
@@ -84,12 +84,12 @@ namespace GaugeMonitor.Fragments
             _debugDataPreference.PreferenceClick += OnDebugDataPreferenceClick;
             SetDebugDataSummary();
 
-            SetNumberSummary("pref_ascan_min");
-            SetNumberSummary("pref_ascan_max");
-            SetNumberSummary("pref_bscan_min_y");
-            SetNumberSummary("pref_bscan_min_x");
-            SetNumberSummary("pref_bscan_max_y");
-            SetNumberSummary("pref_bscan_max_x");
+            SetNumberSummary(A1207Shared.AppSettings.PREF_ASCAN_MIN);
+            SetNumberSummary(A1207Shared.AppSettings.PREF_ASCAN_MAX);
+            SetNumberSummary(A1207Shared.AppSettings.PREF_BSCAN_MIN_Y);
+            SetNumberSummary(A1207Shared.AppSettings.PREF_BSCAN_MIN_X);
+            SetNumberSummary(A1207Shared.AppSettings.PREF_BSCAN_MAX_Y);
+            SetNumberSummary(A1207Shared.AppSettings.PREF_BSCAN_MAX_X);
 
             // hide or show developer 
             if (!AppSettings.IsDeveloperPreferencesVisible)
@@ -125,23 +125,23 @@ namespace GaugeMonitor.Fragments
             var connected = UserVisibleHint && MainApplication.IsServiceConnected;
             switch (key)
             {
-                case "pref_ascan_min":
-                case "pref_ascan_max":
-                case "pref_bscan_min_x":
-                case "pref_bscan_max_x":
-                case "pref_bscan_min_y":
-                case "pref_bscan_max_y":
+                case A1207Shared.AppSettings.PREF_ASCAN_MIN:
+                case A1207Shared.AppSettings.PREF_ASCAN_MAX:
+                case A1207Shared.AppSettings.PREF_BSCAN_MIN_X:
+                case A1207Shared.AppSettings.PREF_BSCAN_MAX_X:
+                case A1207Shared.AppSettings.PREF_BSCAN_MIN_Y:
+                case A1207Shared.AppSettings.PREF_BSCAN_MAX_Y:
                     SetNumberSummary(key);
                     break;
-                case "pref_measure_unit":
+                case AppSettings.PREF_MEASURE_UNIT:
                     // The limits and the material velocity are shown in the unit.
-                    foreach (var numberKey in new[] { "pref_ascan_min", "pref_ascan_max", "pref_bscan_min_x", "pref_bscan_max_x", "pref_bscan_min_y", "pref_bscan_max_y" })
+                    foreach (var numberKey in new[] { A1207Shared.AppSettings.PREF_ASCAN_MIN, A1207Shared.AppSettings.PREF_ASCAN_MAX, A1207Shared.AppSettings.PREF_BSCAN_MIN_X, A1207Shared.AppSettings.PREF_BSCAN_MAX_X, A1207Shared.AppSettings.PREF_BSCAN_MIN_Y, A1207Shared.AppSettings.PREF_BSCAN_MAX_Y })
                         SetNumberSummary(numberKey);
                     SetMaterialSummary(AppSettings.Material);
                     if (connected)
                         MainApplication.Service.SetMetric((byte)(AppSettings.Unit == MeasureUnit.Inch ? 0 : 1));
                     break;
-                case "pref_tact_mode":
+                case A1207Shared.AppSettings.PREF_TACT_MODE:
                     if (connected)
                     {
                         MainApplication.Service.SetSel((byte)(A1207Shared.AppSettings.Mode == TactMode.Manual ? 1 : 0));
@@ -149,14 +149,14 @@ namespace GaugeMonitor.Fragments
                             MainApplication.Service.SetGain((sbyte)A1207Shared.AppSettings.Gain);
                     }
                     break;
-                case "pref_gain":
+                case A1207Shared.AppSettings.PREF_GAIN:
                     if (connected)
                         MainApplication.Service.SetGain((sbyte)A1207Shared.AppSettings.Gain);
                     break;
-                case "pref_debug_data":
+                case A1207Shared.AppSettings.PREF_DEBUG_DATA:
                     SetDebugDataSummary();
                     break;
-                case "pref_debug_enabled":
+                case A1207Shared.AppSettings.PREF_DEBUG_ENABLED:
                     // A saved packet replaces the live ones in debug mode, so the live connection
                     // stops, and StartMeasuring says why; leaving debug mode connects again.
                     if (Activity is MainActivity activity)
@@ -195,7 +195,7 @@ namespace GaugeMonitor.Fragments
                         // The picker answers with a document uri: its id, "primary:PATH", names the
                         // file under the external storage.
                         var documentId = Android.Provider.DocumentsContract.GetDocumentId(data.Data);
-                        Settings.SetString("pref_debug_data", System.IO.Path.Combine(Environment.ExternalStorageDirectory.AbsolutePath, documentId.Substring(documentId.IndexOf(':') + 1)));
+                        Settings.SetString(A1207Shared.AppSettings.PREF_DEBUG_DATA, System.IO.Path.Combine(Environment.ExternalStorageDirectory.AbsolutePath, documentId.Substring(documentId.IndexOf(':') + 1)));
                         SetDebugDataSummary();
                         break;
                 }
@@ -224,38 +224,38 @@ namespace GaugeMonitor.Fragments
             // The unit is read once, so every scan limit below is formatted in the same unit.
             var unit = AppSettings.Unit;
 
-            var gainKey = "pref_gain";
+            var gainKey = A1207Shared.AppSettings.PREF_GAIN;
             ((EditTextPreference)FindPreference(gainKey)).Text = "" + A1207Shared.AppSettings.Gain;
 
-            var measureUnitKey = "pref_measure_unit";
+            var measureUnitKey = AppSettings.PREF_MEASURE_UNIT;
             ((ListPreference)FindPreference(measureUnitKey)).Value = "" + (int)AppSettings.Unit;
 
-            var modeKey = "pref_tact_mode";
+            var modeKey = A1207Shared.AppSettings.PREF_TACT_MODE;
             ((ListPreference)FindPreference(modeKey)).Value = "" + (int)A1207Shared.AppSettings.Mode;
 
-            var ascanMinKey = "pref_ascan_min";
+            var ascanMinKey = A1207Shared.AppSettings.PREF_ASCAN_MIN;
             ((EditTextPreference)FindPreference(ascanMinKey)).Text = MathHelper.FormatMeasureValueAuto(A1207Shared.AppSettings.VisualAscanMin, unit);
             // Setting Text alone does not change the summary, so each limit refreshes its summary
             // right after.
             SetNumberSummary(ascanMinKey);
 
-            var ascanMaxKey = "pref_ascan_max";
+            var ascanMaxKey = A1207Shared.AppSettings.PREF_ASCAN_MAX;
             ((EditTextPreference)FindPreference(ascanMaxKey)).Text = MathHelper.FormatMeasureValueAuto(A1207Shared.AppSettings.VisualAscanMax, unit);
             SetNumberSummary(ascanMaxKey);
 
-            var bscanMinXKey = "pref_bscan_min_x";
+            var bscanMinXKey = A1207Shared.AppSettings.PREF_BSCAN_MIN_X;
             ((EditTextPreference)FindPreference(bscanMinXKey)).Text = MathHelper.FormatMeasureValueAuto(A1207Shared.AppSettings.VisualBscanMinX, unit);
             SetNumberSummary(bscanMinXKey);
 
-            var bscanMaxXKey = "pref_bscan_max_x";
+            var bscanMaxXKey = A1207Shared.AppSettings.PREF_BSCAN_MAX_X;
             ((EditTextPreference)FindPreference(bscanMaxXKey)).Text = MathHelper.FormatMeasureValueAuto(A1207Shared.AppSettings.VisualBscanMaxX, unit);
             SetNumberSummary(bscanMaxXKey);
 
-            var bscanMinYKey = "pref_bscan_min_y";
+            var bscanMinYKey = A1207Shared.AppSettings.PREF_BSCAN_MIN_Y;
             ((EditTextPreference)FindPreference(bscanMinYKey)).Text = MathHelper.FormatMeasureValueAuto(A1207Shared.AppSettings.VisualBscanMinY, unit);
             SetNumberSummary(bscanMinYKey);
 
-            var bscanMaxYKey = "pref_bscan_max_y";
+            var bscanMaxYKey = A1207Shared.AppSettings.PREF_BSCAN_MAX_Y;
             ((EditTextPreference)FindPreference(bscanMaxYKey)).Text = MathHelper.FormatMeasureValueAuto(A1207Shared.AppSettings.VisualBscanMaxY, unit);
             SetNumberSummary(bscanMaxYKey);
         }
@@ -271,12 +271,12 @@ namespace GaugeMonitor.Fragments
             double value = item.Value;
             // Metric velocity is shown as a whole number. The American unit needs four decimals
             // because it is converted to a much smaller figure.
-            int precision = 0;
+            int precision = EVROLIN.Const.DEFAULT_DECIMALS_VELOCITY_METRIC;
             if (AppSettings.Unit == MeasureUnit.Inch)
             {
                 text = GetText(Resource.String.i_velocity);
                 value = MathHelper.VelocityMetricToAmerican(item.Value);
-                precision = 4;
+                precision = EVROLIN.Const.DEFAULT_DECIMALS_VELOCITY_AMERICAN;
             }
 
             _materialPreference.Summary = Translator.TranslateMaterial(Activity, item.Title) + " - " + MathHelper.FormatNumber(value, precision) + " " + text;
@@ -300,7 +300,7 @@ namespace GaugeMonitor.Fragments
             }
 
             // remove external storage dir name
-            var path = Settings.GetString("pref_debug_data", "")
+            var path = Settings.GetString(A1207Shared.AppSettings.PREF_DEBUG_DATA, "")
                 .Replace(Environment.ExternalStorageDirectory.AbsolutePath, "");
 
             _debugDataPreference.Summary = path;

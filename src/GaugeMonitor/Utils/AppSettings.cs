@@ -24,8 +24,8 @@ namespace GaugeMonitor.Utils {
             return CoreLibrary.Utils.Permissions.CheckAndRequestMultiplePermissions(
                 (CoreLibrary.Activity)context,
                 new[] {
-                    "android.permission.WRITE_EXTERNAL_STORAGE",
-                    "android.permission.ACCESS_COARSE_LOCATION",
+                    Android.Manifest.Permission.WriteExternalStorage,
+                    Android.Manifest.Permission.AccessCoarseLocation,
                 }, CoreLibrary.PermissionRequest.All);
         }
     }
