@@ -160,16 +160,16 @@ namespace A1207Shared
             get { return Settings.GetStringAsInteger(PREF_BSCAN_SPEED, 4); }
             set
             {
-                // Clamps to 1..5, the same range as Const.BSCAN_SPEED_MIN and BSCAN_SPEED_MAX, so
-                // 7 is saved as 5 and 0 as 1.
+                // Clamps to Const.BSCAN_SPEED_MIN..BSCAN_SPEED_MAX (1..5), so 7 is saved as 5 and 0
+                // as 1.
                 var temp = value;
-                if (temp > 5)
+                if (temp > Const.BSCAN_SPEED_MAX)
                 {
-                    temp = 5;
+                    temp = Const.BSCAN_SPEED_MAX;
                 }
-                else if (temp < 1)
+                else if (temp < Const.BSCAN_SPEED_MIN)
                 {
-                    temp = 1;
+                    temp = Const.BSCAN_SPEED_MIN;
                 }
                 Settings.SetString(PREF_BSCAN_SPEED, temp);
             }
@@ -177,9 +177,7 @@ namespace A1207Shared
 
         public static double AscanStrobe1Amplitude
         {
-            // The defaults 50 and 5 match Const.DEFAULT_STROBE_AMPLITUDE and DEFAULT_STROBE_MAX;
-            // change both places together.
-            get { return Settings.GetStringAsNumber(SET_STROBE1_AMPLITUDE, 50); }
+            get { return Settings.GetStringAsNumber(SET_STROBE1_AMPLITUDE, Const.DEFAULT_STROBE_AMPLITUDE); }
             set { Settings.SetStringFromNumber(SET_STROBE1_AMPLITUDE, value, 1); }
         }
 
@@ -191,13 +189,13 @@ namespace A1207Shared
 
         public static double AscanStrobe1Max
         {
-            get { return Settings.GetStringAsNumber(SET_STROBE1_MAX, 5); }
+            get { return Settings.GetStringAsNumber(SET_STROBE1_MAX, Const.DEFAULT_STROBE_MAX); }
             set { Settings.SetStringFromNumber(SET_STROBE1_MAX, value, 1); }
         }
 
         public static double AscanStrobe2Amplitude
         {
-            get { return Settings.GetStringAsNumber(SET_STROBE2_AMPLITUDE, 50); }
+            get { return Settings.GetStringAsNumber(SET_STROBE2_AMPLITUDE, Const.DEFAULT_STROBE_AMPLITUDE); }
             set { Settings.SetStringFromNumber(SET_STROBE2_AMPLITUDE, value, 1); }
         }
 
@@ -209,7 +207,7 @@ namespace A1207Shared
 
         public static double AscanStrobe2Max
         {
-            get { return Settings.GetStringAsNumber(SET_STROBE2_MAX, 5); }
+            get { return Settings.GetStringAsNumber(SET_STROBE2_MAX, Const.DEFAULT_STROBE_MAX); }
             set { Settings.SetStringFromNumber(SET_STROBE2_MAX, value, 1); }
         }
     }

@@ -241,8 +241,7 @@ namespace A1207Shared
         public static Packet CreateFromBytes(byte[] data)
         {
             var parser = new A1207PacketParser();
-            var packet = parser.Decode(data);
-            return packet;
+            return parser.Decode(data);
         }
 
     }

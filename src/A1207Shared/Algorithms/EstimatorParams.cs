@@ -33,7 +33,7 @@ namespace A1207Shared.Algorithms
         /// This is the half-width in samples of the peak search window around each ACF multiple in
         /// manual mode.
         /// </summary>
-        public int AcfPeakInterval { get; set; } = 5;
+        public int AcfPeakInterval { get; set; } = Const.DEFAULT_ACF_PEAK_INTERVAL;
 
         public static double MinThickness => 0.4;
         public static double MaxThickness => 160;

@@ -17,10 +17,10 @@ namespace A1207Shared.Algorithms
             // Gate depth in millimetres is doubled for the round trip and divided by speed to give
             // seconds, and the raw offset is added as seconds. Speed and gate units must therefore
             // match.
-            double strobe1MIn = Params.Strobe1Min / packet.Automatic.Speed * 2 + packet.RawOffset / EstimatorParams.SamplingFrequency;
+            double strobe1Min = Params.Strobe1Min / packet.Automatic.Speed * 2 + packet.RawOffset / EstimatorParams.SamplingFrequency;
             double strobe1Max = Params.Strobe1Max / packet.Automatic.Speed * 2 + packet.RawOffset / EstimatorParams.SamplingFrequency;
 
-            int sLeftAcf = (int)Math.Floor(strobe1MIn * EstimatorParams.SamplingFrequency);
+            int sLeftAcf = (int)Math.Floor(strobe1Min * EstimatorParams.SamplingFrequency);
             int sRightAcf = (int)Math.Floor(strobe1Max * EstimatorParams.SamplingFrequency);
             // Gate samples are clamped to at least 1 so that the 0-based sub-array start never
             // goes negative.
@@ -215,9 +215,9 @@ namespace A1207Shared.Algorithms
                 }
             }
 
-            double strobe1MIn = Params.Strobe1Min / packet.Automatic.Speed * 2 + packet.RawOffset / EstimatorParams.SamplingFrequency;
+            double strobe1Min = Params.Strobe1Min / packet.Automatic.Speed * 2 + packet.RawOffset / EstimatorParams.SamplingFrequency;
             double strobe1Max = Params.Strobe1Max / packet.Automatic.Speed * 2 + packet.RawOffset / EstimatorParams.SamplingFrequency;
-            int beginRook = (int)Math.Floor(strobe1MIn * EstimatorParams.SamplingFrequency);
+            int beginRook = (int)Math.Floor(strobe1Min * EstimatorParams.SamplingFrequency);
             int endRook = (int)Math.Floor(strobe1Max * EstimatorParams.SamplingFrequency);
             if (beginRook <= 0)
                 beginRook = 1;
@@ -273,9 +273,9 @@ namespace A1207Shared.Algorithms
                 result.Amplitude1 = Math.Abs(maxValue1);
             }
             
-            double strobe2MIn = Params.Strobe2Min / packet.Automatic.Speed * 2 + packet.RawOffset / EstimatorParams.SamplingFrequency;
+            double strobe2Min = Params.Strobe2Min / packet.Automatic.Speed * 2 + packet.RawOffset / EstimatorParams.SamplingFrequency;
             double strobe2Max = Params.Strobe2Max / packet.Automatic.Speed * 2 + packet.RawOffset / EstimatorParams.SamplingFrequency;
-            int beginRook2 = (int)Math.Floor(strobe2MIn * EstimatorParams.SamplingFrequency);
+            int beginRook2 = (int)Math.Floor(strobe2Min * EstimatorParams.SamplingFrequency);
             int endRook2 = (int)(Math.Floor(strobe2Max * EstimatorParams.SamplingFrequency));
             if (beginRook2 <= 0)
                 beginRook2 = 1;

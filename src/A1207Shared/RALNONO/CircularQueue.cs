@@ -201,7 +201,7 @@ namespace A1207Shared.RALNONO
         public bool Read(int from, int count, out T[] result)
         {
             // True when the window ends at or before the last queued item.
-            bool unlocked = from + count <= Used();
+            bool inRange = from + count <= Used();
             // Read does not move _Begin; from is relative to the current head, wrapping past the
             // array end.
             result = new T[count];
@@ -212,13 +212,13 @@ namespace A1207Shared.RALNONO
             if ((start + result.Length) * _SizeOf_T < _Data.Length * _SizeOf_T)
             {
                 Buffer.BlockCopy(_Data, start * _SizeOf_T, result, 0, result.Length * _SizeOf_T);
-                return unlocked;
+                return inRange;
             }
 
             // The tail part runs from start to the array end. The rest continues from index 0.
             Buffer.BlockCopy(_Data, start * _SizeOf_T, result, 0, (_Data.Length - start) * _SizeOf_T);
             Buffer.BlockCopy(_Data, 0, result, (_Data.Length - start) * _SizeOf_T, (count - _Data.Length + start) * _SizeOf_T);
-            return unlocked;
+            return inRange;
         }
 
         /// <summary>

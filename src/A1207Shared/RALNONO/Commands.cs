@@ -154,7 +154,7 @@ namespace A1207Shared.RALNONO
         {
             // The sbyte is reinterpreted as its two's-complement byte: -1 is sent as 0xFF.
             // Convert.ToByte on the sbyte itself would throw for negative gains.
-            return new byte[] { Convert.ToByte(Prefix), Convert.ToByte(Suffix), Convert.ToByte((byte)Gain) };
+            return new byte[] { Convert.ToByte(Prefix), Convert.ToByte(Suffix), (byte)Gain };
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace A1207Shared.RALNONO
         /// <returns></returns>
         public override byte[] GetBytes()
         {
-            return new byte[] { Convert.ToByte(Prefix), Convert.ToByte(Suffix), Convert.ToByte(Metric) };
+            return new byte[] { Convert.ToByte(Prefix), Convert.ToByte(Suffix), Metric };
         }
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace A1207Shared.RALNONO
         /// <returns></returns>
         public override byte[] GetBytes()
         {
-            return new byte[] { Convert.ToByte(Prefix), Convert.ToByte(Suffix), Convert.ToByte(Event) };
+            return new byte[] { Convert.ToByte(Prefix), Convert.ToByte(Suffix), Event };
         }
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace A1207Shared.RALNONO
         /// <returns></returns>
         public override byte[] GetBytes()
         {
-            return new byte[] { Convert.ToByte(Prefix), Convert.ToByte(Suffix), Convert.ToByte(Sel) };
+            return new byte[] { Convert.ToByte(Prefix), Convert.ToByte(Suffix), Sel };
         }
 
         /// <summary>

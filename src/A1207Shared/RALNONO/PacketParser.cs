@@ -131,33 +131,33 @@ namespace A1207Shared.RALNONO
 
             // Every 16 bits hold 1.6 ten-bit samples. Example: 10 bytes are 5 shorts, 80 bits, 8
             // samples.
-            var temp_length = (len / 2) * 16 / 10;
-            var data = new Int16[temp_length];
+            var sampleCount = (len / 2) * 16 / 10;
+            var data = new Int16[sampleCount];
             // 16bit BYTE converting a 10bit to be WORD
-            int sign;
+            int sampleIndex;
             int j = 0;
             // Each pass unpacks 5 shorts into 8 samples. A trailing remainder of under 5 shorts is
             // left as zeros in data.
-            for (sign = 0; sign + 8 <= temp_length && j + 5 <= short_data.Length; sign += 8)
+            for (sampleIndex = 0; sampleIndex + 8 <= sampleCount && j + 5 <= short_data.Length; sampleIndex += 8)
             {
                 // The shorts are taken in host order, then split most-significant bits first.
-                data[sign] = (Int16)(((UInt16)short_data[j]) >> 6);
-                data[sign + 1] = (Int16)((((UInt16)short_data[j] & 0x03F) << 4) | (((UInt16)short_data[j + 1]) >> 12));
-                data[sign + 2] = (Int16)((((UInt16)short_data[j + 1]) >> 2 & 0x03ff));
-                data[sign + 3] = (Int16)((((UInt16)short_data[j + 1] & 0x03) << 8) | (((UInt16)short_data[j + 2]) >> 8));
-                data[sign + 4] = (Int16)((((UInt16)short_data[j + 2] & 0x00ff) << 2) | (((UInt16)short_data[j + 3]) >> 14));
-                data[sign + 5] = (Int16)((((UInt16)short_data[j + 3]) >> 4) & 0x3ff);
-                data[sign + 6] = (Int16)((((UInt16)short_data[j + 3] & 0xf) << 6) | (((UInt16)short_data[j + 4]) >> 10));
-                data[sign + 7] = (Int16)((UInt16)short_data[j + 4] & 0x3ff);
+                data[sampleIndex] = (Int16)(((UInt16)short_data[j]) >> 6);
+                data[sampleIndex + 1] = (Int16)((((UInt16)short_data[j] & 0x03F) << 4) | (((UInt16)short_data[j + 1]) >> 12));
+                data[sampleIndex + 2] = (Int16)((((UInt16)short_data[j + 1]) >> 2 & 0x03ff));
+                data[sampleIndex + 3] = (Int16)((((UInt16)short_data[j + 1] & 0x03) << 8) | (((UInt16)short_data[j + 2]) >> 8));
+                data[sampleIndex + 4] = (Int16)((((UInt16)short_data[j + 2] & 0x00ff) << 2) | (((UInt16)short_data[j + 3]) >> 14));
+                data[sampleIndex + 5] = (Int16)((((UInt16)short_data[j + 3]) >> 4) & 0x3ff);
+                data[sampleIndex + 6] = (Int16)((((UInt16)short_data[j + 3] & 0xf) << 6) | (((UInt16)short_data[j + 4]) >> 10));
+                data[sampleIndex + 7] = (Int16)((UInt16)short_data[j + 4] & 0x3ff);
 
                 // 音压成上方异常数值处理
                 for (int x = 0; x < 8; x++)
                 {
                     // Sign-extend: values 512 to 1023 are 10-bit negatives. Example: 1023 becomes
                     // -1.
-                    if (data[sign + x] > 511)
+                    if (data[sampleIndex + x] > 511)
                     {
-                        data[sign + x] = (Int16)(data[sign + x] | 0xFC00);
+                        data[sampleIndex + x] = (Int16)(data[sampleIndex + x] | 0xFC00);
                     }
                 }
                 j += 5;
