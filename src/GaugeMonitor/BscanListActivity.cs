@@ -123,8 +123,8 @@ namespace GaugeMonitor
 			{
 				if (checkedItems.ValueAt(i))
 				{
-					var ip = checkedItems.KeyAt(i);
-					Adapter.RemoveAt(ip);
+					var pos = checkedItems.KeyAt(i);
+					Adapter.RemoveAt(pos);
 				}
 			}
 			List.Adapter = Adapter;
@@ -146,8 +146,7 @@ namespace GaugeMonitor
 		{
 			if (EditMode) return;
 
-			var position = e.Position;
-			var item = Adapter.GetItem(position);
+			var item = Adapter.GetItem(e.Position);
 
 			ShowLoading(GetText(Resource.String.RP_ListLoading));
 			ThreadPool.QueueUserWorkItem(PerformBscanLoading, item);

@@ -48,9 +48,9 @@ namespace GaugeMonitor {
 			List.ItemLongClick += ListViewOnItemLongClick;
 
 			// Scrolls to the active cell, if there is one.
-			int li = MainApplication.CurrentData.Cell;
-			if (li >= 0) {
-				List.SetSelection(li);
+			int activeCell = MainApplication.CurrentData.Cell;
+			if (activeCell >= 0) {
+				List.SetSelection(activeCell);
 			}
 		}
 
@@ -192,10 +192,9 @@ namespace GaugeMonitor {
 			if (EditMode) {
 				return;
 			}
-			int index = e.Position;
 			Intent resultIntent = new Intent();
 			// The caller reads the tapped row's position from this extra.
-			resultIntent.PutExtra(GaugeMonitor.Utils.AppSettings.EXTRA_CELL_INDEX, index);
+			resultIntent.PutExtra(GaugeMonitor.Utils.AppSettings.EXTRA_CELL_INDEX, e.Position);
 			SetResult(Result.Ok, resultIntent);
 			Finish();
 		}

@@ -40,9 +40,9 @@ namespace GaugeMonitor
 			List.ItemClick += ListViewOnItemClick;
 			List.ItemLongClick += ListViewOnItemLongClick;
 			// Scrolls to the active group, if there is one.
-			int li = MainApplication.CurrentData.Group;
-			if (li >= 0) {
-				List.SetSelection(li);
+			int activeGroup = MainApplication.CurrentData.Group;
+			if (activeGroup >= 0) {
+				List.SetSelection(activeGroup);
 			}
 		}
 
@@ -213,10 +213,9 @@ namespace GaugeMonitor
 			if (EditMode) {
 				return;
 			}
-			int index = e.Position;
 			Intent resultIntent = new Intent();
 			// The caller reads the tapped row's position from this extra.
-			resultIntent.PutExtra(GaugeMonitor.Utils.AppSettings.EXTRA_GROUP_INDEX, index);
+			resultIntent.PutExtra(GaugeMonitor.Utils.AppSettings.EXTRA_GROUP_INDEX, e.Position);
 			SetResult(Result.Ok, resultIntent);
 			Finish();
 		}

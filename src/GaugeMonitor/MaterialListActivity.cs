@@ -220,8 +220,8 @@ namespace GaugeMonitor
 			{
 				if (checkedItems.ValueAt(i))
 				{
-					var ip = checkedItems.KeyAt(i);
-					Adapter.RemoveAt(ip);
+					var pos = checkedItems.KeyAt(i);
+					Adapter.RemoveAt(pos);
 				}
 			}
 
@@ -276,8 +276,7 @@ namespace GaugeMonitor
 		{
 			if (EditMode) return;
 
-			var pos = e.Position;
-			var material = Adapter.GetItem(pos);
+			var material = Adapter.GetItem(e.Position);
 			var intent = new Intent();
 			// Selecting a material only returns it to the caller. AppSettings.Material is not
 			// changed here.
@@ -331,8 +330,8 @@ namespace GaugeMonitor
 						{
 							if (items.ValueAt(i))
 							{
-								var item1 = items.KeyAt(i);
-								_activity.SaveMaterial(item1);
+								var pos = items.KeyAt(i);
+								_activity.SaveMaterial(pos);
 								// The selection is cleared after the dialog opens. The index was
 								// already captured, so the dialog is not affected.
 								_activity.ClearSelectionMode();

@@ -72,8 +72,7 @@ namespace GaugeMonitor
 
 		private void ListViewOnItemClick(object sender, AdapterView.ItemClickEventArgs e)
 		{
-			var pos = e.Position;
-			var probe = Adapter.GetItem(pos);
+			var probe = Adapter.GetItem(e.Position);
 			var intent = new Intent(this, typeof(CalibrationActivity));
 			// The probe travels as its ToString() text. The receiving activity must parse that
 			// same format.

@@ -147,8 +147,7 @@ namespace GaugeMonitor.Controls
 
         public Java.Lang.Object[] NewArray(int size)
         {
-          Java.Lang.Object[] array = new AscanPlotSavedState[size];
-          return array;
+          return new AscanPlotSavedState[size];
         }
       }
     }

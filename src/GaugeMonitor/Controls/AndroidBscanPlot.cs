@@ -111,8 +111,7 @@ namespace GaugeMonitor.Controls
 
         public Java.Lang.Object[] NewArray(int size)
         {
-          Java.Lang.Object[] array = new BscanPlotSavedState[size];
-          return array;
+          return new BscanPlotSavedState[size];
         }
       }
     }

@@ -228,12 +228,12 @@ namespace GaugeMonitor.Fragments
 
         public void ToggleUnit()
         {
-            var mode = CurrentUnit.NextValue();
-            EVROLIN.AppSettings.Unit = mode;
+            var unit = CurrentUnit.NextValue();
+            EVROLIN.AppSettings.Unit = unit;
             if (MainApplication.IsServiceConnected)
             {
                 // The gauge is sent 0 for English units and 1 otherwise.
-                MainApplication.Service.SetMetric((byte)(mode == MeasureUnit.Inch ? 0 : 1));
+                MainApplication.Service.SetMetric((byte)(unit == MeasureUnit.Inch ? 0 : 1));
             }
             Init();
         }

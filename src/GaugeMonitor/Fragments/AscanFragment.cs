@@ -195,12 +195,12 @@ namespace GaugeMonitor.Fragments
                 }
                 else if (_fragment.Mode == AscanMode.Strobe && _fragment.CurrentMode == TactMode.Manual)
                 {
-                    int strIndex = _fragment.Plot.FindStrobe(_centerX, _centerY);
+                    int strobeIndex = _fragment.Plot.FindStrobe(_centerX, _centerY);
                     // FindStrobe returns a negative index when no strobe is near the tap, and the
                     // selection is then left unchanged.
-                    if (strIndex >= 0)
+                    if (strobeIndex >= 0)
                     {
-                        _fragment.SelectStrobe(strIndex);
+                        _fragment.SelectStrobe(strobeIndex);
                     }
                 }
 
@@ -436,14 +436,14 @@ namespace GaugeMonitor.Fragments
                 Plot.Refresh(true);
                 // The counter shows a placeholder while there is no valid thickness. Thickness is
                 // rounded before it is converted to the display unit.
-                _counterField.Text = IsThicknessOk ? ((double) Thickness.RoundThickness()).ToMeasureValue(CurrentUnit).FormatCounter(CurrentUnit) : "--.--";
+                _counterField.Text = IsThicknessOk ? Thickness.RoundThickness().ToMeasureValue(CurrentUnit).FormatCounter(CurrentUnit) : "--.--";
 
                 GuiHelper.InitMethodIcon(_methodIcon, res.Method);
                 GuiHelper.InitContactIcon(_contactIcon, packet.HasContact);
 
                 if (_deviceResultField.Visibility == ViewStates.Visible)
                 {
-                    _deviceResultField.Text = $"{((double)packet.AutoResult.RoundThickness()).ToMeasureValue(CurrentUnit).FormatCounter(CurrentUnit)}\n{packet.Automatic.Method}";
+                    _deviceResultField.Text = $"{packet.AutoResult.RoundThickness().ToMeasureValue(CurrentUnit).FormatCounter(CurrentUnit)}\n{packet.Automatic.Method}";
                 }
 
                 // In auto mode the hardware gain shown comes from each packet, so the gain text is
@@ -699,7 +699,7 @@ namespace GaugeMonitor.Fragments
 
                     CallEventDataChanged();
 
-                    ((Dialog) dialog).Dismiss();
+                    dialog.Dismiss();
                 };
             }
             else
@@ -726,7 +726,7 @@ namespace GaugeMonitor.Fragments
                 strobe1Btn.Click += (sndr, args) =>
                 {
                     SelectStrobe(0);
-                    ((Dialog)dialog).Dismiss();
+                    dialog.Dismiss();
                 };
                 strobe2Btn.Click += (sndr, args) =>
                 {
@@ -737,7 +737,7 @@ namespace GaugeMonitor.Fragments
                     {
                         enableSecondStrobe.Checked = true;
                     }
-                    ((Dialog)dialog).Dismiss();
+                    dialog.Dismiss();
                 };
                 enableSecondStrobe.CheckedChange += (sndr, args) =>
                 {

@@ -270,14 +270,14 @@ namespace GaugeMonitor.Fragments
 			var wheelLeftBtn = v.FindViewById<RepeatImageButton>(Resource.Id.left_btn);
 			var wheelRightBtn = v.FindViewById<RepeatImageButton>(Resource.Id.right_btn);
 			var wheelCenterBtn = v.FindViewById<RepeatImageButton>(Resource.Id.down_btn);
-			var wheelBottomLeftLeft = v.FindViewById<RepeatImageButton>(Resource.Id.up_btn);
+			var wheelUpBtn = v.FindViewById<RepeatImageButton>(Resource.Id.up_btn);
 
 			wheelTopBtn.Click += BtnPlusOnClick;
 			wheelBottomBtn.Click += BtnMinusOnClick;
 			wheelLeftBtn.Click += BtnLeftOnClick;
 			wheelRightBtn.Click += BtnRightOnClick;
 			wheelCenterBtn.Click += BtnDownOnClick;
-			wheelBottomLeftLeft.Click += BtnUpOnClick;
+			wheelUpBtn.Click += BtnUpOnClick;
 
 			_btnEnter = v.FindViewById<Button>(Resource.Id.enter_btn);
 			_btnEnter.Click += BtnEnterOnClick;
@@ -516,7 +516,7 @@ namespace GaugeMonitor.Fragments
 			}
 			else
 			{
-				var p = new EstimatorParams
+				var estimatorParams = new EstimatorParams
 				{
 					Method = CurrentAlgorithm,
 					StrobeMode = CurrentStrobeMode,
@@ -532,13 +532,13 @@ namespace GaugeMonitor.Fragments
 					AcfPeakInterval = _acfSearchInterval
 				};
 
-				result = packet.CalcManualResultFromAlgorithm(p);
+				result = packet.CalcManualResultFromAlgorithm(estimatorParams);
 			}
 
 			// Failed estimates are stored as thickness 0 with IsOk false. The counter then shows
 			// dashes instead of this value.
 			var calcValue = result.IsOk ? result.Thickness : 0.0;
-			var bscanIitem = new MeasureBscanItem
+			var bscanItem = new MeasureBscanItem
 			{
 				Thickness = calcValue,
 				IsOk = result.IsOk,
@@ -547,7 +547,7 @@ namespace GaugeMonitor.Fragments
 				Gain = (int)packet.Gain
 			};
 
-			Plot.AddItem(bscanIitem);
+			Plot.AddItem(bscanItem);
 
 			// MeasureTick can run off the UI thread, so plot view changes and text updates are
 			// marshalled to it. The item itself is added before this hop.
@@ -561,7 +561,7 @@ namespace GaugeMonitor.Fragments
 
 				Plot.Refresh(true);
 
-				UpdateUIFromBscanItem(bscanIitem);
+				UpdateUIFromBscanItem(bscanItem);
 				UpdateUIPlotText();
 			});
 		}

@@ -69,7 +69,7 @@ namespace GaugeMonitor.Fragments.Calibration
       MainApplication.Service.DoCalibration();
 
       // wait until done
-      var err = true;
+      var requestInTime = true;
       Activity?.RunOnUiThread(() =>
       {
         _btn.Visibility = ViewStates.Invisible;
@@ -81,7 +81,7 @@ namespace GaugeMonitor.Fragments.Calibration
         var diff = DateTime.Now - dt;
         if (diff.TotalSeconds > MAX_WAIT_TIME)
         {
-          err = false;
+          requestInTime = false;
           break;
         }
 
@@ -92,7 +92,7 @@ namespace GaugeMonitor.Fragments.Calibration
         _activity.HideLoading();
       });
 
-      if (!err)
+      if (!requestInTime)
       {
         Activity?.RunOnUiThread(() =>
         {
@@ -103,7 +103,7 @@ namespace GaugeMonitor.Fragments.Calibration
       }
 
       // now it's waiting for input from operator to be confirmed or something, initiate calibration confirm
-      var confirmErr = true;
+      var confirmInTime = true;
       // The clock restarts so the confirmation stage gets its own full time limit.
       dt = DateTime.Now;
       Activity?.RunOnUiThread(() =>
@@ -115,14 +115,14 @@ namespace GaugeMonitor.Fragments.Calibration
         var diff = DateTime.Now - dt;
         if (diff.TotalSeconds > MAX_WAIT_TIME)
         {
-          confirmErr = false;
+          confirmInTime = false;
           break;
         }
 
         System.Threading.Thread.Sleep(WAIT_PER_CHECK);
       }
 
-      if (!confirmErr)
+      if (!confirmInTime)
       {
         Activity?.RunOnUiThread(() =>
         {
