@@ -27,9 +27,7 @@ namespace GaugeMonitor.Utils {
                 using var fs = new FileStream(path, FileMode.Create);
                 bitmap.Compress(Bitmap.CompressFormat.Png, 100, fs);
                 fs.Flush();
-                fs.Close();
                 bitmap.Recycle();
-                bitmap.Dispose();
                 return true;
             } catch (Exception e) {
                 EVROLIN.Utils.Log.Error(e.Message);
